@@ -1,0 +1,14 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+/// <summary>
+/// Orders enemies by their stored distance to the target point, ascending.
+/// </summary>
+public class DistanceComparer : IComparer<Enemy>
+{
+    public int Compare(Enemy x, Enemy y)
+    {
+        return x.distanceToTargetPoint.CompareTo(y.distanceToTargetPoint);
+    }
+}

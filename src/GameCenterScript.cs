@@ -1,0 +1,89 @@
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
+
+public class GameCenterScript : MonoBehaviour {
+	
+	public GameObject gameCenterLogo;
+	public GameObject achievements;
+	public GameObject leaderboards;
+	public GameObject gameCenterText;
+
+	tk2dTextMesh gameCenterTextMesh;
+
+	bool isPressedAuthenticate;
+	
+	// Use this for initialization
+	void Start () {
+		gameCenterTextMesh = gameCenterText.GetComponent<tk2dTextMesh>();
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		if(Input.GetMouseButtonDown(0)){
+			Ray mousePos = Accessor.SceneManagerScript.MainCamera.ScreenPointToRay(Input.mousePosition); // define a new Ray using MainCamera and Mouse Position
+			
+			RaycastHit hit;
+			
+			if(!isPressedAuthenticate){
+				// The first click sets the flag even when it misses the logo, so only that click
+				// can start authentication.
+				if(gameCenterLogo.collider.Raycast(mousePos, out hit, 500)){
+					gameCenterTextMesh.text = "CONNECTING";
+					gameCenterTextMesh.Commit();
+					Social.localUser.Authenticate(ProcessAuthentication);
+				}
+				
+				isPressedAuthenticate = true;
+			}
+
+			// These buttons respond only once ProcessAuthentication activates them after a
+			// successful sign-in.
+			if(achievements.activeInHierarchy){
+				if(achievements.collider.Raycast(mousePos, out hit, 500)){
+					Social.LoadAchievements(ProcessLoadedAchievements);
+				}
+			}
+
+			if(leaderboards.activeInHierarchy){
+				if(leaderboards.collider.Raycast(mousePos, out hit, 500)){
+					// "1" is the leaderboard id passed to the platform.
+					Social.LoadScores("1", ProcessLoadedScores);
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// When sign-in fails, the text stays "CONNECTING" and both buttons stay hidden.
+	/// </summary>
+	void ProcessAuthentication(bool success){
+		if(success){
+			gameCenterTextMesh.text = Social.localUser.userName;
+			gameCenterTextMesh.Commit();
+
+			achievements.SetActive(true);
+			leaderboards.SetActive(true);
+		}
+	}
+
+	void ReportScores(bool success){
+		if(success){
+			Social.LoadScores("1", ProcessLoadedScores);
+		}
+	}
+
+	void ProcessLoadedAchievements(IAchievement[] achievements){
+		if(achievements.Length == 0){
+			Debug.Log ("No Achievements found");
+		}else{
+			Debug.Log ("Got " + achievements.Length + " achievements");
+		}
+		
+		// The achievements UI opens even when no achievements loaded.
+		Social.ShowAchievementsUI();
+	}
+	
+	void ProcessLoadedScores(IScore[] scores){
+		Social.ShowLeaderboardUI();
+	}
+}

@@ -1,0 +1,40 @@
+/// <summary>
+/// c1 is 0 and w10 is 31, whereas mon_c1 in EnemyNameEnum is 1.
+/// </summary>
+public enum GestureTypeEnum
+{
+    tutorial=-10, 
+    none=-1,
+    c1,
+    c2,
+    c3,
+    c4,
+    c5,
+    c6,
+    c7,
+    c8,
+    c9,
+    c10,
+    c11,
+    c12,
+    m1,
+    m2,
+    m3,
+    m4,
+    m5,
+    m6,
+    m7,
+    m8,
+    m9,
+    m10,
+    w1,
+    w2,
+    w3,
+    w4,
+    w5,
+    w6,
+    w7,
+    w8,
+    w9,
+    w10
+}

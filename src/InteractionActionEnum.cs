@@ -1,0 +1,4 @@
+/// <summary>
+/// Play is zero, the value an unset action holds.
+/// </summary>
+public enum InteractionActionEnum {Play,Replay,QuitToMainMenu,GameOver } 

@@ -1,0 +1,8 @@
+/// <summary>
+/// endgame is zero, the value an unset field holds.
+/// </summary>
+public enum LeaderboardUIType
+{
+	endgame,
+	mainmenu
+}

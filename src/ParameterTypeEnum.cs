@@ -1,0 +1,7 @@
+/// <summary>
+/// IsPerfect is the only member, with value 0.
+/// </summary>
+public enum ParameterTypeEnum
+{
+	IsPerfect
+}
