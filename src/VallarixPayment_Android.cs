@@ -130,7 +130,7 @@ public class VallarixPayment_Android : IVallarixPayment
                     DeveloperPayload = purchase.developerPayload,
                     OrderId = purchase.orderId,
                     ProductId = purchase.productId,
-                    PurchaseState = purchase.purchaseState,
+                    PurchaseState = (VallarixPaymentPurchaseStates)purchase.purchaseState,
                     PurchaseToken = purchase.purchaseToken
                 });
             }
@@ -169,7 +169,7 @@ public class VallarixPayment_Android : IVallarixPayment
             DeveloperPayload = purchase.developerPayload,
             OrderId = purchase.orderId,
             ProductId = purchase.productId,
-            PurchaseState = purchase.purchaseState,
+            PurchaseState = (VallarixPaymentPurchaseStates)purchase.purchaseState,
             PurchaseToken = purchase.purchaseToken
         };
 

@@ -1,0 +1,298 @@
+// Stand-in for UnityEngine's renderers, materials, shaders and textures: state holders that draw nothing; a renderer's bounds are its local box (a unit quad unless set) in world space.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public partial class Renderer : Component
+	{
+		public bool enabled = true;
+		[SerializeField] Material _sharedMaterial;
+		[SerializeField] Bounds _localBounds = new Bounds(Vector3.zero, new Vector3(1f, 1f, 0f));
+		Material _instance;
+		int _instanceOf;
+
+		// The box of the renderer's mesh in its own space (a stand-in has no mesh; sprite stand-ins may set it).
+		public Bounds localBounds
+		{
+			get { return _localBounds; }
+			set { _localBounds = value; }
+		}
+
+		public Bounds bounds
+		{
+			get
+			{
+				Vector3 min = _localBounds.min, max = _localBounds.max;
+				Bounds world = new Bounds(transform.TransformPoint(min), Vector3.zero);
+				for (int i = 1; i < 8; i++)
+				{
+					world.Encapsulate(transform.TransformPoint(new Vector3((i & 1) == 0 ? min.x : max.x, (i & 2) == 0 ? min.y : max.y, (i & 4) == 0 ? min.z : max.z)));
+				}
+				return world;
+			}
+		}
+
+		public Material sharedMaterial
+		{
+			get { return _sharedMaterial; }
+			set { _sharedMaterial = value; }
+		}
+
+		// The renderer's own copy of its material, made on first access as Unity does.
+		public Material material
+		{
+			get
+			{
+				Material shared = sharedMaterial;
+				if (shared == null || (object)shared != _instance || _instanceOf != GetInstanceID())
+				{
+					_instanceOf = GetInstanceID();
+					_instance = shared == null ? new Material(Shader.Find("Diffuse")) { name = "Default-Material (Instance)" } : new Material(shared) { name = shared.name + " (Instance)" };
+					sharedMaterial = _instance;
+				}
+				return _instance;
+			}
+			set { sharedMaterial = value; }
+		}
+	}
+
+	public partial class MeshRenderer : Renderer
+	{
+	}
+
+	public partial class LineRenderer : Renderer
+	{
+		[SerializeField] List<Vector3> _positions = new List<Vector3>();
+		public Color startColor = Color.white, endColor = Color.white;
+		public float startWidth = 1f, endWidth = 1f;
+
+		public int positionCount
+		{
+			get { return _positions.Count; }
+		}
+
+		public void SetVertexCount(int count)
+		{
+			while (_positions.Count < count)
+			{
+				_positions.Add(Vector3.zero);
+			}
+			_positions.RemoveRange(count, _positions.Count - count);
+		}
+
+		public void SetPosition(int index, Vector3 position)
+		{
+			_positions[index] = position;
+		}
+
+		public Vector3 GetPosition(int index)
+		{
+			return _positions[index];
+		}
+
+		public void SetColors(Color start, Color end)
+		{
+			startColor = start;
+			endColor = end;
+		}
+
+		public void SetWidth(float start, float end)
+		{
+			startWidth = start;
+			endWidth = end;
+		}
+	}
+
+	public partial class TrailRenderer : Renderer
+	{
+		public float time = 5f;
+	}
+
+	public partial class Shader : Object
+	{
+		static readonly Dictionary<string, Shader> _found = new Dictionary<string, Shader>();
+
+		Shader()
+		{
+		}
+
+		// A placeholder named after the shader asked for; the same name gives the same shader.
+		public static Shader Find(string name)
+		{
+			if (!_found.TryGetValue(name, out Shader shader))
+			{
+				_found[name] = shader = new Shader { name = name };
+			}
+			return shader;
+		}
+	}
+
+	public partial class Material : Object
+	{
+		public Shader shader;
+		[SerializeField] Dictionary<string, Color> _colors = new Dictionary<string, Color>();
+		[SerializeField] Dictionary<string, float> _floats = new Dictionary<string, float>();
+		[SerializeField] Dictionary<string, Texture> _textures = new Dictionary<string, Texture>();
+		[SerializeField] Dictionary<string, Vector2> _offsets = new Dictionary<string, Vector2>();
+
+		Material()
+		{
+		}
+
+		public Material(Shader shader)
+		{
+			this.shader = shader;
+		}
+
+		public Material(Material source)
+		{
+			shader = source.shader;
+			name = source.name;
+			_colors = new Dictionary<string, Color>(source._colors);
+			_floats = new Dictionary<string, float>(source._floats);
+			_textures = new Dictionary<string, Texture>(source._textures);
+			_offsets = new Dictionary<string, Vector2>(source._offsets);
+		}
+
+		public Color color
+		{
+			get { return GetColor("_Color"); }
+			set { SetColor("_Color", value); }
+		}
+
+		public Texture mainTexture
+		{
+			get { return GetTexture("_MainTex"); }
+			set { SetTexture("_MainTex", value); }
+		}
+
+		// A colour never set reads white, the usual default of a tint.
+		public Color GetColor(string propertyName)
+		{
+			return _colors.TryGetValue(propertyName, out Color value) ? value : Color.white;
+		}
+
+		public void SetColor(string propertyName, Color value)
+		{
+			_colors[propertyName] = value;
+		}
+
+		public float GetFloat(string propertyName)
+		{
+			return _floats.TryGetValue(propertyName, out float value) ? value : 0f;
+		}
+
+		public void SetFloat(string propertyName, float value)
+		{
+			_floats[propertyName] = value;
+		}
+
+		public Texture GetTexture(string propertyName)
+		{
+			return _textures.TryGetValue(propertyName, out Texture value) ? value : null;
+		}
+
+		public void SetTexture(string propertyName, Texture value)
+		{
+			_textures[propertyName] = value;
+		}
+
+		public Vector2 GetTextureOffset(string propertyName)
+		{
+			return _offsets.TryGetValue(propertyName, out Vector2 value) ? value : Vector2.zero;
+		}
+
+		public void SetTextureOffset(string propertyName, Vector2 offset)
+		{
+			_offsets[propertyName] = offset;
+		}
+	}
+
+	public partial class Texture : Object
+	{
+		[SerializeField] internal int _width, _height;
+		public FilterMode filterMode = FilterMode.Bilinear;
+
+		public int width
+		{
+			get { return _width; }
+		}
+
+		public int height
+		{
+			get { return _height; }
+		}
+	}
+
+	// A blank image of its size: reading pixels keeps it blank and encoding gives no bytes.
+	public partial class Texture2D : Texture
+	{
+		public TextureFormat format = TextureFormat.ARGB32;
+
+		Texture2D()
+		{
+		}
+
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
+		{
+			_width = width;
+			_height = height;
+			this.format = format;
+		}
+
+		public void ReadPixels(Rect source, int destX, int destY)
+		{
+		}
+
+		public void Apply()
+		{
+		}
+
+		public byte[] EncodeToJPG()
+		{
+			return new byte[0];
+		}
+	}
+
+	public partial class RenderTexture : Texture
+	{
+		public static RenderTexture active;
+		public int depth;
+		public RenderTextureFormat format;
+
+		RenderTexture()
+		{
+		}
+
+		public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
+		{
+			_width = width;
+			_height = height;
+			this.depth = depth;
+			this.format = format;
+		}
+	}
+
+	public enum FilterMode
+	{
+		Point,
+		Bilinear,
+		Trilinear
+	}
+
+	public enum TextureFormat
+	{
+		Alpha8 = 1,
+		ARGB4444 = 2,
+		RGB24 = 3,
+		RGBA32 = 4,
+		ARGB32 = 5
+	}
+
+	public enum RenderTextureFormat
+	{
+		ARGB32 = 0,
+		Depth = 1,
+		Default = 7
+	}
+}
