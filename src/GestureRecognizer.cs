@@ -6,13 +6,15 @@ using UnityEngine;
 /// The Protractor gesture recognizer (Yang Li, 2010) and the $1 steps LoadGestures also runs on
 /// the templates. A stroke is resampled to N points along its path, moved to its centroid,
 /// optionally turned to the nearest of eight base orientations, and flattened into a unit
-/// vector; two vectors are compared by the smallest angle between them over all rotations, and
-/// the score is the inverse of that angle, so higher is closer.
+/// vector; two vectors are compared by the smallest angle between them over rotations
+/// (Protractor's closed form, which only turns by less than a quarter turn, so a shape that needs
+/// more, such as one upside down, comes out far), and the score is the inverse of that angle in
+/// radians, so higher is closer.
 /// </summary>
 public static class GestureRecognizer
 {
 	/// <summary>
-	/// Distances below this count as this, so a perfect match scores 10000 instead of infinity.
+	/// The smallest distance scored, so a perfect match scores 10000 instead of infinity.
 	/// </summary>
 	private const float MinDistance = 0.0001f;
 
@@ -231,9 +233,9 @@ public static class GestureRecognizer
 	/// Matches a drawn stroke's Protractor vector against every unistroke of every template (a
 	/// template holds its points as drawn and reversed, so either drawing direction matches) and
 	/// returns the closest template's type, with Score the inverse of its optimal angular
-	/// distance. The stroke's start and end points only break a tie between templates at the same
-	/// distance: the one whose own start-to-end direction agrees better wins. No templates give
-	/// type none and score 0.
+	/// distance. The stroke's start and end points only break a tie between templates of different
+	/// types at the same distance: the one whose own start-to-end direction (read from its vector)
+	/// agrees better with theirs wins, else the first. No templates give type none and score 0.
 	/// </summary>
 	public static Result ProtractorRecognize(List<float> vector, Vector2 startPoint, Vector2 endPoint, List<Gesture> templates)
 	{
@@ -279,9 +281,10 @@ public static class GestureRecognizer
 	}
 
 	/// <summary>
-	/// Protractor's closed-form distance: the smallest angle between the two vectors over the
-	/// rotations of the second one, in radians (0 for the same shape, up to pi). Vectors of
-	/// different lengths are compared over the shorter one.
+	/// Protractor's closed-form distance, in radians: the angle between the two vectors after the
+	/// second is turned by the best angle found by atan(b / a), less than a quarter turn either
+	/// way (0 for the same shape, up to pi). Vectors of different lengths are compared over the
+	/// shorter one.
 	/// </summary>
 	private static float OptimalCosineDistance(List<float> vector1, List<float> vector2)
 	{
