@@ -271,7 +271,7 @@ public class BubbleScriptCurve : MonoBehaviour
         speakerKilledLum = null;
 
         //Find Which enemy Killed Lum
-        if (reasonToDie == GameOverReason.Death)
+        if (reasonToDie == GameOverReason.Enemy)
         {
         }
         else if (reasonToDie == GameOverReason.Time)

@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Monomon.Platform;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

@@ -92,7 +92,7 @@ public class CrawlerBossScript : BossScript
         base.SetDirection();
 
         DirectionEnum curDirection = Accessor.CharacterGenericScript.CurDirection;
-        if (curDirection == DirectionEnum.toRight)
+        if (curDirection == DirectionEnum.Left)
         {
             attackAnimationString = "boss_attack_mirror";
             throwBubbleString = "boss_throwbubble_mirror";
@@ -211,7 +211,7 @@ public class CrawlerBossScript : BossScript
         Vector3 forceDirection;
         // Throws up and forward in the facing direction; each axis is scaled by its own random
         // magnitude, e.g. x 3 and y 5 facing left gives (-3, 5, 0).
-        if (direction == DirectionEnum.toRight)
+        if (direction == DirectionEnum.Left)
         {
             forceDirection = new Vector3(1,1,0);
         }
@@ -233,7 +233,7 @@ public class CrawlerBossScript : BossScript
     public override IEnumerator Walk()
     {
         //also get direction magnitute for boss
-        Vector3 moveDirection = direction == DirectionEnum.toRight ? new Vector3(1.0f, 0.0f, 0f) : new Vector3(-1.0f, 0.0f, 0f);
+        Vector3 moveDirection = direction == DirectionEnum.Left ? new Vector3(1.0f, 0.0f, 0f) : new Vector3(-1.0f, 0.0f, 0f);
 
         //two coroutines run simultaneously until the characters reach to its target position
         StartCoroutine(WaitForReachTarget());

@@ -3,8 +3,6 @@ using System.Xml.Serialization;
 
 using UnityEngine;
 
-using ExtensionMethods;
-
 public class EndGameLeaderboardUIScript : MonoBehaviour 
 {
     private UILeaderboardItem[] _leaderboardElements;
@@ -23,9 +21,9 @@ public class EndGameLeaderboardUIScript : MonoBehaviour
 
     public void InitLeaderboards()
     {
-        // Fills the two buttons through out parameters; call this before any other method, since
+        // Fills the two buttons through ref parameters; call this before any other method, since
         // they all use these fields.
-        _leaderboardElements = LeaderboardActions.InitElements(LeaderboardUIType.endgame, out _GCButton, out _FBConnectButton);
+        _leaderboardElements = LeaderboardActions.InitElements(LeaderboardUIType.endgame, ref _GCButton, ref _FBConnectButton);
 
         LeaderboardActions.SetNewScores(Accessor.GameKitManager.GlobalNameAndScores, _leaderboardElements);
 

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// Base for every walking enemy; subclasses supply movement, recoil and slow-down. InitEnemyObject
 /// must run before any method that reads enemyPartsList, bodyMeshRenderer or widestMeshRenderer.
 /// </summary>
-public abstract class Enemy : MonoBehaviour, IEnterable
+public abstract class Enemy : MonoBehaviour, IEnterable, ISpeaker
 {
     //PRIVATES
     private tk2dSprite gestureSpriteScript;
@@ -82,6 +82,9 @@ public abstract class Enemy : MonoBehaviour, IEnterable
 
     //INTERFACE IMPLEMENTATIONS
     MeshRenderer IEnterable.GetBodyRenderer() { return bodyMeshRenderer; }
+    void IEnterable.CharacterEntered() { CharEntered(); }
+    MeshRenderer ISpeaker.GetBodyRenderer() { return bodyMeshRenderer; }
+    ISpeaker ISpeaker.GetInterface() { return _speakerInterface; }
 
     //PROPERTIES
     public List<Material> OriginalMaterial { get; set; }

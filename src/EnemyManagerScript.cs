@@ -77,9 +77,9 @@ public class EnemyManagerScript : MonoBehaviour
 	private void GenerateEnemyPrefabs()
     {
 
-        // Walks the enum range from IceLand to Mechanical, so any family declared outside that
+        // Walks the enum range from Crawler to Winged, so any family declared outside that
         // range gets no prefabs and spawns nothing.
-        for(int i = (int)EnemyFamilyEnum.IceLand; i <= (int)EnemyFamilyEnum.Mechanical; i++)
+        for(int i = (int)EnemyFamilyEnum.Crawler; i <= (int)EnemyFamilyEnum.Winged; i++)
         {
             for(int j = 0; j < maxEnemyNumberOnScreen; j++)
             {
@@ -106,13 +106,13 @@ public class EnemyManagerScript : MonoBehaviour
 
         availableMonomons.Clear();
 
-        // Only walking enemies are offered for waves, and Line is always left out.
+        // Only walking enemies are offered for waves, and the hero, mon_lum, is always left out.
         foreach (EnemyNameEnum enemyName in Accessor.UserScript.ownedMonomonsList)
         {
-            if (enemyName != EnemyNameEnum.Line)
+            if (enemyName != EnemyNameEnum.mon_lum)
             {
                 var enemyType = EnemyXMLParser.GetEnemyType(enemyName);
-                if (enemyType == EnemyTypeEnum.WalkingEnemy)
+                if (enemyType == (int)EnemyTypeEnum.WalkingEnemy)
                 {
                     availableMonomons.Add(enemyName);
                 }
@@ -262,7 +262,7 @@ public class EnemyManagerScript : MonoBehaviour
         foreach (EnemyNameEnum monomon in availableMonomons)
         {
             var enemyFamily = TypeIdentifier.IdentifyEnemyFamily(monomon);
-            if (enemyFamily == Accessor.MapManagerScript.curMap)
+            if ((MapEnum)enemyFamily == Accessor.MapManagerScript.curMap)
             {
                 availableMonomonsForCurMap.Add(monomon);
             }
@@ -285,13 +285,13 @@ public class EnemyManagerScript : MonoBehaviour
         isSpawnActive = true;
 		// Enemy prefabs are controlled if there are any enemy from selected map is available.
         var deactivatedCurMapEnemyPrefabs =
-            deactivatedEnemyPrefabs.Where(val => val.enemyPrefabFamily == Accessor.MapManagerScript.curMap).ToList();
+            deactivatedEnemyPrefabs.Where(val => (MapEnum)val.enemyPrefabFamily == Accessor.MapManagerScript.curMap).ToList();
 		// Enemy prefab count is zero or the distance between character and camera is above 10.
         while (deactivatedCurMapEnemyPrefabs.Count == 0 || (Accessor.SmoothFollowScript.distanceBetweenCharacter > 10 && !isSpawnActive))
         {
             yield return null;
             deactivatedCurMapEnemyPrefabs =
-                deactivatedEnemyPrefabs.Where(val => val.enemyPrefabFamily == Accessor.MapManagerScript.curMap).ToList();;
+                deactivatedEnemyPrefabs.Where(val => (MapEnum)val.enemyPrefabFamily == Accessor.MapManagerScript.curMap).ToList();;
         }
 
         // Waiting one frame before selecting the enemy lets the current frame finish first.
@@ -340,7 +340,7 @@ public class EnemyManagerScript : MonoBehaviour
         
         isSpawnActive = true;
         var deactivatedCurMapEnemyPrefabs =
-            deactivatedEnemyPrefabs.Where(val => val.enemyPrefabFamily == Accessor.MapManagerScript.curMap).ToList();
+            deactivatedEnemyPrefabs.Where(val => (MapEnum)val.enemyPrefabFamily == Accessor.MapManagerScript.curMap).ToList();
         // Takes the pool snapshot before the frame wait, with no loop that waits for a free
         // prefab; an empty pool makes the index below throw.
         yield return new WaitForEndOfFrame();
@@ -383,7 +383,7 @@ public class EnemyManagerScript : MonoBehaviour
     public KeyValuePair<int, GestureTypeEnum> SelectGesture()
     {
         var deactivatedCurMapEnemyPrefabs =
-            deactivatedEnemyPrefabs.Where(val => val.enemyPrefabFamily == Accessor.MapManagerScript.curMap).ToList();
+            deactivatedEnemyPrefabs.Where(val => (MapEnum)val.enemyPrefabFamily == Accessor.MapManagerScript.curMap).ToList();
         // Uses the first free prefab of the current map; throws when none is free or no name is
         // available for the map.
         var tempEnemy = SelectEnemy(deactivatedCurMapEnemyPrefabs);
@@ -396,7 +396,7 @@ public class EnemyManagerScript : MonoBehaviour
 
     public KeyValuePair<int, GestureTypeEnum> SelectGestureFromAll()
     {
-        var tempList = allEnemies.Where(val => val.enemyFamily == Accessor.MapManagerScript.curMap).ToList();
+        var tempList = allEnemies.Where(val => (MapEnum)val.enemyFamily == Accessor.MapManagerScript.curMap).ToList();
         // Throws when the current map has no enemies, since the range from 0 to 0 is empty.
         var id = Utilities.NextInt(0, tempList.Count);
         var tempEnemy = tempList[id];

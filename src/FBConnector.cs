@@ -419,7 +419,7 @@ public class FBConnector : MonoBehaviour
 		}
 		else
 		{
-			if (_leaderboardUIType == LeaderboardUIType.GameUI)
+			if (_leaderboardUIType == LeaderboardUIType.endgame)
 			{
 				// Update in-game score
 				Accessor.PlayerScript.SetScore(_bestScore);
@@ -500,7 +500,7 @@ public class FBConnector : MonoBehaviour
     /// </summary>
     IEnumerator RefreshLeaderboardUI()
     {
-		if (_leaderboardUIType == LeaderboardUIType.GameUI)
+		if (_leaderboardUIType == LeaderboardUIType.endgame)
 			yield return StartCoroutine(Accessor.UIManagerScript.gameUIScript.LeaderboardUI.SwitchScoreAndNames());
 		else
         	yield return StartCoroutine(Accessor.UIManagerScript.mainMenuUIScript.LeaderboardUI.SwitchScoreAndNames());

@@ -75,7 +75,7 @@ public class GetKilledByObjectives: Objective
         // Starts at 1, so enum value 0 never gets an objective.
         for (int i = 1; i <= maxEnemyId; i++)
         {
-            if (EnemyXMLParser.GetEnemyType((EnemyNameEnum)i) == (int)EnemyTypeEnum.Monomon)
+            if (EnemyXMLParser.GetEnemyType((EnemyNameEnum)i) == (int)EnemyTypeEnum.WalkingEnemy)
             {
                 string sprite = TypeIdentifier.GetEnemyName((EnemyNameEnum)i);
                 // Sprite names in the collection omit the "mon_" prefix carried by enemy names.

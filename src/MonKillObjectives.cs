@@ -45,7 +45,7 @@ public class MonKillObjectives : Objective
 		
 		int spriteid;
 		for (int i = 1; i <= maxEnemyId; i++) {
-			if (EnemyXMLParser.GetEnemyType ((EnemyNameEnum)i) == EnemyType.Flying) {
+			if (EnemyXMLParser.GetEnemyType ((EnemyNameEnum)i) == (int)EnemyTypeEnum.WalkingEnemy) {
 				string enemyName = TypeIdentifier.GetEnemyName ((EnemyNameEnum)i);
 				enemyName = enemyName.Replace ("mon_", string.Empty);
 				// The sprite is looked up by the enemy name without its "mon_" prefix.

@@ -47,12 +47,12 @@ public class ObstacleManager : MonoBehaviour
     #region PRIVATE USE
     private void GenerateObstaclePrefab()
     {
-        // Families are taken by enum value from Level_1_Map through Level_3_Map, so those values
+        // Families are taken by enum value from Crawler through Winged, so those values
         // must be contiguous. For example, maxObstacleInGame 4 across three maps gives 12
         // instances.
-        int lastIndex = (int)EnemyFamilyEnum.Level_3_Map;
+        int lastIndex = (int)EnemyFamilyEnum.Winged;
 
-        for (int j = (int)EnemyFamilyEnum.Level_1_Map; j <= lastIndex; j++)
+        for (int j = (int)EnemyFamilyEnum.Crawler; j <= lastIndex; j++)
         {
             for (int i = 0; i < maxObstacleInGame; i++)
             {
@@ -125,7 +125,7 @@ public class ObstacleManager : MonoBehaviour
         availableObstaclesForCurMap.Clear();
         foreach (var item in availableObstacles)
         {
-            if (TypeIdentifier.IdentifyEnemyFamily(item) == Accessor.MapManagerScript.curMap)
+            if ((MapEnum)TypeIdentifier.IdentifyEnemyFamily(item) == Accessor.MapManagerScript.curMap)
             {
                 availableObstaclesForCurMap.Add(item);
             }
@@ -162,7 +162,7 @@ public class ObstacleManager : MonoBehaviour
         // the spawn. Every cycle therefore ends after five rolls.
         int tempPossibility = Utilities.NextInt(0, 101);
         if (tempPossibility < obstaclePossibility && Accessor.GameStateScript.CurGameState == GameStateEnum.GameDuring &&
-            Accessor.StageManagerScript.curStageType == StageType.FirstStage &&
+            Accessor.StageManagerScript.curStageType == StageTypeEnum.SurvivalStage &&
             Accessor.WaveScript.levelNumber >= obstacleStartLevel &&
             _canSpawnObstacle)
         {
@@ -190,7 +190,7 @@ public class ObstacleManager : MonoBehaviour
     private void SpawnObstacle()
     {
         // Only idle instances of the current map's family are candidates.
-        List<ObstaclePrefabScript> deactivatedCurMapObstaclePrefabs = deactivatedObstaclesList.Where(val => val.obstaclePrefabFamily == Accessor.MapManagerScript.curMap).ToList();
+        List<ObstaclePrefabScript> deactivatedCurMapObstaclePrefabs = deactivatedObstaclesList.Where(val => (MapEnum)val.obstaclePrefabFamily == Accessor.MapManagerScript.curMap).ToList();
 
         IObstacle newObstacle = SelectNewObstacle(deactivatedCurMapObstaclePrefabs);
         

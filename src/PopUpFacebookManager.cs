@@ -51,7 +51,7 @@ public class PopUpFacebookManager : MonoBehaviour
 	
 	IEnumerator OpenShareDialog()
 	{
-	    if (_shareType == ShareType.Feed)
+	    if (_shareType == ShareType.Message)
 	    {
 	        yield return StartCoroutine(FBConnector.Instance.OnPostToWallPressed(this));
 	    }

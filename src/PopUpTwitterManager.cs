@@ -41,7 +41,7 @@ public class PopUpTwitterManager : MonoBehaviour
 
     void PostToTwitter()
     {
-        if (_shareType == ShareType.Feed)
+        if (_shareType == ShareType.Message)
         {
             TwitterAndroid.postStatusUpdate(_message);
         }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Completed;
 
 public class SparkScript : CollectableBase
 {

@@ -15,6 +15,7 @@ public static class TypeIdentifier
 	private static Dictionary<string, ObstacleType> _obstacleNames;
 	private static Dictionary<string, EnemyFamilyEnum> _enemyFamilies;
 	private static Dictionary<string, CompanionTypeEnum> _companionTypes;
+	private static Dictionary<string, EnemyTypeEnum> _enemyTypes;
 
 	public static void InitTypeIdentifier()
 	{
@@ -23,6 +24,7 @@ public static class TypeIdentifier
 		_obstacleNames = BuildTable<ObstacleType>();
 		_enemyFamilies = BuildTable<EnemyFamilyEnum>();
 		_companionTypes = BuildTable<CompanionTypeEnum>();
+		_enemyTypes = BuildTable<EnemyTypeEnum>();
 	}
 
 	/// <summary>
@@ -89,6 +91,36 @@ public static class TypeIdentifier
 	}
 
 	/// <summary>
+	/// The family a species' name carries: "mon_c…" Crawler, "mon_m…" Masked, "mon_w…" Winged
+	/// (bosses too: "_mon_cboss"); any other name gives 0, no family.
+	/// </summary>
+	public static EnemyFamilyEnum IdentifyEnemyFamily(EnemyNameEnum enemyName)
+	{
+		return FamilyOfName(enemyName.ToString());
+	}
+
+	/// <summary>
+	/// The family an obstacle's name carries, as for the species: "mon_c13" is Crawler.
+	/// </summary>
+	public static EnemyFamilyEnum IdentifyEnemyFamily(ObstacleType obstacleType)
+	{
+		return FamilyOfName(obstacleType.ToString());
+	}
+
+	/// <summary>
+	/// A character's type in CharacterInfo: "WalkingEnemy", "Obstacle", "Boss" or "None"; an
+	/// unknown type gives None, which the parser skips.
+	/// </summary>
+	public static EnemyTypeEnum GetEnemyType(string type)
+	{
+		EnsureInit();
+
+		EnemyTypeEnum enemyType;
+
+		return _enemyTypes.TryGetValue(Normalize(type), out enemyType) ? enemyType : EnemyTypeEnum.None;
+	}
+
+	/// <summary>
 	/// The saved companion title: "reaper", "starhunter" or "faerie", spaces ignored ("Star
 	/// Hunter"). An unknown title throws ArgumentException.
 	/// </summary>
@@ -112,6 +144,14 @@ public static class TypeIdentifier
 	public static string GetEnemyName(EnemyNameEnum enemyName)
 	{
 		return enemyName.ToString();
+	}
+
+	/// <summary>
+	/// The species' display name from CharacterInfo, e.g. "Mossmite".
+	/// </summary>
+	public static string GetDisplayEnemyName(EnemyNameEnum enemyName)
+	{
+		return EnemyXMLParser.GetEnemyDisplayName(enemyName);
 	}
 
 	/// <summary>
@@ -153,6 +193,26 @@ public static class TypeIdentifier
 	private static string Normalize(string name)
 	{
 		return name == null ? string.Empty : name.Trim().ToLowerInvariant();
+	}
+
+	private static EnemyFamilyEnum FamilyOfName(string name)
+	{
+		string key = Normalize(name).TrimStart('_');
+
+		if (key.StartsWith("mon_", StringComparison.Ordinal) && key.Length > 4)
+		{
+			switch (key[4])
+			{
+				case 'c':
+					return EnemyFamilyEnum.Crawler;
+				case 'm':
+					return EnemyFamilyEnum.Masked;
+				case 'w':
+					return EnemyFamilyEnum.Winged;
+			}
+		}
+
+		return default(EnemyFamilyEnum);
 	}
 
 	private static string StripClone(string name)

@@ -417,7 +417,7 @@ public static class UIButtonActions
         Accessor.UserScript.SetTotalSparkCount(newSparkCount);
         Accessor.StoreScript.SetStarCount(newSparkCount);
         // The in-game star text is updated only in the game scene and outside the pre-game UI.
-        if (Accessor.SceneManagerScript.currentSceneType == SceneEnum.GameScene && Accessor.UIElementManagerScript.CurUIScene != UIScene.PreGame)
+        if (Accessor.SceneManagerScript.currentSceneType == SceneEnum.GameScene && Accessor.UIElementManagerScript.CurUIScene != UIElementManager.UISceneEnum.PreGame)
         {
             Accessor.UIManagerScript.gameUIScript.UpdateStarText(newSparkCount);
         }

@@ -561,7 +561,7 @@ public class WingedBossScript : BossScript
 		if (direction == DirectionEnum.Left)
 		{
 			direction = DirectionEnum.Right;
-			tk2dSprite[] spriteList = _spriteList;
+			List<tk2dSprite> spriteList = _spriteList;
 			foreach (tk2dSprite sprite in spriteList)
 			{
 				sprite.scale = new Vector3(1f, 1f, 1f);
@@ -570,7 +570,7 @@ public class WingedBossScript : BossScript
 		else
 		{
 			direction = DirectionEnum.Left;
-			tk2dSprite[] spriteList = _spriteList;
+			List<tk2dSprite> spriteList = _spriteList;
 			foreach (tk2dSprite sprite in spriteList)
 			{
 				sprite.scale = new Vector3(-1f, 1f, 1f);

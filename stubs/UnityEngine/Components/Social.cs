@@ -51,6 +51,11 @@ namespace UnityEngine
 				get { return false; }
 			}
 
+			public IUserProfile[] friends
+			{
+				get { return new IUserProfile[0]; }
+			}
+
 			public void Authenticate(Action<bool> callback)
 			{
 				Engine.NextFrame(() => callback?.Invoke(false));
@@ -70,11 +75,16 @@ namespace UnityEngine.SocialPlatforms
 	public interface ILocalUser : IUserProfile
 	{
 		bool authenticated { get; }
+		// The signed-in player's friends (GameKitManager's friends board).
+		IUserProfile[] friends { get; }
 		void Authenticate(Action<bool> callback);
 	}
 
 	public interface IScore
 	{
+		// A row of a leaderboard (GameKitManager's boards).
+		string userID { get; }
+		string formattedValue { get; }
 	}
 
 	public interface IAchievement

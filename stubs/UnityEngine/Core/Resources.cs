@@ -59,6 +59,17 @@ namespace UnityEngine
 				.Select(f => Load(Path.Combine(path, Path.GetFileNameWithoutExtension(f)), typeof(TextAsset))).ToArray();
 		}
 
+		// The loaded level's objects and components of the type, inactive ones included.
+		public static Object[] FindObjectsOfTypeAll(Type type)
+		{
+			IEnumerable<GameObject> all = Engine.AllObjects();
+			if (typeof(GameObject).IsAssignableFrom(type))
+			{
+				return all.Cast<Object>().ToArray();
+			}
+			return all.SelectMany(g => g.Components).Where(type.IsInstanceOfType).Cast<Object>().ToArray();
+		}
+
 		public static AsyncOperation UnloadUnusedAssets()
 		{
 			return new AsyncOperation { progress = 1f, isDone = true };

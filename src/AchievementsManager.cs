@@ -1,0 +1,112 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Holds the game's achievements by category and checks each event against them: kills of a
+/// species (Mon_Kills: one MonKillAchievement, as its progress is saved per species under one key)
+/// and kills of one species in a row (Same_Kills: one SameKillAchievement per streak length). What
+/// an event unlocks is reported to the platform through GameKitManager. Categories with no
+/// achievement kind (Total_Kills, Family_Unlock) unlock nothing.
+/// </summary>
+public class AchievementsManager : MonoBehaviour
+{
+	/// <summary>
+	/// Kills of one species that unlock its species achievement.
+	/// </summary>
+	public int monKillTarget = 50;
+
+	/// <summary>
+	/// Kills of one species in a row that unlock a streak achievement; each must have an id in
+	/// SameKillAchievement.AndroidAchievementIds.
+	/// </summary>
+	public List<int> sameKillNumbers = new List<int> { 3, 5, 6, 7, 10 };
+
+	private Dictionary<AchievementCategoryEnum, List<Achievement>> _achievements;
+
+	private void Awake()
+	{
+		InitAchievements();
+	}
+
+	private void InitAchievements()
+	{
+		_achievements = new Dictionary<AchievementCategoryEnum, List<Achievement>>();
+
+		Achievement monKills = new MonKillAchievement();
+		monKills.InitAchievement(monKillTarget);
+		_achievements.Add(AchievementCategoryEnum.Mon_Kills, new List<Achievement> { monKills });
+
+		List<Achievement> sameKills = new List<Achievement>();
+		foreach (int number in sameKillNumbers)
+		{
+			Achievement achievement = new SameKillAchievement();
+			achievement.InitAchievement(number);
+			sameKills.Add(achievement);
+		}
+		_achievements.Add(AchievementCategoryEnum.Same_Kills, sameKills);
+	}
+
+	/// <summary>
+	/// Mon_Kills takes a KeyValuePair of the species and its kills this session, Same_Kills the list
+	/// of the last kills. An achievement that says the event is unlocked already is not checked, as
+	/// checking it again would fail.
+	/// </summary>
+	public void CheckAchievements(AchievementCategoryEnum category, object obj = null)
+	{
+		if (_achievements == null)
+		{
+			InitAchievements();
+		}
+
+		List<Achievement> achievements;
+		if (!_achievements.TryGetValue(category, out achievements))
+		{
+			return;
+		}
+
+		foreach (Achievement achievement in achievements)
+		{
+			if (achievement.CheckIfAchievementUnlockedAlready(obj))
+			{
+				continue;
+			}
+
+			string unlocked = achievement.CheckAchievement(obj);
+			if (unlocked != null)
+			{
+				achievement.IsCompleted = true;
+				UnlockAchievement(unlocked);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Saves every achievement's progress not saved yet; UserScript calls it when it saves the
+	/// player's data.
+	/// </summary>
+	public void SavePlayerPrefs()
+	{
+		if (_achievements == null)
+		{
+			return;
+		}
+
+		foreach (List<Achievement> achievements in _achievements.Values)
+		{
+			foreach (Achievement achievement in achievements)
+			{
+				achievement.SavePlayerPrefs();
+			}
+		}
+	}
+
+	private void UnlockAchievement(string achievementId)
+	{
+		Debug.Log("Achievement unlocked: " + achievementId);
+
+		if (Accessor.GameKitManager != null)
+		{
+			Accessor.GameKitManager.ReportAchievement(achievementId);
+		}
+	}
+}
