@@ -10,11 +10,14 @@ using Xunit;
 /// </summary>
 public static class Play
 {
-	public static void NewStart(int width = 1024, int height = 768)
+	public static void NewStart(int width = 1024, int height = 768, bool keepSavedData = false)
 	{
 		Engine.Reset();
 		Engine.Quiet = true;
-		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		if (!keepSavedData)
+		{
+			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		}
 		Screen.width = width;
 		Screen.height = height;
 		Levels.Install();

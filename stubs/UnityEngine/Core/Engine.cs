@@ -44,6 +44,7 @@ namespace UnityEngine
 			Errors.Clear();
 			Time.Reset();
 			Input.Reset();
+			PlayerPrefs.Forget();
 			Application.loadedLevel = 0;
 		}
 

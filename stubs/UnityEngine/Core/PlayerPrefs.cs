@@ -90,6 +90,12 @@ namespace UnityEngine
 			Save();
 		}
 
+		// A new start reads the file again.
+		internal static void Forget()
+		{
+			_store = null;
+		}
+
 		public static void Save()
 		{
 			Directory.CreateDirectory(Application.persistentDataPath);
