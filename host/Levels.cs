@@ -31,6 +31,10 @@ public static class Levels
 			case 5:
 				BuildLoading();
 				break;
+			case 3:
+			case 4:
+				GameLevel.Build();
+				break;
 		}
 	}
 
