@@ -34,7 +34,7 @@ public static partial class GameLevel
 			typeof(EnterableManagerScript), typeof(DynamicObjectManager), typeof(ShakerScript), typeof(JumpLineScript),
 			typeof(SpawnPointsScript), typeof(TutorialManager), typeof(AlchemistCircleScript), typeof(StoreScript),
 			typeof(StoreMovementScript), typeof(StorePopUpScript), typeof(SpeciesContainerScript), typeof(PopUpFacebookManager),
-			typeof(PopUpTwitterManager) })
+			typeof(PopUpTwitterManager), typeof(AdvertisementManager), typeof(FBConnector) })
 		{
 			Levels.Fill((Component)Obj(type.Name, type).GetComponent(type));
 		}

@@ -453,10 +453,10 @@ public class GameUIScript : MonoBehaviour
 			yield break;
 		}
 
-		UIElementTextMesh reviveText = revive as UIElementTextMesh;
+		tk2dTextMesh reviveText = revive.GetComponentsInChildren<tk2dTextMesh>(true).FirstOrDefault();
 		if (reviveText != null && Accessor.PlayerScript != null)
 		{
-			reviveText.SetTexts(Accessor.PlayerScript.GetReviveCost().ToString(), true);
+			reviveText.SetAndCommitText(Accessor.PlayerScript.GetReviveCost().ToString());
 		}
 
 		revive.SetToSpecificPos(ButtonMovePos.DestionationPos);

@@ -45,9 +45,10 @@ public abstract class ShelfFloorScript : MonoBehaviour {
 	
 	
 	/// <summary>
-	/// Must run after Start, since it reads the parent script and the ShelfMid renderer.
+	/// Reads the parent script and the ShelfMid renderer, so it finds them itself when called before Start.
 	/// </summary>
 	virtual public void InitShelf(List<GameObject> objectList, List<ItemInfo> itemInfoList = null) {
+		Start();
 		objectCount = objectList.Count;
 		
 		float shelfSizeX = _shelfMidParent.renderer.bounds.size.x;

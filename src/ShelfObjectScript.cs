@@ -193,7 +193,6 @@ public class ShelfObjectScript : MonoBehaviour {
 		
 		GetRendererList();
 		SetCollider();
-		// Unlike enemies, this path never sets isLocked, so a locked item still reports unlocked.
 		SetLumMaterial(itemInfo);
 		
 		// setting the ShelfObject's position
@@ -225,6 +224,7 @@ public class ShelfObjectScript : MonoBehaviour {
 	
 	private void SetLumMaterial(ItemInfo itemInfo) {
 		if(!(Accessor.UserScript.ownedLumTypesList.Contains(itemInfo.Title))) {
+			isLocked = true;
 			foreach(Renderer renderer in _rendererList) {
 				renderer.material = Accessor.SpeciesContainerScript.lumLockMaterial;
 			}

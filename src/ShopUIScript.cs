@@ -48,7 +48,7 @@ public class ShopUIScript : MonoBehaviour
 		// again.
 		if(Accessor.SceneManagerScript.prevSceneType == SceneEnum.GameScene)
 		{
-			Accessor.UIElementManagerScript.SetCurUIScene(UIElementManager.UISceneEnum.GameOver, this.gameObject);
+			Accessor.UIElementManagerScript.SetCurUIScene(UIElementManager.UISceneEnum.GameOver, Accessor.UIManagerScript.gameUIScript.GameOverUI);
 		
 			Accessor.UIElementManagerScript.AddGenericElementsToCurUI(UIElementEnum.ButtonHome);
 			

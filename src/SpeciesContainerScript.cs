@@ -135,7 +135,7 @@ public class SpeciesContainerScript : MonoBehaviour {
         else if (curAction == CurActionEnum.StartScrolling || curAction == CurActionEnum.ContinueScrolling) {
             if (Input.GetMouseButton(0)) {
                 ContinueScrolling(Input.mousePosition);
-            } else if (curAction == CurActionEnum.ContinueScrolling && !Input.GetMouseButton(0)) {
+            } else {
                 FinishScrolling(Input.mousePosition);                
             }
         }       

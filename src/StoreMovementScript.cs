@@ -139,7 +139,7 @@ public class StoreMovementScript : MonoBehaviour
 		}
 
 		//action is finished.
-		if (curAction == CurActionEnum.ContinueScrolling && !Input.GetMouseButton(0))
+		if ((curAction == CurActionEnum.StartScrolling || curAction == CurActionEnum.ContinueScrolling) && !Input.GetMouseButton(0))
 		{
 			FinishScrolling(Input.mousePosition);
 		}

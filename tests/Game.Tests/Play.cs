@@ -30,6 +30,23 @@ public static class Play
 		Assert.Equal(level, Application.loadedLevel);
 	}
 
+	// A new start that goes through the loading level into the game level's main menu, waiting for "insert coin".
+	public static void ToMainMenu()
+	{
+		NewStart();
+		Load(2);
+		Assert.True(Engine.RunUntil(() => Application.loadedLevel == 4, 100));
+		Engine.Step(90);
+		Assert.Equal(SceneEnum.MainMenuScene, Accessor.SceneManagerScript.currentSceneType);
+	}
+
+	// A tap on a UI element where the UI camera shows it.
+	public static void Tap(UIElementEnum element)
+	{
+		Tap(Accessor.SceneManagerScript.SecondCamera.WorldToScreenPoint(Accessor.UIElementManagerScript.GetUIElement(element).transform.position));
+		Engine.Step(30);
+	}
+
 	public static void Tap(Vector2 position)
 	{
 		Input.SetMouse(position, true);

@@ -45,6 +45,7 @@ namespace UnityEngine
 			Time.Reset();
 			Input.Reset();
 			PlayerPrefs.Forget();
+			AudioListener.pause = false;
 			Application.loadedLevel = 0;
 		}
 
