@@ -31,9 +31,10 @@ public static class Play
 	}
 
 	// A new start that goes through the loading level into the game level's main menu, waiting for "insert coin".
-	public static void ToMainMenu()
+	public static void ToMainMenu(Action saved = null)
 	{
 		NewStart();
+		saved?.Invoke();
 		Load(2);
 		Assert.True(Engine.RunUntil(() => Application.loadedLevel == 4, 100));
 		Engine.Step(90);
@@ -45,6 +46,23 @@ public static class Play
 	{
 		Tap(Accessor.SceneManagerScript.SecondCamera.WorldToScreenPoint(Accessor.UIElementManagerScript.GetUIElement(element).transform.position));
 		Engine.Step(30);
+	}
+
+	// A tap on an object where the camera shows it.
+	public static void Tap(Camera camera, GameObject target)
+	{
+		Tap(camera.WorldToScreenPoint(target.transform.position));
+		Engine.Step(30);
+	}
+
+	// From the main menu's start, past "insert coin", into a screen through its menu button.
+	public static void OpenFromMenu(UIElementEnum button, SceneEnum scene)
+	{
+		Tap(new Vector2(Screen.width / 2f, Screen.height / 2f));
+		Engine.Step(60);
+		Tap(button);
+		Assert.True(Engine.RunUntil(() => Accessor.SceneManagerScript.currentSceneType == scene, 200));
+		Engine.Step(60);
 	}
 
 	public static void Tap(Vector2 position)

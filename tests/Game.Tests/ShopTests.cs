@@ -1,0 +1,89 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class ShopTests
+{
+	static StoreItem Row(string title)
+	{
+		return Accessor.StoreScript.storeItemList.First(item => item.ItemInfo.Title == title);
+	}
+
+	static void Buy(StoreItem row)
+	{
+		Play.Tap(Accessor.SceneManagerScript.MainCamera, row.payButtonScript.gameObject);
+	}
+
+	static void ToShop(int sparks, UIElementEnum section)
+	{
+		Play.ToMainMenu(() => PlayerPrefs.SetInt("Sparks", sparks));
+		Play.OpenFromMenu(UIElementEnum.ButtonShoppeMainMenu, SceneEnum.ShopScene);
+		Play.Tap(section);
+	}
+
+	[Fact]
+	public void AnUpgradeBoughtWithEnoughSparksRaisesItsLevelAndTheNextCostsDouble()
+	{
+		ToShop(2000, UIElementEnum.UpgradesButton);
+		StoreItem blast = Row("blast");
+		int price = (int)blast.payButtonScript.Price;
+		Buy(blast);
+		Assert.Equal(1, blast.itemLevel);
+		Assert.Equal(1, PlayerPrefs.GetInt("blast"));
+		Assert.Equal(2000 - price, PlayerPrefs.GetInt("Sparks"));
+		Assert.Equal(2 * price, (int)blast.payButtonScript.Price);
+		Buy(blast);
+		Assert.Equal(2, blast.itemLevel);
+		Assert.Equal(2000 - 3 * price, PlayerPrefs.GetInt("Sparks"));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void TooFewSparksOpenThePopUpAndTakeNothing()
+	{
+		ToShop(10, UIElementEnum.UpgradesButton);
+		Buy(Row("blast"));
+		Assert.True(Accessor.UIManagerScript.popUpManager.isPopUpActive);
+		Assert.Equal(0, Row("blast").itemLevel);
+		Assert.Equal(10, PlayerPrefs.GetInt("Sparks"));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void AnOwnedCostumeIsSelectedNotBoughtAgain()
+	{
+		ToShop(5000, UIElementEnum.CustomizationButton);
+		StoreItem ninja = Row("ninja");
+		Buy(ninja);
+		int afterFirst = PlayerPrefs.GetInt("Sparks");
+		Assert.True(afterFirst < 5000);
+		Assert.Equal("ninja", PlayerPrefs.GetString("LumType"));
+		Buy(Row("lum"));
+		Assert.Equal("lum", PlayerPrefs.GetString("LumType"));
+		Buy(ninja);
+		Assert.Equal("ninja", PlayerPrefs.GetString("LumType"));
+		Assert.Equal(afterFirst, PlayerPrefs.GetInt("Sparks"));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void AMoneyPackGivesStarsOnlyWhenTheBillingSucceeds(bool paid)
+	{
+		ToShop(100, UIElementEnum.GetMoreButton);
+		GoogleIAB.TestPurchasesSucceed = paid;
+		try
+		{
+			GameObject pack = Accessor.StorePopUpScript.GetComponentsInChildren<tk2dSprite>(true).First(s => s.CompareTag("PriceSeparator")).gameObject;
+			Play.Tap(Accessor.SceneManagerScript.MainCamera, pack);
+			Engine.Step(60);
+		}
+		finally
+		{
+			GoogleIAB.TestPurchasesSucceed = false;
+		}
+		Assert.Equal(paid ? 1100 : 100, PlayerPrefs.GetInt("Sparks"));
+		Assert.Empty(Engine.Errors);
+	}
+}

@@ -1,0 +1,41 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class SpeciesTests
+{
+	static int NearestShelf()
+	{
+		float cameraX = Accessor.SceneManagerScript.MainCamera.transform.position.x;
+		var shelves = Accessor.SpeciesContainerScript.ShelfScriptList;
+		return shelves.IndexOf(shelves.OrderBy(s => Mathf.Abs(s.transform.position.x - cameraX)).First());
+	}
+
+	[Fact]
+	public void TheShelvesShowAnOwnedSpeciesUnlockedAndAnotherLocked()
+	{
+		Play.ToMainMenu();
+		Play.OpenFromMenu(UIElementEnum.ButtonSpecies, SceneEnum.SpeciesScene);
+		var shelfObjects = Accessor.SpeciesContainerScript.shelfObjectScriptList;
+		Assert.False(shelfObjects.First(s => s.monName == "mon_c1").isLocked);
+		Assert.True(shelfObjects.First(s => s.monName == "mon_c4").isLocked);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void ADragPastTheMiddleSnapsToTheNextFamily()
+	{
+		Play.ToMainMenu();
+		Play.OpenFromMenu(UIElementEnum.ButtonSpecies, SceneEnum.SpeciesScene);
+		Assert.Equal(0, NearestShelf());
+		for (int i = 0; i <= 10; i++)
+		{
+			Input.SetMouse(new Vector3(Screen.width * (0.2f + 0.06f * i), Screen.height / 2f, 0f), true);
+			Engine.Step();
+		}
+		Input.SetMouse(new Vector3(Screen.width * 0.8f, Screen.height / 2f, 0f), false);
+		Engine.Step(90);
+		Assert.Equal(1, NearestShelf());
+		Assert.Empty(Engine.Errors);
+	}
+}
