@@ -12,7 +12,9 @@ public static partial class GameLevel
 		main.tag = "MainCamera";
 		main.orthographic = true;
 		main.orthographicSize = 5f;
-		main.transform.localPosition = new Vector3(0f, 0f, -10f);
+		// The game camera looks along -z: the map's "left" points have the larger x, and nearer is a larger z.
+		main.transform.localPosition = new Vector3(0f, 0f, 10f);
+		main.transform.localRotation = Quaternion.Euler(0f, 180f, 0f);
 		Camera ui = Obj("UICamera", typeof(Camera), typeof(UICameraProperties)).GetComponent<Camera>();
 		ui.orthographic = true;
 		ui.orthographicSize = 5f;

@@ -55,10 +55,10 @@ public static partial class GameLevel
 			.Where(c => (string)c.Attribute("type") == type).Select(c => (string)c.Attribute("name")).ToArray();
 	}
 
-	// A depth k units nearer the game camera than the stage.
-	static float PlayNear(float k)
+	// A depth k units nearer the game camera than the stage (or than the object named).
+	static float PlayNear(float k, string from = "GroundYBound")
 	{
-		return Obj("GroundYBound").transform.position.z - (Accessor.GameSceneMainCamera.transform.forward.z < 0f ? -k : k);
+		return Obj(from).transform.position.z - (Accessor.GameSceneMainCamera.transform.forward.z < 0f ? -k : k);
 	}
 
 	// A pooled collectable: a body with a trigger sphere and a rigidbody, its sprite as child 0.
@@ -468,7 +468,7 @@ public static partial class GameLevel
 		TutorialManager tutorial = Obj("TutorialManager", typeof(BonusTutorial)).GetComponent<TutorialManager>();
 		tutorial.DrawingTutorialObject = PlayPrefab(tutorial.DrawingTutorialObject, Obj(Prefabs + "DrawingTutorialObject", typeof(ShowDrawingScript), typeof(TrailRenderer)));
 		PlaySprite(Prefabs + "DrawingTutorialObject/glow", "tutorial_glow", 0f, 0f, 0.5f);
-		tutorial.drawingZ = -5f;
+		tutorial.drawingZ = PlayNear(1f, "UIFader");
 		BonusTutorial bonus = tutorial.GetComponent<BonusTutorial>();
 		bonus.collectBonusTime = 1.5f;
 		bonus.bonusDistanceFromTop = 2f;

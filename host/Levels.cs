@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
@@ -88,13 +89,17 @@ public static class Levels
 		return go;
 	}
 
-	// Gives each empty public field of an engine or plug-in type an object: a child holding the component,
-	// or a new material.
+	// Gives each empty public list an empty list, as Unity does, and each empty public field of an engine or plug-in
+	// type an object: a child holding the component, or a new material.
 	public static T Fill<T>(T script) where T : Component
 	{
 		foreach (FieldInfo field in script.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
 		{
 			Type type = field.FieldType;
+			if (field.GetValue(script) == null && type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+			{
+				field.SetValue(script, Activator.CreateInstance(type));
+			}
 			if (field.GetValue(script) != null || type.Assembly != typeof(Engine).Assembly)
 			{
 				continue;
