@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -63,6 +65,36 @@ public static class Play
 		Tap(button);
 		Assert.True(Engine.RunUntil(() => Accessor.SceneManagerScript.currentSceneType == scene, 200));
 		Engine.Step(60);
+	}
+
+	// A run started with Play on the main menu, the tutorials passed, until monsters are on screen.
+	public static void StartRun()
+	{
+		ToMainMenu(() =>
+		{
+			foreach (string lesson in new[] { "DrawingTutorialPassed", "CollectTutorialPassed", "BonusTutorialPassed", "TutorialCompleted", "FeverTutorialPassed" })
+			{
+				PlayerPrefs.SetInt(lesson, 1);
+			}
+		});
+		OpenFromMenu(UIElementEnum.ButtonPlayMainMenu, SceneEnum.GameScene);
+		Assert.True(Engine.RunUntil(() => Accessor.EnemyCollector.enemiesOnScreen.Count > 0, 600));
+	}
+
+	// A finger drawing a sign's template on the screen.
+	public static void Draw(GestureTypeEnum sign)
+	{
+		List<Vector2> points = Accessor.LoadGesturesScript.allGestureList.First(t => t.type == sign).unistrokes[0].points;
+		float minX = points.Min(p => p.x), maxX = points.Max(p => p.x), minY = points.Min(p => p.y), maxY = points.Max(p => p.y);
+		float scale = 300f / Mathf.Max(maxX - minX, maxY - minY);
+		List<Vector2> stroke = points.Select(p => new Vector2(Screen.width / 2f + (p.x - (minX + maxX) / 2f) * scale, Screen.height / 2f + (p.y - (minY + maxY) / 2f) * scale)).ToList();
+		for (int i = 0; i < stroke.Count; i++)
+		{
+			Input.SetTouch(stroke[i], i == 0 ? TouchPhase.Began : TouchPhase.Moved);
+			Engine.Step();
+		}
+		Input.SetTouch(stroke[stroke.Count - 1], TouchPhase.Ended);
+		Engine.Step(10);
 	}
 
 	public static void Tap(Vector2 position)
