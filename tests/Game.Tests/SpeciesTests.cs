@@ -38,4 +38,21 @@ public class SpeciesTests
 		Assert.Equal(1, NearestShelf());
 		Assert.Empty(Engine.Errors);
 	}
+
+	[Fact]
+	public void KillingTheUnlockCountOfASpeciesInARunUnlocksItOnTheShelf()
+	{
+		Play.StartRun();
+		ShelfObjectScript shelfObject = Accessor.SpeciesContainerScript.shelfObjectScriptList.First(s => s.monName == "mon_c4");
+		Assert.True(shelfObject.isLocked);
+		Accessor.PlayerScript.totalKilledEnemyList[0] = EnemyXMLParser.ReadUnlockKillCountFromXML("mon_c4", EnemyTypeEnum.WalkingEnemy) - 1;
+		Enemy first = Accessor.EnemyCollector.enemiesOnScreen.Last();
+		Play.Draw(first.enemySign);
+		Assert.True(Engine.RunUntil(() => Accessor.EnemyCollector.enemiesOnScreen.Any(e => e.enemySign != first.enemySign), 600));
+		Play.Draw(Accessor.EnemyCollector.enemiesOnScreen.Last(e => e.enemySign != first.enemySign).enemySign);
+		Assert.Contains(EnemyNameEnum.mon_c4, Accessor.UserScript.ownedMonomonsList);
+		Accessor.PlayerScript.remainingLifeTime = 0.1f;
+		Assert.True(Engine.RunUntil(() => !shelfObject.isLocked, 600));
+		Assert.Empty(Engine.Errors);
+	}
 }

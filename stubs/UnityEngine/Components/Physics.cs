@@ -309,23 +309,30 @@ namespace UnityEngine
 
 		static List<Collider> Colliders()
 		{
-			return Engine.AllObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.Components.OfType<Collider>()).Where(c => c.InScene).ToList();
+			return Engine.ActiveObjects().SelectMany(g => g.Components.OfType<Collider>()).Where(c => c.enabled).ToList();
 		}
 
 		static partial void Simulate(float step)
 		{
-			foreach (Rigidbody body in Engine.AllObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.Components.OfType<Rigidbody>()).ToList())
+			foreach (Rigidbody body in Engine.ActiveObjects().SelectMany(g => g.Components.OfType<Rigidbody>()).ToList())
 			{
 				body.Integrate(step);
 			}
 			List<Collider> colliders = Colliders();
 			_touching.RemoveWhere(p => !p.Item1.InScene || !p.Item2.InScene || !Overlap(p.Item1, p.Item2));
 			var bodies = colliders.ToDictionary(c => c, c => c.attachedRigidbody);
+			var boxes = colliders.ToDictionary(c => c, c => c.bounds);
+			List<Collider> withBody = colliders.Where(c => bodies[c] != null).ToList();
 			var entered = new List<(Collider, Collider)>();
 			foreach (Collider trigger in colliders.Where(c => c.isTrigger))
 			{
-				foreach (Collider other in colliders)
+				// A trigger without a body meets only colliders with one.
+				foreach (Collider other in bodies[trigger] != null ? colliders : withBody)
 				{
+					if (!boxes[trigger].Intersects(boxes[other]))
+					{
+						continue;
+					}
 					if (other == trigger || (other.isTrigger && other.GetInstanceID() < trigger.GetInstanceID()))
 					{
 						continue;

@@ -228,6 +228,7 @@ namespace UnityEngine
 			{
 				Call("OnEnable");
 			}
+			Engine.AwaitStart(this);
 		}
 
 		internal void Sleep()
@@ -244,6 +245,7 @@ namespace UnityEngine
 			if (_awoken && gameObject.activeInHierarchy)
 			{
 				Call(enabled ? "OnEnable" : "OnDisable");
+				Engine.AwaitStart(this);
 			}
 		}
 

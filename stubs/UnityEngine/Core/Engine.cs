@@ -15,6 +15,8 @@ namespace UnityEngine
 		static readonly List<Coroutine> _coroutines = new List<Coroutine>();
 		static readonly List<(Object obj, float time)> _destroyQueue = new List<(Object, float)>();
 		static readonly List<Action> _nextFrame = new List<Action>();
+		static readonly List<MonoBehaviour> _toStart = new List<MonoBehaviour>();
+		static List<MonoBehaviour> _frameBehaviours = new List<MonoBehaviour>();
 		static (int index, AsyncOperation operation)? _pendingLevel;
 
 		// Seconds of unscaled time a frame stands for.
@@ -40,6 +42,8 @@ namespace UnityEngine
 			_destroyQueue.Clear();
 			_pendingLevel = null;
 			_nextFrame.Clear();
+			_toStart.Clear();
+			_frameBehaviours.Clear();
 			Logs.Clear();
 			Errors.Clear();
 			Time.Reset();
@@ -62,6 +66,29 @@ namespace UnityEngine
 		internal static IEnumerable<GameObject> AllObjects()
 		{
 			return _objects.Where(g => !g._destroyed).ToList();
+		}
+
+		// The objects active in the hierarchy, found from the roots down without entering inactive ones.
+		internal static List<GameObject> ActiveObjects()
+		{
+			List<GameObject> active = new List<GameObject>();
+			foreach (GameObject root in _objects.Where(g => !g._destroyed && g.activeSelf && g.transform.parent == null).ToList())
+			{
+				CollectActive(root.transform, active);
+			}
+			return active;
+		}
+
+		static void CollectActive(Transform t, List<GameObject> into)
+		{
+			into.Add(t.gameObject);
+			foreach (Transform child in t.Children)
+			{
+				if (child.gameObject.activeSelf && !child.gameObject._destroyed)
+				{
+					CollectActive(child, into);
+				}
+			}
 		}
 
 		internal static void ReportException(Exception e)
@@ -92,10 +119,11 @@ namespace UnityEngine
 		{
 			Time.BeginFrame(FrameStep);
 			StartNew();
+			_frameBehaviours = ActiveObjects().SelectMany(g => g.Components.OfType<MonoBehaviour>()).ToList();
 			while (Time.timeScale > 0f && Time.fixedTime + Time.fixedDeltaTime <= Time.time)
 			{
 				Time.BeginFixedStep();
-				foreach (MonoBehaviour mb in Running())
+				foreach (MonoBehaviour mb in Running("FixedUpdate"))
 				{
 					mb.Call("FixedUpdate");
 				}
@@ -109,12 +137,12 @@ namespace UnityEngine
 				_nextFrame.Remove(action);
 				action();
 			}
-			foreach (MonoBehaviour mb in Running())
+			foreach (MonoBehaviour mb in Running("Update"))
 			{
 				mb.Call("Update");
 			}
 			RunCoroutines(Resumable);
-			foreach (MonoBehaviour mb in Running())
+			foreach (MonoBehaviour mb in Running("LateUpdate"))
 			{
 				mb.Call("LateUpdate");
 			}
@@ -133,18 +161,31 @@ namespace UnityEngine
 			return AllObjects().SelectMany(g => g.Components.OfType<MonoBehaviour>()).ToList();
 		}
 
-		static IEnumerable<MonoBehaviour> Running()
+		// The scripts of this frame that have the message, each checked as its turn comes.
+		static IEnumerable<MonoBehaviour> Running(string message)
 		{
-			return Behaviours().Where(mb => mb._started && !mb._destroyed && mb.enabled && mb.gameObject.activeInHierarchy);
+			return _frameBehaviours.Where(mb => MonoBehaviour.FindMethod(mb.GetType(), message) != null
+				&& mb._started && !mb._destroyed && mb.enabled && mb.gameObject.activeInHierarchy);
+		}
+
+		// A script awoken or enabled and not started yet: Start runs before its first update.
+		internal static void AwaitStart(MonoBehaviour mb)
+		{
+			if (!mb._started && !_toStart.Any(other => ReferenceEquals(other, mb)))
+			{
+				_toStart.Add(mb);
+			}
 		}
 
 		static void StartNew()
 		{
-			List<MonoBehaviour> waiting;
-			while ((waiting = Behaviours().Where(mb => !mb._started && mb._awoken && mb.enabled && mb.gameObject.activeInHierarchy).ToList()).Count > 0)
+			_toStart.RemoveAll(mb => mb._destroyed || mb._started);
+			List<MonoBehaviour> ready;
+			while ((ready = _toStart.Where(mb => !mb._destroyed && !mb._started && mb.enabled && mb.gameObject.activeInHierarchy).ToList()).Count > 0)
 			{
-				foreach (MonoBehaviour mb in waiting.Where(mb => !mb._destroyed))
+				foreach (MonoBehaviour mb in ready.Where(mb => !mb._destroyed))
 				{
+					_toStart.Remove(mb);
 					mb._started = true;
 					mb.Call("Start");
 				}

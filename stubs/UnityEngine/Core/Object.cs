@@ -139,9 +139,9 @@ namespace UnityEngine
 		{
 			if (typeof(GameObject).IsAssignableFrom(type))
 			{
-				return Engine.AllObjects().Where(g => g.activeInHierarchy).ToArray();
+				return Engine.ActiveObjects().ToArray();
 			}
-			return Engine.AllObjects().Where(g => g.activeInHierarchy)
+			return Engine.ActiveObjects()
 				.SelectMany(g => g.Components).Where(c => type.IsInstanceOfType(c) && Enabled(c)).ToArray();
 		}
 
