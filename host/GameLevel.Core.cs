@@ -36,7 +36,8 @@ public static partial class GameLevel
 			typeof(EnterableManagerScript), typeof(DynamicObjectManager), typeof(ShakerScript), typeof(JumpLineScript),
 			typeof(SpawnPointsScript), typeof(TutorialManager), typeof(AlchemistCircleScript), typeof(StoreScript),
 			typeof(StoreMovementScript), typeof(StorePopUpScript), typeof(SpeciesContainerScript), typeof(PopUpFacebookManager),
-			typeof(PopUpTwitterManager), typeof(AdvertisementManager), typeof(FBConnector) })
+			typeof(PopUpTwitterManager), typeof(AdvertisementManager), typeof(FBConnector), typeof(NotificationXMLLoader),
+			typeof(NotificationManager) })
 		{
 			Levels.Fill((Component)Obj(type.Name, type).GetComponent(type));
 		}

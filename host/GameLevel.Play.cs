@@ -190,11 +190,11 @@ public static partial class GameLevel
 
 		BonusBubbleScript bubble = PlayCollectable<BonusBubbleScript>("BonusBubble", "bubble", 1f);
 		bubble.gameObject.AddComponent<MeshRenderer>();
-		bubble.MinForce = new Vector3(-50f, 200f, 0f);
-		bubble.MaxForce = new Vector3(50f, 260f, 0f);
+		bubble.MinForce = new Vector3(-50f, 450f, 0f);
+		bubble.MaxForce = new Vector3(50f, 520f, 0f);
 		bubble.bonusBubbleZInterval = PlayNear(0.7f);
 		// The bonus manager is the object Accessor.BonusManager finds by name.
-		GameObject manager = Obj("BonusManagerScript", typeof(ExplosionBonus), typeof(FreezeBonus), typeof(MagnetoBonus));
+		GameObject manager = Obj("BonusManagerScript", typeof(ExplosionBonus), typeof(FreezeBonus), typeof(MagnetoBonus), typeof(EnergizeBonus));
 		manager.name = "BonusManager";
 		BonusManagerScript bonuses = manager.GetComponent<BonusManagerScript>();
 		bonuses.bubblePrefab = PlayPrefab(bonuses.bubblePrefab, bubble.gameObject);
@@ -216,6 +216,9 @@ public static partial class GameLevel
 		MagnetoBonus magnet = manager.GetComponent<MagnetoBonus>();
 		magnet.bonusBaseTime = 8f;
 		magnet.extraTimePerLevel = 2f;
+		EnergizeBonus energize = manager.GetComponent<EnergizeBonus>();
+		energize.bonusBaseTime = 10f;
+		energize.extraTimePerLevel = 2f;
 
 		CollectableCollector collector = Obj("CollectableCollector").GetComponent<CollectableCollector>();
 		collector.MinDampingChangePercentage = collector.MinScaleChangePercentage = 0.85f;
@@ -241,6 +244,13 @@ public static partial class GameLevel
 			companion.animation = PlayClips(path, 1f, "Idle", "Attack", "Idle_mirror", "Attack_mirror");
 			companion.widestMeshRenderer = PlaySprite(path + "/c_" + name.ToLower() + "_body", "c_" + name.ToLower()).GetComponent<MeshRenderer>();
 			companions.companionBaseList.Add(companion);
+			// Each companion class declares its own tuning: flying height and speed, reach, and how often it strikes or collects.
+			foreach (var (field, value) in new[] { ("distanceFromEnemies", 1f), ("distanceFromLum", 1f), ("defaultDistance", 5f), ("defaultDampTime", 0.5f),
+				("minDampTime", 0.1f), ("maxDampTime", 1f), ("minAttackInterval", 2f), ("maxAttackInterval", 4f), ("maxDistanceFromEnemy", 12f),
+				("maxCollectableDistanceFromLum", 8f), ("collectableDampTime", 0.2f), ("minCollectInterval", 1f), ("maxCollectInterval", 2f) })
+			{
+				type.GetField(field)?.SetValue(companion, value);
+			}
 		}
 		Obj("CompanionManager/Faerie/c_faerie_arrow", typeof(LineRenderer), typeof(JumpLineScript));
 		PlaySprite("CompanionManager/Faerie/c_faerie_arrow", "c_faerie_arrow");
@@ -385,7 +395,8 @@ public static partial class GameLevel
 		head.GetComponent<Rigidbody>().useGravity = false;
 		for (int i = 1; i <= 3; i++)
 		{
-			Obj(wbody + "/egg" + i + "Parent").transform.localPosition = new Vector3(i - 2f, -1.5f, 0f);
+			// Carried high enough to pass over the crystals' tops.
+			Obj(wbody + "/egg" + i + "Parent").transform.localPosition = new Vector3(i - 2f, 0f, 0f);
 		}
 		Obj(wbody).transform.localPosition = new Vector3(0f, 4f, 0f);
 		WingedBossScript wingedBoss = Obj(winged).GetComponent<WingedBossScript>();
@@ -397,10 +408,11 @@ public static partial class GameLevel
 		string crystals = "BossStageMainManager/WingedBossStageManager/CrystalManager";
 		CrystalManagerScript crystalManager = Obj(crystals, typeof(CrystalManagerScript)).GetComponent<CrystalManagerScript>();
 		crystalManager.distanceFromBounds = 2f;
-		crystalManager.crystalCoolDownDuration = 3f;
+		crystalManager.crystalCoolDownDuration = 1.5f;
 		crystalManager.crystalKeepInsideDuration = 3f;
 		crystalManager.crystalRiseTime = 1f;
-		for (int i = 0; i < 3; i++)
+		// Five crystals, as the manager's sprite order expects.
+		for (int i = 0; i < 5; i++)
 		{
 			string crystal = crystals + "/Crystal" + i;
 			CrystalScript script = Obj(crystal, typeof(CrystalScript), typeof(BoxCollider)).GetComponent<CrystalScript>();
@@ -412,6 +424,9 @@ public static partial class GameLevel
 			PlaySprite(crystal + "/sign", "sign", 0f, 2.5f, 0.6f);
 			CrystalLightScript light = Obj(crystal + "/LightCarrier/Light", typeof(MeshRenderer), typeof(CrystalLightScript)).GetComponent<CrystalLightScript>();
 			light.renderer.sharedMaterial = new Material(Shader.Find("Unlit/Transparent")) { name = "crystal_light" };
+			// The beam rises from the crystal through the sky the boss flies in.
+			light.transform.localPosition = new Vector3(0f, 7f, 0f);
+			light.transform.localScale = new Vector3(1.5f, 16f, 1f);
 			light.attackSpeed = 1f;
 			light.alphaSpeed = 2f;
 		}
@@ -471,7 +486,9 @@ public static partial class GameLevel
 		tutorial.drawingZ = PlayNear(1f, "UIFader");
 		BonusTutorial bonus = tutorial.GetComponent<BonusTutorial>();
 		bonus.collectBonusTime = 1.5f;
-		bonus.bonusDistanceFromTop = 2f;
+		// A bubble is thrown some 3 up from the hero, who stands about 8 below the camera's top: the lesson's swipe demo
+		// starts once its bubble has risen past the middle of that throw (a missed one is thrown again the same way).
+		bonus.bonusDistanceFromTop = 6.5f;
 		bonus.enemyDistanceFromCharacter = 6f;
 		bonus.distanceBetwenCharacters = 2f;
 		bonus.enemyNumber = 3;

@@ -31,7 +31,6 @@ public class CharacterUnlockScript : MonoBehaviour
 	{
 		// curMap is treated as 1-based, and level indexes totalKilledEnemyList.
 		int level = (int)Accessor.MapManagerScript.curMap - 1;
-		// This passes level + 1 as the map, while CheckUnlockObstacle passes level.
 		var unlockedSpecies = EnemyXMLParser.GetUnlockedEnemyNameList(Accessor.PlayerScript.totalKilledEnemyList[level], (MapEnum)(level + 1));
 		foreach (var item in unlockedSpecies)
 		{
@@ -56,7 +55,7 @@ public class CharacterUnlockScript : MonoBehaviour
 	public void CheckUnlockObstacle()
 	{
 		int level = (int)Accessor.MapManagerScript.curMap - 1;
-		var unlockedObstacles = EnemyXMLParser.GetUnlockedObstacleNameList(Accessor.PlayerScript.totalKilledEnemyList[level], (MapEnum)level);
+		var unlockedObstacles = EnemyXMLParser.GetUnlockedObstacleNameList(Accessor.PlayerScript.totalKilledEnemyList[level], (MapEnum)(level + 1));
 
 		foreach (var obstacle in unlockedObstacles)
 		{

@@ -25,10 +25,10 @@ public class CharacterWingedBossScript : CharacterBossBaseScript {
 	}
 	
 	public override void InitBossStage () {
-		// Unlike the base version, this only records position and direction; health and flags are
-		// not reset here.
+		// Unlike the base version, this only records position and direction, and refills health.
 		bossStagePos = transform.position;
 		bossStageDirection = _charGeneric.CurDirection;
+		_tempHealth = health;
 	}
 	
 	 

@@ -120,6 +120,7 @@ public class CollectableSwipeScripts : MonoBehaviour
 					// The damp time grows with chain position, e.g. MagnetDescend 0.2 gives 0.1
 					// for the first and 0.6 for the sixth.
 					curCollectable.Collected ((totalCollectedFinger+1) / 2f * MagnetDescend, fingerId, true);
+					totalCollectedFinger++;
 				}
 			} 
 		}			

@@ -11,7 +11,7 @@ public class EndGameLeaderboardUIScript : MonoBehaviour
     private UIElement selfElement;
 
     /// <summary>
-    /// Static, so the leaderboard last shown carries over between instances and rounds.
+    /// The board shown; each round's results start on the world board.
     /// </summary>
     private static LeaderboardType _curLeaderboard
     {
@@ -26,6 +26,7 @@ public class EndGameLeaderboardUIScript : MonoBehaviour
         _leaderboardElements = LeaderboardActions.InitElements(LeaderboardUIType.endgame, ref _GCButton, ref _FBConnectButton);
 
         LeaderboardActions.SetNewScores(Accessor.GameKitManager.GlobalNameAndScores, _leaderboardElements);
+        _curLeaderboard = LeaderboardType.GCWorld;
 
         selfElement = GetComponent<UIElement>();
     }

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// A pooled orb (the crawler boss's voids, the masked boss's jumping rocks, the winged boss's
 /// eggs) the hero can enter by drawing its sign. It is thrown with a force and falls; entered, it
 /// stops in the air and holds the hero until he jumps on, which explodes it. One that falls below
-/// the ground unentered is lost.
+/// the ground unentered is lost, but for the masked boss's rocks, which land and wait there.
 /// Needs a Rigidbody, the body sprite as child 0 and the gesture sprite as child 1.
 /// </summary>
 public class EnterableObjectScript : MonoBehaviour, IEnterable
@@ -26,6 +26,7 @@ public class EnterableObjectScript : MonoBehaviour, IEnterable
 
 	private bool _isCharacterEntered;
 	private bool _isTutorialEnterable;
+	private bool _staysOnGround;
 	private Vector3 _throwPos;
 	private Vector3 _throwForce;
 
@@ -49,6 +50,7 @@ public class EnterableObjectScript : MonoBehaviour, IEnterable
 	public IEnumerator Activate(Transform parent, Vector3 force, Vector3 rotation, float delay, bool isTutorialEnterable, int spriteId, bool gestureNow, bool withoutGesture)
 	{
 		Prepare(parent, rotation, isTutorialEnterable, spriteId);
+		_staysOnGround = withoutGesture;
 		transform.parent = PoolParent;
 		gameObject.SetActive(true);
 
@@ -200,6 +202,7 @@ public class EnterableObjectScript : MonoBehaviour, IEnterable
 		StopAllCoroutines();
 		_isCharacterEntered = false;
 		_isTutorialEnterable = isTutorialEnterable;
+		_staysOnGround = false;
 
 		transform.position = parent.position;
 		transform.eulerAngles = rotation;
@@ -227,13 +230,20 @@ public class EnterableObjectScript : MonoBehaviour, IEnterable
 	}
 
 	/// <summary>
-	/// An orb that falls below the ground unentered is lost; a tutorial one is thrown again.
+	/// An orb that falls below the ground unentered is lost; a tutorial one is thrown again, and a
+	/// jumping rock lands, so the hero left on the ground is still caught by the boss's run.
 	/// </summary>
 	private IEnumerator WaitForFall()
 	{
 		while (_isCharacterEntered || rigidbody.isKinematic || rigidbody.velocity.y >= 0f || transform.position.y > Accessor.GroundYBound.transform.position.y)
 		{
 			yield return new WaitForFixedUpdate();
+		}
+
+		if (_staysOnGround)
+		{
+			StopInAir();
+			yield break;
 		}
 
 		if (_isTutorialEnterable)

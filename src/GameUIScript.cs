@@ -281,6 +281,17 @@ public class GameUIScript : MonoBehaviour
 		if (!isRevive)
 		{
 			SetObjectiveCouterVisibility(false);
+			// A new run shows the current missions at the top, one after another, and the first one's
+			// counter.
+			ObjectiveManager objectives = Accessor.ObjectiveManagerScript;
+			if (objectives != null && showMessageScript != null && objectives.currentObjectives.Count > 0)
+			{
+				foreach (ObjectiveInfo mission in objectives.currentObjectives.Where(o => o.category != ObjectiveCategoryEnum.Null))
+				{
+					showMessageScript.ShowScreenTopMessage(mission.description, true, mission.spriteID);
+				}
+				objectives.StartCountingObjective();
+			}
 			if (Accessor.PlayerScript != null)
 			{
 				UpdateScoreText(Accessor.PlayerScript.GetScore());

@@ -57,6 +57,7 @@ public class MonKillAchievement : Achievement
         // reaching 11 in one step does not match.
         if (LockedEnemiesAndSavedCount[tempPair.Key] + tempPair.Value == KillCount)
         {
+            LockedEnemiesUnsavedCount[tempPair.Key] = KillCount;
             LockedEnemiesAndSavedCount.Remove(tempPair.Key);
             return TypeIdentifier.GetDisplayEnemyName(tempPair.Key);
         }

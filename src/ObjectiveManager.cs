@@ -61,6 +61,8 @@ public class ObjectiveManager : MonoBehaviour
 		objectiveTypes.Add (new CollectXStarsObjectives ());
 		objectiveTypes.Add (new KillXMonomonsObjectives ());
 		objectiveTypes.Add (new HitXStarsOnTheGroundObjectives ());
+		objectiveTypes.Add (new UseXBonusesObjectives ());
+		objectiveTypes.Add (new FeedXFlyingMonomonsObjectives ());
 	}
 
 	private void LoadObjectivesFromXML () {

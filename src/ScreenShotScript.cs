@@ -129,8 +129,7 @@ public class ScreenShotScript : FBAndTwitterManager {
 		bool canCheckInput = true;
 		while(canCheckInput)
 		{
-			// Each button is ray cast with a different camera.
-			if(Input.GetMouseButtonDown(0) && !Utilities.RayCastToButtons(ShareSSOnFB, Accessor.SceneManagerScript.SecondCamera) && !Utilities.RayCastToButtons(ShareSSOnTwitter, Accessor.SceneManagerScript.MainCamera))
+			if(Input.GetMouseButtonDown(0) && !Utilities.RayCastToButtons(ShareSSOnFB, Accessor.SceneManagerScript.SecondCamera) && !Utilities.RayCastToButtons(ShareSSOnTwitter, Accessor.SceneManagerScript.SecondCamera))
 			{
 				StartCoroutine(CloseFullScreen());
 				canCheckInput = false;

@@ -452,7 +452,7 @@ public class StageManager : MonoBehaviour
 		// The offer lasts 5 seconds of fixed steps. The timer only counts down while no popup is
 		// open, so a popup extends the offer.
 		float timer = 5;
-		while(timer>0)
+		while(timer>0 && !isRevivePressed)
 		{
 			if(!Accessor.UIManagerScript.popUpManager.isPopUpActive)
 			{

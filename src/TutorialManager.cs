@@ -148,6 +148,8 @@ public class TutorialManager : MonoBehaviour
 	{
 		Accessor.GameStateScript.CurGameState = GameStateEnum.Tutorial;
 		Accessor.PlayerScript.StopPlayerLifeTime();
+		// The drawing and bonus lessons spawn the map's monsters.
+		Accessor.EnemyManagerScript.SetAvailableEnemiesForCurMap();
 
 		bool isLayerFaded = false;
 		if (!_isDrawingTutorialPassed)
@@ -182,15 +184,15 @@ public class TutorialManager : MonoBehaviour
 	/// </summary>
 	private IEnumerator DrawingTutorialProgress()
 	{
-		Accessor.EnemyManagerScript.SetAvailableEnemiesForCurMap();
 		yield return StartCoroutine(Accessor.EnemyManagerScript.SpawnDefinedEnemy(DirectionEnum.Right, true, false, true, Vector3.zero, false));
 
 		Enemy enemy = Accessor.EnemyManagerScript.lastSpawnedEnemy;
 		enemy.MoveInFrontOfUIFadeLayer();
 		Accessor.EnemyManagerScript.AddToEnemiesInGame(enemy);
 
-		// The sign can be drawn only on a monster in bounds.
-		while (!Accessor.EnemyCollector.enemiesInBounds.Contains(enemy) || enemy.distanceToTargetPoint > enemyDistanceFromCharacter)
+		// The sign can be drawn only on a monster in bounds, and may be drawn before it stops.
+		int prevSuccessCount = Accessor.PlayerScript.successCount;
+		while ((!Accessor.EnemyCollector.enemiesInBounds.Contains(enemy) || enemy.distanceToTargetPoint > enemyDistanceFromCharacter) && prevSuccessCount == Accessor.PlayerScript.successCount)
 		{
 			yield return null;
 		}
@@ -200,7 +202,6 @@ public class TutorialManager : MonoBehaviour
 		StartCoroutine(Accessor.UIManagerScript.FadeUILayer(Fade.In, fadeTime, FadeLayerReason.Tutorial));
 		ShowTutorialMessage(TutorialTextType.DrawingTut);
 
-		int prevSuccessCount = Accessor.PlayerScript.successCount;
 		ShowHints(HintType.EnemySign, enemy.enemySign);
 
 		while (prevSuccessCount == Accessor.PlayerScript.successCount)

@@ -487,7 +487,7 @@ public static class Utilities
 	}
 
 	/// <summary>
-	/// Sets the object and each of its immediate children active or inactive.
+	/// Sets each of the object's immediate children active or inactive; the object itself is left as it is.
 	/// </summary>
 	public static void SetActiveImmediateChildren(this GameObject target, bool active)
 	{
@@ -495,7 +495,6 @@ public static class Utilities
 		{
 			child.gameObject.SetActive(active);
 		}
-		target.SetActive(active);
 	}
 
 	/// <summary>

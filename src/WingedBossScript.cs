@@ -230,9 +230,9 @@ public class WingedBossScript : BossScript
 		}
 		StopWalkToBounds();
 		StartCoroutine(ExplodeHitParticle());
-		// _tempHealth reaching exactly 0 chooses the death sound here and the Die path after
-		// hitDuration. Any other value is treated as survivable damage.
-		if (_tempHealth == 0)
+		// _tempHealth reaching 0 chooses the death sound here and the Die path after hitDuration;
+		// a second beam landing within hitDuration restarts this with the health already below 0.
+		if (_tempHealth <= 0)
 		{
 			Accessor.SoundManagerScript.Play_BossDieSound(bossType);
 		}
@@ -247,7 +247,7 @@ public class WingedBossScript : BossScript
 		}
 		yield return new WaitForSeconds(hitDuration);
 		StopSpriteAnimation();
-		if (_tempHealth == 0)
+		if (_tempHealth <= 0)
 		{
 			StartCoroutine(Die());
 			yield break;
@@ -523,7 +523,6 @@ public class WingedBossScript : BossScript
 		if (!_isWalkingToBounds)
 		{
 			_isWalkingToBounds = true;
-			Vector3 moveDirection = ((direction != 0) ? new Vector3(-1f, 0f, 0f) : new Vector3(1f, 0f, 0f));
 			_boundTargetPos.y = base.transform.position.y;
 			_boundTargetPos.z = base.transform.position.z;
 			string tempAnimationString = _walkAnimationString;
@@ -541,6 +540,8 @@ public class WingedBossScript : BossScript
 			float prevDifference = (curDistance = Mathf.Abs(base.transform.position.x - _boundTargetPos.x));
 			while (Mathf.Abs(base.transform.position.x - _boundTargetPos.x) > 0.1f && ((direction == DirectionEnum.Left && base.transform.position.x < _boundTargetPos.x) || (direction == DirectionEnum.Right && base.transform.position.x > _boundTargetPos.x)))
 			{
+				// Read each step: a new turn may flip direction and target while this walk runs.
+				Vector3 moveDirection = ((direction != 0) ? new Vector3(-1f, 0f, 0f) : new Vector3(1f, 0f, 0f));
 				Vector3 newPos = base.transform.position;
 				// Bound crossings run 3.7 times the walk speed.
 				newPos += moveDirection * speed * Time.fixedDeltaTime * 3.7f;

@@ -67,8 +67,9 @@ public static class Play
 		Engine.Step(60);
 	}
 
-	// A run started with Play on the main menu, the tutorials passed, until monsters are on screen.
-	public static void StartRun()
+	// A run started with Play on the main menu, the tutorials passed (and the saved data given, and the level's objects
+	// tuned before Play), until monsters are on screen.
+	public static void StartRun(Action saved = null, Action beforePlay = null)
 	{
 		ToMainMenu(() =>
 		{
@@ -76,7 +77,9 @@ public static class Play
 			{
 				PlayerPrefs.SetInt(lesson, 1);
 			}
+			saved?.Invoke();
 		});
+		beforePlay?.Invoke();
 		OpenFromMenu(UIElementEnum.ButtonPlayMainMenu, SceneEnum.GameScene);
 		Assert.True(Engine.RunUntil(() => Accessor.EnemyCollector.enemiesOnScreen.Count > 0, 600));
 	}

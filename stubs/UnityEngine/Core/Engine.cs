@@ -268,6 +268,11 @@ namespace UnityEngine
 				{
 					c.Done = true;
 					_coroutines.Remove(c);
+					// As in Unity, a coroutine waiting on this one goes on at once, in the same frame.
+					foreach (Coroutine waiting in _coroutines.Where(w => w.Waiting == (object)c && !w.Done).ToList())
+					{
+						Advance(waiting);
+					}
 					return;
 				}
 				object yielded = c.Routine.Current;

@@ -1,0 +1,192 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class CollectTests
+{
+	// A finger put on the first item and dragged over the others, following each for a few frames where it is at that
+	// moment, then to the hero, held there a moment.
+	static void Swipe(IEnumerable<Component> items)
+	{
+		Camera camera = Accessor.SceneManagerScript.MainCamera;
+		TouchPhase phase = TouchPhase.Began;
+		foreach (Transform target in items.Select(i => i.transform).Append(Accessor.CharacterGenericScript.lumBodyRenderer.transform))
+		{
+			for (int k = 0; k < 4; k++)
+			{
+				Input.SetTouch(camera.WorldToScreenPoint(target.position), phase);
+				phase = TouchPhase.Moved;
+				Engine.Step();
+			}
+		}
+		Engine.Step(10);
+		Input.SetTouch(camera.WorldToScreenPoint(Accessor.CharacterGenericScript.lumBodyRenderer.transform.position), TouchPhase.Ended);
+		Engine.Step();
+	}
+
+	// The monster drawn first is left when its get-out time runs out and dies there, dropping what it drops.
+	static void PossessAMonsterUntilItDies()
+	{
+		Assert.True(Engine.RunUntil(() => Accessor.EnemyCollector.enemiesInBounds.Count > 0, 150));
+		Play.Draw(Accessor.EnemyCollector.enemiesInBounds.Last().enemySign);
+		Assert.True(Accessor.CharacterScript.IsInEnemy);
+		Assert.True(Engine.RunUntil(() => !Accessor.CharacterScript.IsInEnemy, 300));
+		Engine.Step(2);
+	}
+
+	[Fact]
+	public void ASwipeAcrossAKilledMonstersSparksAddsOnePlusTheStarryLevelForEach()
+	{
+		Play.StartRun(() => PlayerPrefs.SetInt("starry", 1), () => Accessor.SpawnSparkScript.sparkPossibility = 100);
+		PossessAMonsterUntilItDies();
+		List<SparkScript> sparks = Accessor.SpawnSparkScript.activatedSparkList.ToList();
+		Assert.NotEmpty(sparks);
+		Assert.Equal(0, Accessor.PlayerScript.sparkAmount);
+		Swipe(sparks);
+		Assert.Equal(2 * sparks.Count, Accessor.PlayerScript.sparkAmount);
+		Assert.Empty(Accessor.SpawnSparkScript.activatedSparkList);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void OneSwipeChainsAtMostSixSparksPlusTheStarryLevel()
+	{
+		Play.StartRun(() => PlayerPrefs.SetInt("starry", 1));
+		Accessor.SpawnSparkScript.SpawnSpark(Accessor.Character.transform.position + new Vector3(3f, 3f, 0f), Vector3.zero, Vector3.zero, true, 8);
+		Engine.Step(2);
+		Swipe(Accessor.SpawnSparkScript.activatedSparkList.ToList());
+		// The chain is collected; the spark left out falls to the ground.
+		Assert.True(Engine.RunUntil(() => Accessor.SpawnSparkScript.activatedSparkList.Count == 0, 90));
+		Assert.Equal(2 * 7, Accessor.PlayerScript.sparkAmount);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void TheTwinkleUpgradeArmsALifeSparkForTheNextKillAndCollectingItAddsLifeTime()
+	{
+		// No base chance: only the saved "twinkle" level can arm a life spark on the 1 s timer.
+		Play.StartRun(() => PlayerPrefs.SetInt("twinkle", 3), () =>
+		{
+			LifeSparkManagerScript lives = Accessor.LifeSparkManagerScript;
+			lives.lifeSparkInterval = 1f;
+			lives.LifeSparkBasePossibility = 0f;
+			lives.LifeSparkUpgradePossibility = 34f;
+		});
+		PossessAMonsterUntilItDies();
+		Assert.Single(Accessor.LifeSparkManagerScript.activeLifeSparkList);
+		Accessor.PlayerScript.remainingLifeTime = 4f;
+		Swipe(Accessor.LifeSparkManagerScript.activeLifeSparkList.ToList());
+		Assert.Empty(Accessor.LifeSparkManagerScript.activeLifeSparkList);
+		Assert.Equal(1, Accessor.PlayerScript.lifeSparkAmount);
+		Assert.True(Accessor.PlayerScript.remainingLifeTime > 4f + Accessor.LifeSparkManagerScript.lifeSparkTimeBonus - 1f);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void ABlastKillsTheMonstersInsideItsRadiusAndLeavesThoseOutside()
+	{
+		Play.StartRun(() => PlayerPrefs.SetInt("bonus_pack", 2));
+		float hero = Accessor.Character.transform.position.x;
+		List<Enemy> enemies = Accessor.EnemyCollector.enemiesInBounds;
+		Assert.True(Engine.RunUntil(() => enemies.Any(e => Mathf.Abs(e.transform.position.x - hero) < 4.5f)
+			&& enemies.Any(e => Mathf.Abs(e.transform.position.x - hero) > 8f), 150));
+		List<Enemy> inside = enemies.Where(e => Mathf.Abs(e.transform.position.x - hero) < 4.5f).ToList();
+		List<Enemy> outside = enemies.Where(e => Mathf.Abs(e.transform.position.x - hero) > 8f).ToList();
+		Accessor.BonusManagerScript.SpawnNewBonus(BonusTypeEnum.blast, Accessor.Character.transform.position, false, Vector3.zero, Vector3.zero);
+		Swipe(Accessor.BonusManagerScript.ActiveBonusBubbleScript.ToList());
+		Assert.All(inside, e => Assert.DoesNotContain(e, Accessor.EnemyCollector.enemiesInGame));
+		Assert.All(outside, e => Assert.Contains(e, Accessor.EnemyCollector.enemiesInGame));
+		Assert.Equal(1, PlayerPrefs.GetInt("bonus_pack"));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void AFrostStopsTheMonstersInItsAreaUntilItEnds()
+	{
+		Play.StartRun(() => PlayerPrefs.SetInt("bonus_pack", 1));
+		Accessor.PlayerScript.remainingLifeTime = 15f;
+		FreezeBonus frost = Accessor.BonusManager.GetComponent<FreezeBonus>();
+		Accessor.BonusManagerScript.SpawnNewBonus(BonusTypeEnum.frost, Accessor.Character.transform.position, false, Vector3.zero, Vector3.zero);
+		Swipe(Accessor.BonusManagerScript.ActiveBonusBubbleScript.ToList());
+		Assert.Contains(Accessor.BonusManagerScript.activeBonusList, b => b.bonus == frost);
+		Assert.True(Engine.RunUntil(() => Accessor.EnemyCollector.enemiesInBounds.Any(e => e.isFrozen), 150));
+		Enemy frozen = Accessor.EnemyCollector.enemiesInBounds.First(e => e.isFrozen);
+		float x = frozen.transform.position.x;
+		Engine.Step(30);
+		Assert.Equal(x, frozen.transform.position.x);
+		Assert.True(Engine.RunUntil(() => !frozen.isFrozen, 160));
+		Assert.DoesNotContain(Accessor.BonusManagerScript.activeBonusList, b => b.bonus == frost);
+		Engine.Step(5);
+		Assert.NotEqual(x, frozen.transform.position.x);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void TheChosenFaerieKillsAMonster()
+	{
+		Play.StartRun(() =>
+		{
+			PlayerPrefs.SetInt("faerie", 1);
+			PlayerPrefs.SetString("CompanionType", "faerie");
+		});
+		CompanionBase faerie = Accessor.CompanionManagerScript.companionBaseList.Single(c => c.gameObject.activeSelf);
+		Assert.IsType<FaerieCompanion>(faerie);
+		Assert.True(Engine.RunUntil(() => Accessor.PlayerScript.EnemyKillCount.Count > 0 || Accessor.GameStateScript.CurGameState == GameStateEnum.GameOver, 200));
+		Assert.NotEmpty(Accessor.PlayerScript.EnemyKillCount);
+		// It flies along with the hero.
+		Assert.True(Mathf.Abs(faerie.transform.position.x - Accessor.Character.transform.position.x) < 10f);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void TheChosenStarHunterGathersASpark()
+	{
+		Play.StartRun(() =>
+		{
+			PlayerPrefs.SetInt("starhunter", 1);
+			PlayerPrefs.SetString("CompanionType", "starhunter");
+		});
+		// A spark kept in play near the hero.
+		Assert.True(Engine.RunUntil(() =>
+		{
+			if (Accessor.SpawnSparkScript.activatedSparkList.Count == 0)
+			{
+				Accessor.SpawnSparkScript.SpawnSpark(Accessor.Character.transform.position + new Vector3(2f, 2f, 0f), Vector3.zero, Vector3.zero, true, 1);
+			}
+			return Accessor.PlayerScript.sparkAmount > 0;
+		}, 150));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void UnlockedObstaclesOfTheMapFlyAcrossTheScreen()
+	{
+		Play.StartRun(() => PlayerPrefs.SetString("UnlockedObstacles", "mon_c13,mon_m11"), () =>
+		{
+			ObstacleManager obstacles = Accessor.ObstacleManagerScript;
+			obstacles.obstacleStartLevel = 1;
+			obstacles.obstaclePossibility = 101;
+			obstacles.delayTimeInterval = obstacles.oneLotteryInterval = 0.5f;
+		});
+		Assert.True(Engine.RunUntil(() => Accessor.ObstacleManagerScript.obstaclesInGame.Count > 0, 60));
+		FlyingObstacleScript flying = (FlyingObstacleScript)Accessor.ObstacleManagerScript.obstaclesInGame[0];
+		Assert.Equal(ObstacleType.mon_c13, flying.GetObstacleType());
+		Assert.True(flying.gameObject.activeInHierarchy);
+		float x = flying.transform.position.x;
+		Engine.Step(10);
+		Assert.NotEqual(x, flying.transform.position.x);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void TheThirtiethForestKillUnlocksTheForestObstacles()
+	{
+		Play.StartRun(() => PlayerPrefs.SetInt("TotalKillCount1", 29));
+		PossessAMonsterUntilItDies();
+		Assert.Contains(ObstacleType.mon_c13, Accessor.UserScript.unlockedObstacles);
+		Assert.Contains(ObstacleType.mon_c13, Accessor.ObstacleManagerScript.availableObstacles);
+		Assert.DoesNotContain(ObstacleType.mon_m11, Accessor.UserScript.unlockedObstacles);
+		Assert.Empty(Engine.Errors);
+	}
+}
