@@ -150,7 +150,7 @@ public class BonusManagerScript : MonoBehaviour {
 		else
 		{
 			//not possible this time.
-			StartCoroutine(WaitBonusInterval());
+			StartCoroutine("WaitBonusInterval");
 		}
 	}
 

@@ -221,6 +221,12 @@ public class WingedBossScript : BossScript
 			{
 				if (diveTask.Running)
 				{
+					// Two dives can run at once; only one is kept, so the other is ended rather
+					// than left paused for good, which would hold the turn forever.
+					if (_taskToBeStopped != null)
+					{
+						_taskToBeStopped.Stop();
+					}
 					_taskToBeStopped = diveTask;
 					diveTask.Pause();
 					_diveOnTimeTasks.Remove(diveTask);

@@ -25,6 +25,16 @@ public class CollectTests
 		Engine.Step();
 	}
 
+	// A finger's tap on a flying item, aimed where it will be when the frame runs, then a few frames for it to reach the hero.
+	static void TapOn(Component item)
+	{
+		Vector2 at = Accessor.SceneManagerScript.MainCamera.WorldToScreenPoint(item.transform.position + item.rigidbody.velocity * Time.deltaTime);
+		Input.SetTouch(at, TouchPhase.Began);
+		Engine.Step();
+		Input.SetTouch(at, TouchPhase.Ended);
+		Engine.Step(10);
+	}
+
 	// The monster drawn first is left when its get-out time runs out and dies there, dropping what it drops.
 	static void PossessAMonsterUntilItDies()
 	{
@@ -84,17 +94,36 @@ public class CollectTests
 	}
 
 	[Fact]
+	public void AWonBonusRollDropsABubbleOnTheNextKillForAPlayerOwningBonuses()
+	{
+		Play.StartRun(() => PlayerPrefs.SetInt("bonus_pack", 1), () =>
+		{
+			Accessor.BonusManagerScript.bonusPossibility = 100f;
+			Accessor.BonusManagerScript.bonusTimeInterval = 1f;
+		});
+		Assert.True(Engine.RunUntil(() => Accessor.BonusManagerScript.candidateBonus != BonusTypeEnum.None, 60));
+		Assert.Empty(Accessor.BonusManagerScript.ActiveBonusBubbleScript);
+		PossessAMonsterUntilItDies();
+		Assert.Single(Accessor.BonusManagerScript.ActiveBonusBubbleScript);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void ABlastKillsTheMonstersInsideItsRadiusAndLeavesThoseOutside()
 	{
 		Play.StartRun(() => PlayerPrefs.SetInt("bonus_pack", 2));
 		float hero = Accessor.Character.transform.position.x;
 		List<Enemy> enemies = Accessor.EnemyCollector.enemiesInBounds;
-		Assert.True(Engine.RunUntil(() => enemies.Any(e => Mathf.Abs(e.transform.position.x - hero) < 4.5f)
-			&& enemies.Any(e => Mathf.Abs(e.transform.position.x - hero) > 8f), 150));
-		List<Enemy> inside = enemies.Where(e => Mathf.Abs(e.transform.position.x - hero) < 4.5f).ToList();
-		List<Enemy> outside = enemies.Where(e => Mathf.Abs(e.transform.position.x - hero) > 8f).ToList();
+		// Inside: within 4.5 of the hero; outside: beyond 8 and walking towards him (Left is +x), so still on the ground.
+		System.Func<Enemy, bool> isInside = e => Mathf.Abs(e.transform.position.x - hero) < 4.5f;
+		System.Func<Enemy, bool> isOutside = e => Mathf.Abs(e.transform.position.x - hero) > 8f
+			&& e.transform.position.x > hero == (e.direction == DirectionEnum.Right);
+		Assert.True(Engine.RunUntil(() => enemies.Any(isInside) && enemies.Any(isOutside), 150));
+		List<Enemy> inside = enemies.Where(isInside).ToList();
+		List<Enemy> outside = enemies.Where(isOutside).ToList();
 		Accessor.BonusManagerScript.SpawnNewBonus(BonusTypeEnum.blast, Accessor.Character.transform.position, false, Vector3.zero, Vector3.zero);
-		Swipe(Accessor.BonusManagerScript.ActiveBonusBubbleScript.ToList());
+		Engine.Step(3);
+		TapOn(Accessor.BonusManagerScript.ActiveBonusBubbleScript.Single());
 		Assert.All(inside, e => Assert.DoesNotContain(e, Accessor.EnemyCollector.enemiesInGame));
 		Assert.All(outside, e => Assert.Contains(e, Accessor.EnemyCollector.enemiesInGame));
 		Assert.Equal(1, PlayerPrefs.GetInt("bonus_pack"));
@@ -108,17 +137,34 @@ public class CollectTests
 		Accessor.PlayerScript.remainingLifeTime = 15f;
 		FreezeBonus frost = Accessor.BonusManager.GetComponent<FreezeBonus>();
 		Accessor.BonusManagerScript.SpawnNewBonus(BonusTypeEnum.frost, Accessor.Character.transform.position, false, Vector3.zero, Vector3.zero);
-		Swipe(Accessor.BonusManagerScript.ActiveBonusBubbleScript.ToList());
+		Engine.Step(3);
+		TapOn(Accessor.BonusManagerScript.ActiveBonusBubbleScript.Single());
 		Assert.Contains(Accessor.BonusManagerScript.activeBonusList, b => b.bonus == frost);
 		Assert.True(Engine.RunUntil(() => Accessor.EnemyCollector.enemiesInBounds.Any(e => e.isFrozen), 150));
 		Enemy frozen = Accessor.EnemyCollector.enemiesInBounds.First(e => e.isFrozen);
 		float x = frozen.transform.position.x;
+		// A second of frost: a walker would have gone more than a unit.
 		Engine.Step(30);
-		Assert.Equal(x, frozen.transform.position.x);
+		Assert.True(frozen.isFrozen);
+		Assert.True(Mathf.Abs(frozen.transform.position.x - x) < 0.3f);
 		Assert.True(Engine.RunUntil(() => !frozen.isFrozen, 160));
 		Assert.DoesNotContain(Accessor.BonusManagerScript.activeBonusList, b => b.bonus == frost);
-		Engine.Step(5);
-		Assert.NotEqual(x, frozen.transform.position.x);
+		x = frozen.transform.position.x;
+		Engine.Step(15);
+		Assert.True(Mathf.Abs(frozen.transform.position.x - x) > 0.3f);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void AMagnetPullsTheSparksInPlayToTheHero()
+	{
+		Play.StartRun(() => PlayerPrefs.SetInt("bonus_pack", 1));
+		Accessor.BonusManagerScript.SpawnNewBonus(BonusTypeEnum.magnet, Accessor.Character.transform.position, false, Vector3.zero, Vector3.zero);
+		Engine.Step(3);
+		TapOn(Accessor.BonusManagerScript.ActiveBonusBubbleScript.Single());
+		Assert.True(Accessor.CollectableMagnetScript.isActive);
+		Accessor.SpawnSparkScript.SpawnSpark(Accessor.Character.transform.position + new Vector3(4f, 1f, 0f), Vector3.zero, Vector3.zero, true, 3);
+		Assert.True(Engine.RunUntil(() => Accessor.PlayerScript.sparkAmount == 3, 60));
 		Assert.Empty(Engine.Errors);
 	}
 

@@ -85,9 +85,19 @@ public class MissionTests
 			PlayerPrefs.SetInt("bonus_pack", 1);
 		});
 		Assert.Contains(Missions.currentObjectives, o => o.id == "Use_X_Bonuses_1");
+		// A bonus bubble dropped by the hero, swiped to it.
 		Accessor.BonusManagerScript.SpawnNewBonus(BonusTypeEnum.blast, Accessor.Character.transform.position, false, Vector3.zero, Vector3.zero);
-		Engine.Step(5);
-		Accessor.BonusManagerScript.ActiveBonusBubbleScript.Last().Collected();
+		Camera camera = Accessor.SceneManagerScript.MainCamera;
+		Transform bubble = Accessor.BonusManagerScript.ActiveBonusBubbleScript.Single().transform, hero = Accessor.CharacterGenericScript.lumBodyRenderer.transform;
+		foreach (TouchPhase phase in new[] { TouchPhase.Began, TouchPhase.Moved, TouchPhase.Moved, TouchPhase.Moved })
+		{
+			Input.SetTouch(camera.WorldToScreenPoint(bubble.position), phase);
+			Engine.Step();
+		}
+		Input.SetTouch(camera.WorldToScreenPoint(hero.position), TouchPhase.Moved);
+		Engine.Step(10);
+		Input.SetTouch(camera.WorldToScreenPoint(hero.position), TouchPhase.Ended);
+		Engine.Step();
 		Assert.True(Missions.isObjectiveCompleted);
 		Assert.Contains("Use_X_Bonuses_1,", PlayerPrefs.GetString(Done));
 		Assert.Empty(Engine.Errors);
@@ -115,21 +125,20 @@ public class MissionTests
 		// 48 kills of every species saved, two short of the achievement's 50.
 		Play.StartRun(() =>
 		{
-			foreach (EnemyNameEnum species in System.Enum.GetValues(typeof(EnemyNameEnum)))
+			foreach (EnemyNameEnum species in Enum.GetValues(typeof(EnemyNameEnum)))
 			{
 				PlayerPrefs.SetInt(species + "mon_kill", 48);
 			}
 		});
 		Assert.Equal(50, Accessor.AchievementsManagerScript.monKillTarget);
-		List<string> unlocked = null;
-		for (int i = 0; i < 8 && !(unlocked = Engine.Logs.Where(l => l.Contains("Achievement unlocked: ")).ToList()).Any(); i++)
+		for (int i = 0; i < 8 && !Engine.Logs.Any(l => l.Contains("Achievement unlocked: ")); i++)
 		{
 			PossessNext();
 		}
 		// The first species killed twice is the one unlocked, once, and reported to the platform's service.
 		EnemyNameEnum twice = Accessor.PlayerScript.EnemyKillCount.Single(pair => pair.Value == 2).Key;
 		string name = TypeIdentifier.GetDisplayEnemyName(twice);
-		Assert.Equal(new[] { "Achievement unlocked: " + name }, unlocked);
+		Assert.Equal(new[] { "Achievement unlocked: " + name }, Engine.Logs.Where(l => l.Contains("Achievement unlocked: ")));
 		Assert.Single(Engine.Logs, l => l.Contains("achievement " + name + " not reported"));
 		// Home from the pause saves; a new start of the game keeps it unlocked.
 		Play.Tap(UIElementEnum.ButtonPause);

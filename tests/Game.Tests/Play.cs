@@ -22,6 +22,9 @@ public static class Play
 		}
 		Screen.width = width;
 		Screen.height = height;
+		// The same random rolls on every run of a test.
+		UnityEngine.Random.InitState(7);
+		Utilities.R = new System.Random(7);
 		Levels.Install();
 	}
 
