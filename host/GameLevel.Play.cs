@@ -395,8 +395,8 @@ public static partial class GameLevel
 		head.GetComponent<Rigidbody>().useGravity = false;
 		for (int i = 1; i <= 3; i++)
 		{
-			// Carried high enough to pass over the crystals' tops.
-			Obj(wbody + "/egg" + i + "Parent").transform.localPosition = new Vector3(i - 2f, 0f, 0f);
+			// Carried under the body, high enough to pass over the crystals' tops.
+			Obj(wbody + "/egg" + i + "Parent").transform.localPosition = new Vector3((i - 2f) * 0.3f, 0f, 0f);
 		}
 		Obj(wbody).transform.localPosition = new Vector3(0f, 4f, 0f);
 		WingedBossScript wingedBoss = Obj(winged).GetComponent<WingedBossScript>();

@@ -143,8 +143,10 @@ public class BossTests
 		Assert.InRange(Time.time - start, Accessor.BonusWaveScript.waveTime, Accessor.BonusWaveScript.waveTime + 1f);
 		Assert.Equal(MapEnum.Mountain, Accessor.MapManagerScript.curMap);
 		Assert.Equal((int)MapEnum.Mountain, PlayerPrefs.GetInt("CurMap"));
-		Assert.True(Engine.RunUntil(() => Accessor.EnemyCollector.enemiesOnScreen.Count > 0, 600));
-		Assert.All(Accessor.EnemyCollector.enemiesOnScreen, enemy => Assert.StartsWith("w", enemy.enemySign.ToString()));
+		tk2dSprite layer = Accessor.LayerManagerScript.Layer1_1Sprite;
+		Assert.Equal(layer.GetSpriteIdByName("M01_slice1"), layer.spriteId);
+		Assert.True(Engine.RunUntil(() => Accessor.EnemyCollector.enemiesInGame.Count > 0, 600));
+		Assert.All(Accessor.EnemyCollector.enemiesInGame, enemy => Assert.StartsWith("w", enemy.enemySign.ToString()));
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -177,18 +179,19 @@ public class BossTests
 	}
 
 	[Fact]
-	public void AnEggBreakingTheHerosCrystalEndsTheRun()
+	public void AnEggBreakingTheCrystalHoldingTheHeroEndsTheRun()
 	{
-		// A boss that outlives the beams, so that only its eggs decide.
-		StartBossStage(MapEnum.Mountain, () => Bosses.GetBossScript(MapEnum.Mountain).health = 99);
+		// Crystals that fire once and then stay spent, so that their beams burst no more eggs.
+		StartBossStage(MapEnum.Mountain, () => ((WingedBossStageManager)Bosses.GetBossStageManagerBaseScript(MapEnum.Mountain))
+			.GetCrystalManagerScript().crystalCoolDownDuration = 100f);
 		CrystalManagerScript crystals = ((WingedBossStageManager)Bosses.curBossStageManager).GetCrystalManagerScript();
 		Assert.True(Engine.RunUntil(() => crystals.availableCrystalList.Count > 0, 300));
 		CrystalScript crystal = crystals.availableCrystalList[0];
 		Play.Draw(crystal.gesture.gestureType);
 		Assert.Same(crystal.transform, Accessor.Character.transform.parent);
-		Assert.True(Engine.RunUntil(() => Accessor.GameStateScript.CurGameState == GameStateEnum.GameOver, 3000));
+		Assert.True(Engine.RunUntil(() => !crystals.activeCrystalList.Contains(crystal), 1800));
+		Assert.Equal(GameStateEnum.GameOver, Accessor.GameStateScript.CurGameState);
 		Assert.Equal(GameOverReason.Boss, Accessor.StageManagerScript.GameOverReason);
-		Assert.DoesNotContain(crystal, crystals.activeCrystalList);
 		Assert.Empty(Engine.Errors);
 	}
 }
