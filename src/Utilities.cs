@@ -52,7 +52,7 @@ public static class Utilities
 		float elapsed = 0f;
 		while (true)
 		{
-			float t = duration <= 0f ? 1f : Mathf.Clamp01(elapsed / duration);
+			float t = Progress(elapsed, duration);
 			float fadeT = duration <= fadeDelay ? t : Mathf.Clamp01((elapsed - fadeDelay) / (duration - fadeDelay));
 			float scale = Mathf.Lerp(fromScale, toScale, t);
 			sprite.scale = new Vector3(scale, scale, scale);
@@ -80,7 +80,7 @@ public static class Utilities
 		float elapsed = 0f;
 		while (true)
 		{
-			float t = duration <= 0f ? 1f : Mathf.Clamp01(elapsed / duration);
+			float t = Progress(elapsed, duration);
 			Color color = material.color;
 			color.a = Mathf.Lerp(fromAlpha, toAlpha, t);
 			material.color = color;
