@@ -112,7 +112,7 @@ public static partial class GameLevel
 		character.maxRecoilForceRadius = 3f;
 		character.recoilForceRadius = 2f;
 		character.feverModeRadius = 4f;
-		character.feverModeStarNeeded = 20;
+		character.feverModeStarNeeded = 5;
 		character.feverModeDuration = 8f;
 		character.feverFinishTime = 2f;
 		character.extraTimeForEachLifeSpark = 0.5f;

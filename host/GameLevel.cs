@@ -33,7 +33,7 @@ public static partial class GameLevel
 			if (next == null)
 			{
 				next = new GameObject(part).transform;
-				next.parent = current;
+				next.SetParent(current, false);
 			}
 			current = next;
 		}

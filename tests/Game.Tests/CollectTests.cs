@@ -15,13 +15,13 @@ public class CollectTests
 		{
 			for (int k = 0; k < 4; k++)
 			{
-				Input.SetTouch(camera.WorldToScreenPoint(target.position), phase);
+				Play.Touch(camera.WorldToScreenPoint(target.position), phase);
 				phase = TouchPhase.Moved;
 				Engine.Step();
 			}
 		}
 		Engine.Step(10);
-		Input.SetTouch(camera.WorldToScreenPoint(Accessor.CharacterGenericScript.lumBodyRenderer.transform.position), TouchPhase.Ended);
+		Play.Touch(camera.WorldToScreenPoint(Accessor.CharacterGenericScript.lumBodyRenderer.transform.position), TouchPhase.Ended);
 		Engine.Step();
 	}
 
@@ -29,9 +29,9 @@ public class CollectTests
 	static void TapOn(Component item)
 	{
 		Vector2 at = Accessor.SceneManagerScript.MainCamera.WorldToScreenPoint(item.transform.position + item.rigidbody.velocity * Time.deltaTime);
-		Input.SetTouch(at, TouchPhase.Began);
+		Play.Touch(at, TouchPhase.Began);
 		Engine.Step();
-		Input.SetTouch(at, TouchPhase.Ended);
+		Play.Touch(at, TouchPhase.Ended);
 		Engine.Step(10);
 	}
 

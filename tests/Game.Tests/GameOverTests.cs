@@ -140,4 +140,17 @@ public class GameOverTests
 		Assert.True(Accessor.UIElementManagerScript.GetUIElement(UIElementEnum.ButtonPlayMainMenu).gameObject.activeInHierarchy);
 		Assert.Empty(Engine.Errors);
 	}
+
+	[Fact]
+	public void TheResultsShopButtonOpensTheShop()
+	{
+		Play.StartRun();
+		EndRunByTime();
+		Play.Tap(new Vector2(20f, 20f));
+		WaitForResults();
+
+		Play.Tap(UIElementEnum.ButtonShoppe);
+		Assert.True(Engine.RunUntil(() => Accessor.SceneManagerScript.currentSceneType == SceneEnum.ShopScene, 200));
+		Assert.Empty(Engine.Errors);
+	}
 }

@@ -91,12 +91,12 @@ public class MissionTests
 		Transform bubble = Accessor.BonusManagerScript.ActiveBonusBubbleScript.Single().transform, hero = Accessor.CharacterGenericScript.lumBodyRenderer.transform;
 		foreach (TouchPhase phase in new[] { TouchPhase.Began, TouchPhase.Moved, TouchPhase.Moved, TouchPhase.Moved })
 		{
-			Input.SetTouch(camera.WorldToScreenPoint(bubble.position), phase);
+			Play.Touch(camera.WorldToScreenPoint(bubble.position), phase);
 			Engine.Step();
 		}
-		Input.SetTouch(camera.WorldToScreenPoint(hero.position), TouchPhase.Moved);
+		Play.Touch(camera.WorldToScreenPoint(hero.position), TouchPhase.Moved);
 		Engine.Step(10);
-		Input.SetTouch(camera.WorldToScreenPoint(hero.position), TouchPhase.Ended);
+		Play.Touch(camera.WorldToScreenPoint(hero.position), TouchPhase.Ended);
 		Engine.Step();
 		Assert.True(Missions.isObjectiveCompleted);
 		Assert.Contains("Use_X_Bonuses_1,", PlayerPrefs.GetString(Done));

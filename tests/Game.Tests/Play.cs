@@ -96,18 +96,32 @@ public static class Play
 		List<Vector2> stroke = points.Select(p => new Vector2(Screen.width / 2f + (p.x - (minX + maxX) / 2f) * scale, Screen.height / 2f + (p.y - (minY + maxY) / 2f) * scale)).ToList();
 		for (int i = 0; i < stroke.Count; i++)
 		{
-			Input.SetTouch(stroke[i], i == 0 ? TouchPhase.Began : TouchPhase.Moved);
+			Touch(stroke[i], i == 0 ? TouchPhase.Began : TouchPhase.Moved);
 			Engine.Step();
 		}
-		Input.SetTouch(stroke[stroke.Count - 1], TouchPhase.Ended);
+		Touch(stroke[stroke.Count - 1], TouchPhase.Ended);
 		Engine.Step(10);
 	}
 
 	public static void Tap(Vector2 position)
 	{
+		Assert.True(OnScreen(position), "Off the screen: " + position);
 		Input.SetMouse(position, true);
 		Engine.Step();
 		Input.SetMouse(position, false);
 		Engine.Step();
+	}
+
+	// A finger on the screen for the next frame.
+	public static void Touch(Vector2 position, TouchPhase phase)
+	{
+		Assert.True(OnScreen(position), "Off the screen: " + position);
+		Input.SetTouch(position, phase);
+	}
+
+	// A finger touches only the screen.
+	public static bool OnScreen(Vector2 position)
+	{
+		return position.x >= 0f && position.x < Screen.width && position.y >= 0f && position.y < Screen.height;
 	}
 }

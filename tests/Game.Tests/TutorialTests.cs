@@ -22,18 +22,21 @@ public class TutorialTests
 		return Accessor.TutorialManagerScript.GetComponentsInChildren<ShowDrawingScript>().Length > 0;
 	}
 
-	// A finger swiping from a star or bubble (where it is at each moment) to the hero.
+	// A finger swiping from a star or bubble (where it is at each moment, until it is taken) to the hero.
 	static void Swipe(Component collectable)
 	{
 		Camera camera = Accessor.SceneManagerScript.MainCamera;
-		Vector3 to = camera.WorldToScreenPoint(Accessor.CharacterGenericScript.lumBodyRenderer.bounds.center);
+		Vector3 to = camera.WorldToScreenPoint(Accessor.CharacterGenericScript.lumBodyRenderer.bounds.center), from = Vector3.zero;
 		for (int i = 0; i <= 10; i++)
 		{
-			Vector3 from = camera.WorldToScreenPoint(collectable.transform.position);
-			Input.SetTouch(Vector3.Lerp(from, to, i / 10f), i == 0 ? TouchPhase.Began : TouchPhase.Moved);
+			if (collectable.gameObject.activeSelf)
+			{
+				from = camera.WorldToScreenPoint(collectable.transform.position);
+			}
+			Play.Touch(Vector3.Lerp(from, to, i / 10f), i == 0 ? TouchPhase.Began : TouchPhase.Moved);
 			Engine.Step();
 		}
-		Input.SetTouch(to, TouchPhase.Ended);
+		Play.Touch(to, TouchPhase.Ended);
 		Engine.Step(30);
 	}
 
@@ -150,8 +153,8 @@ public class TutorialTests
 	{
 		Play.StartRun(() => PlayerPrefs.DeleteKey("FeverTutorialPassed"));
 		Assert.True(Accessor.TutorialManagerScript.isFirstFeverEver);
-		// The life stars that fill the fever, collected.
-		for (int i = 0; i < Accessor.CharacterScript.feverModeStarNeeded; i++)
+		// The five life stars that fill the fever, collected.
+		for (int i = 0; i < 5; i++)
 		{
 			Accessor.PlayerScript.CollectedLifeSpark();
 		}
