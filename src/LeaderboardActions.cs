@@ -32,6 +32,7 @@ public static class LeaderboardActions
                 // The connect button stays invisible until the friends board is shown while not
                 // logged in.
                 connectButton.SetAlpha(0f);
+                connectButton.isAvailable = false;
 
                 return new UILeaderboardItem[]
             {
@@ -46,6 +47,7 @@ public static class LeaderboardActions
 
                 connectButton = (UIButton)Accessor.UIElementManagerScript.GetUIElement(UIElementEnum.MMFBConnectButton);
                 connectButton.SetAlpha(0f);
+                connectButton.isAvailable = false;
 
                 return new UILeaderboardItem[]
             {
@@ -166,12 +168,14 @@ public static class LeaderboardActions
                 {
                     if (uiType == LeaderboardUIType.mainmenu)
                     {
+                        Accessor.UIElementManagerScript.SetUIElementAvailable(UIElementEnum.MMFBConnectButton, true);
                         button.StartCoroutine(((UIButton)
                             Accessor.UIElementManagerScript.GetUIElement(
                                 UIElementEnum.MMFBConnectButton)).Fade(1f, 1f));
                     }
                     else
                     {
+                        Accessor.UIElementManagerScript.SetUIElementAvailable(UIElementEnum.GCFBConnectButton, true);
                         button.StartCoroutine(((UIButton)
                             Accessor.UIElementManagerScript.GetUIElement(
                                 UIElementEnum.GCFBConnectButton)).Fade(1f, 1f));
@@ -187,6 +191,7 @@ public static class LeaderboardActions
                     newType = LeaderboardType.GCWorld;
                     spriteName = "GC_World" + CheckAuth(newType);
                     curLeaderboardCallBack(newType);
+                    Accessor.UIElementManagerScript.SetUIElementAvailable(UIElementEnum.GCFBConnectButton, false);
                     button.StartCoroutine(((UIButton)Accessor.UIElementManagerScript.GetUIElement(UIElementEnum.GCFBConnectButton)).Fade(0.6f, 0f));
                 }
                 else
@@ -197,6 +202,7 @@ public static class LeaderboardActions
                     // The rows must be off screen before the connect button fades and the sprite
                     // changes.
                     yield return self.StartCoroutine(MoveLeaderboardItemsToOutOfScreen(items));
+                    Accessor.UIElementManagerScript.SetUIElementAvailable(UIElementEnum.MMFBConnectButton, false);
                     yield return button.StartCoroutine(((UIButton)Accessor.UIElementManagerScript.GetUIElement(UIElementEnum.MMFBConnectButton)).Fade(0.6f, 0f));
                 }
 

@@ -66,6 +66,7 @@ public class MainMenuLeaderboardUIScript : MonoBehaviour
         {
             // Stops a fade-in still running so it cannot override the fade-out.
             FBButton.StopAllCoroutines();
+            FBButton.isAvailable = false;
             StartCoroutine(FBButton.Fade(0.4f, 0f));
         }
         yield return StartCoroutine(LeaderboardActions.MoveLeaderboardItemsToOutOfScreen(_leaderboardElements));

@@ -95,6 +95,7 @@ public class PopUpTwitterManager : MonoBehaviour
     void loginFailed(string error)
     {
 		string[] buttons = { "OK" };
+        _parent.AllTransactionsEnded();
     }
 
     void requestDidFailEvent(string error)

@@ -398,11 +398,10 @@ public static class UIButtonActions
         if (AdvertisementManager.IsRewardedAdReady())
         {
             AdvertisementManager.ShowRewardedAd(OnRewardedAdSucceeded);
+            // The 40-second wait gives the ad time to play before the star is hidden.
+            yield return new WaitForSeconds(40.0f);
+            Accessor.UIManagerScript.gameUIScript.MakeStarInvisible();
         }
-        // The 40-second wait gives the ad time to play before the star is hidden. The star is
-        // hidden even when no ad was ready.
-        yield return new WaitForSeconds(40.0f);
-        Accessor.UIManagerScript.gameUIScript.MakeStarInvisible();
         yield return null;
     }
     /// <summary>

@@ -50,4 +50,16 @@ public class MainMenuTests
 		Engine.Step(60);
 		Assert.Empty(Engine.Errors);
 	}
+
+	[Fact]
+	public void ATapOnTheEmptySpotOnTheRightStartsNoLogin()
+	{
+		Play.ToMainMenu();
+		Play.Tap(new Vector2(Screen.width / 2f, Screen.height / 2f));
+		Engine.Step(60);
+		Play.Tap(new Vector2(850f, 223f));
+		Engine.Step(30);
+		Assert.DoesNotContain(Engine.Logs, l => l.StartsWith("Facebook login failed"));
+		Assert.Empty(Engine.Errors);
+	}
 }

@@ -86,4 +86,30 @@ public class ShopTests
 		Assert.Equal(paid ? 1100 : 100, PlayerPrefs.GetInt("Sparks"));
 		Assert.Empty(Engine.Errors);
 	}
+
+	[Fact]
+	public void AFailedTwitterLoginLeavesThePopUpToCloseAndBackToTheMenu()
+	{
+		ToShop(100, UIElementEnum.GetMoreButton);
+		Play.Tap(Accessor.SceneManagerScript.MainCamera, Accessor.StorePopUpScript.transform.Find("Separator7").gameObject);
+		Engine.Step(150);
+		Assert.Contains(Engine.Logs, l => l.StartsWith("Twitter login failed"));
+		Play.Tap(new Vector2(20f, Screen.height / 2f));
+		Engine.Step(30);
+		Assert.False(Accessor.ShopStageManagerScript.isPopUpMenuActive);
+		Play.Tap(UIElementEnum.ButtonBack);
+		Assert.True(Engine.RunUntil(() => Accessor.SceneManagerScript.currentSceneType == SceneEnum.MainMenuScene, 200));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void WatchAVideoWithNoAdReadyLeavesTheStarCounter()
+	{
+		ToShop(10, UIElementEnum.UpgradesButton);
+		Buy(Row("blast"));
+		Play.Tap(UIElementEnum.t1watchmoviebutton);
+		Engine.Step(45 * 30);
+		Assert.All(Accessor.UIElementManagerScript.GetUIElement(UIElementEnum.StarCounter).Sprites, s => Assert.Equal(1f, s.color.a));
+		Assert.Empty(Engine.Errors);
+	}
 }
