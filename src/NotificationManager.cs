@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Linq;
 using System.Xml.Linq;
 using System.Collections.Generic;
+using Prime31;
 
 
 /// <summary>
@@ -48,6 +49,16 @@ public class NotificationManager : MonoBehaviour {
     #region PRIVATE USE
     private void ScheduleNewNotifications(int notificationNumber)
     {
+        Dictionary<LanguageCode, string> texts = _messages[notificationNumber - 1].NotificationInLanguage;
+        string text;
+        // A language the notification lacks falls back to English, the game's default language.
+        if (!texts.TryGetValue(Language.CurrentLanguage(), out text))
+        {
+            text = texts[LanguageCode.EN];
+        }
+        // Notification n comes n days after the start.
+        EtceteraAndroid.scheduleNotification(notificationNumber * 24 * 60 * 60, text, string.Empty, text, notificationNumber.ToString());
+        _numbers.Add(notificationNumber);
     }
 
     private void LoadNotificationsFromXML()

@@ -194,6 +194,26 @@ public class ServicesTests
 		Assert.Empty(Engine.Errors);
 	}
 
+	// A language the notifications lack (RU) falls back to English.
+	[Theory]
+	[InlineData(LanguageCode.EN, "The Darklings are back! Come and save the world from darkness.")]
+	[InlineData(LanguageCode.TR, "Darklings geri döndü! Gel ve dünyayı karanlıktan kurtar.")]
+	[InlineData(LanguageCode.RU, "The Darklings are back! Come and save the world from darkness.")]
+	public void AStartSchedulesTheFirstReminderADayLaterInTheCurrentLanguage(LanguageCode language, string text)
+	{
+		Prime31.EtceteraAndroid.Scheduled.Clear();
+		try
+		{
+			Play.ToMainMenu(() => Language.SwitchLanguage(language));
+		}
+		finally
+		{
+			Language.SwitchLanguage(LanguageCode.EN);
+		}
+		Assert.Equal((86400L, text), Assert.Single(Prime31.EtceteraAndroid.Scheduled));
+		Assert.Empty(Engine.Errors);
+	}
+
 	[Fact]
 	public void FirstBuysAndAPaidStarPackReachAnalytics()
 	{
