@@ -56,8 +56,8 @@ public class NotificationManager : MonoBehaviour {
         {
             text = texts[LanguageCode.EN];
         }
-        // Notification n comes n days after the start.
-        EtceteraAndroid.scheduleNotification(notificationNumber * 24 * 60 * 60, text, string.Empty, text, notificationNumber.ToString());
+        // The reminder comes a day after the start.
+        EtceteraAndroid.scheduleNotification(24 * 60 * 60, text, string.Empty, text, notificationNumber.ToString());
         _numbers.Add(notificationNumber);
     }
 
