@@ -399,6 +399,7 @@ public static partial class GameLevel
 			Obj(wbody + "/egg" + i + "Parent").transform.localPosition = new Vector3((i - 2f) * 0.3f, 0f, 0f);
 		}
 		Obj(wbody).transform.localPosition = new Vector3(0f, 4f, 0f);
+		Obj(winged + "/mon_wboss", typeof(WingedDive));
 		WingedBossScript wingedBoss = Obj(winged).GetComponent<WingedBossScript>();
 		wingedBoss.minSpeed = 2f;
 		wingedBoss.maxSpeed = 4f;
@@ -475,6 +476,18 @@ public static partial class GameLevel
 		AlchemistCircleScript alchemist = Obj("AlchemistCircleScript").GetComponent<AlchemistCircleScript>();
 		alchemist.alphaSpeed = 2f;
 		alchemist.preActivateTime = 1f;
+	}
+
+	// The winged boss's dive clip (boss_attack2 or its mirror), as its art does: the body carrier goes down from its flying
+	// height and back up over the clip's time, lowest halfway, where the head (3.5 up on the carrier) meets the hero on
+	// the ground; a stopped clip stands at its start.
+	class WingedDive : MonoBehaviour
+	{
+		void Update()
+		{
+			float t = Mathf.Max(animation["boss_attack2"].normalizedTime, animation["boss_attack2_mirror"].normalizedTime);
+			transform.FindChild("mon_wboss_body_carrier").localPosition = new Vector3(0f, 4f - 6.5f * Mathf.Sin(Mathf.PI * Mathf.Clamp01(t)), 0f);
+		}
 	}
 
 	// The drawing hint the tutorial copies, and the bonus lesson on the tutorial manager.

@@ -179,6 +179,19 @@ public class BossTests
 	}
 
 	[Fact]
+	public void WithEveryCrystalBrokenTheWingedBossDivesOnTheHeroAndEndsTheRun()
+	{
+		// Nothing drawn: the eggs and dives break the crystals, then the boss dives on the hero.
+		StartBossStage(MapEnum.Mountain);
+		CrystalManagerScript crystals = ((WingedBossStageManager)Bosses.curBossStageManager).GetCrystalManagerScript();
+		Assert.True(Engine.RunUntil(() => crystals.activeCrystalList.Count == 0, 1800));
+		Assert.Equal(GameStateEnum.GameDuring, Accessor.GameStateScript.CurGameState);
+		Assert.True(Engine.RunUntil(() => Accessor.GameStateScript.CurGameState == GameStateEnum.GameOver, 600));
+		Assert.Equal(GameOverReason.Boss, Accessor.StageManagerScript.GameOverReason);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void AnEggBreakingTheCrystalHoldingTheHeroEndsTheRun()
 	{
 		// Crystals that fire once and then stay spent, so that their beams burst no more eggs.
