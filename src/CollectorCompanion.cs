@@ -107,7 +107,7 @@ public class CollectorCompanion : CompanionBase {
 					
 					// Layer 13 is excluded both when choosing and before collecting; the target
 					// may have moved onto it while being reached.
-					if (_targetCollectable != null && _targetCollectable.GetCollider ().gameObject.layer != 13) {
+					if (_targetCollectable != null && _targetCollectable.GetGameObject ().activeSelf && _targetCollectable.GetCollider ().gameObject.layer != 13) {
 						yield return StartCoroutine (CollectCollectable ());
 					}
 				}
@@ -196,7 +196,7 @@ public class CollectorCompanion : CompanionBase {
 		yield return new WaitForSeconds (0.5f);
 		
 		//have to check again because these are the ones that changed position or disappeared in between the waiting time
-		if (_targetCollectable != null && _targetCollectable.GetCollider().gameObject.layer != 13) {
+		if (_targetCollectable != null && _targetCollectable.GetGameObject().activeSelf && _targetCollectable.GetCollider().gameObject.layer != 13) {
 			Accessor.ParticleManagerScript.Activate_SmallStar_Explode(_targetCollectable.GetGameObject().transform.position);
 			_targetCollectable.Collected ();
 		}

@@ -103,7 +103,6 @@ public class ExplosionManager : MonoBehaviour {
         foreach(var e in explodeEnemyList){
             // The particle position is read before the enemy is passed to InstantKill.
             explodePosList.Add (e.RelocateExplodeParticles());
-            Accessor.PlayerScript.KilledEnemy(e);
             Accessor.EnemyCollector.InstantKill(e, KillType.ByBonus);
         }
         
@@ -117,7 +116,6 @@ public class ExplosionManager : MonoBehaviour {
     }
 
     public void ExplodeEnemy(Enemy enemy) {
-        Accessor.PlayerScript.KilledEnemy(enemy);
         Accessor.ParticleManagerScript.Activate_Mon_FX_Explode(enemy.RelocateExplodeParticles());
         Accessor.EnemyCollector.InstantKill(enemy, KillType.ByBonus);
     }

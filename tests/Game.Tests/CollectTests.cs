@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -123,7 +124,10 @@ public class CollectTests
 		List<Enemy> outside = enemies.Where(isOutside).ToList();
 		Accessor.BonusManagerScript.SpawnNewBonus(BonusTypeEnum.blast, Accessor.Character.transform.position, false, Vector3.zero, Vector3.zero);
 		Engine.Step(3);
+		List<Enemy> before = Accessor.EnemyCollector.enemiesInGame.ToList();
 		TapOn(Accessor.BonusManagerScript.ActiveBonusBubbleScript.Single());
+		// Each monster the blast kills counts once.
+		Assert.Equal(before.Count(e => !Accessor.EnemyCollector.enemiesInGame.Contains(e)), Accessor.PlayerScript.totalKilledEnemyList[0]);
 		Assert.All(inside, e => Assert.DoesNotContain(e, Accessor.EnemyCollector.enemiesInGame));
 		Assert.All(outside, e => Assert.Contains(e, Accessor.EnemyCollector.enemiesInGame));
 		Assert.Equal(1, PlayerPrefs.GetInt("bonus_pack"));
@@ -179,7 +183,8 @@ public class CollectTests
 		CompanionBase faerie = Accessor.CompanionManagerScript.companionBaseList.Single(c => c.gameObject.activeSelf);
 		Assert.IsType<FaerieCompanion>(faerie);
 		Assert.True(Engine.RunUntil(() => Accessor.PlayerScript.EnemyKillCount.Count > 0 || Accessor.GameStateScript.CurGameState == GameStateEnum.GameOver, 200));
-		Assert.NotEmpty(Accessor.PlayerScript.EnemyKillCount);
+		// Its strike kills the monster it aims at and the one beside it, each counted once.
+		Assert.Equal(2, Accessor.PlayerScript.totalKilledEnemyList[0]);
 		// It flies along with the hero.
 		Assert.True(Mathf.Abs(faerie.transform.position.x - Accessor.Character.transform.position.x) < 10f);
 		Assert.Empty(Engine.Errors);
@@ -202,6 +207,24 @@ public class CollectTests
 			}
 			return Accessor.PlayerScript.sparkAmount > 0;
 		}, 150));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void TheStarHunterLeavesASparkThatFellBeforeItsStrike()
+	{
+		Play.StartRun(() =>
+		{
+			PlayerPrefs.SetInt("starhunter", 1);
+			PlayerPrefs.SetString("CompanionType", "starhunter");
+		});
+		// A spark dropped a second into the run: the hunter goes for it, and it falls to the ground under the strike.
+		Engine.Step(32);
+		Accessor.SpawnSparkScript.SpawnSpark(Accessor.Character.transform.position + new Vector3(2f, 2f, 0f), Vector3.zero, Vector3.zero, true, 1);
+		Engine.Step(60);
+		Assert.Equal(0, Accessor.PlayerScript.sparkAmount);
+		var pool = (List<SparkScript>)typeof(SpawnSparkScript).GetField("deactivatedSparkList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Accessor.SpawnSparkScript);
+		Assert.Equal(Accessor.SpawnSparkScript.maxSparkNumberOnScreen, pool.Count);
 		Assert.Empty(Engine.Errors);
 	}
 
