@@ -112,12 +112,14 @@ public static partial class GameLevel
 		credits.CreditObjects = new[] { "DESIGN", "CODE", "ART", "MUSIC" }
 			.Select((t, i) => { tk2dTextMesh text = Part<tk2dTextMesh>("MainMenuUI/CreditsUI/Credit" + t, 0f, 1.6f - 1.1f * i); text.text = t; return text.gameObject; }).ToList();
 
-		// The HUD's parts: star and timer texts, the combo texts, the objective counter, the revive price.
+		// The HUD's parts: star and timer texts, the combo texts and an unlocked species' picture, the objective counter,
+		// the revive price.
 		Part<tk2dSprite>("SharedUI/StarCounter/StarIcon", 0.8f, 0f);
 		Part<tk2dSprite>("GameUI/GameOverUI/Star_Endgame/StarIcon", 0.8f, 0f);
 		Obj("GameUI/InGameUI/TimerCarrier", typeof(TimerScript));
 		Part<tk2dTextMesh>("GameUI/InGameUI/TimerCarrier/TimerText", 0f, 0f);
 		Obj("GameUI/InGameUI/bonusUI", typeof(InfoTextController));
+		Part<tk2dSprite>("GameUI/InGameUI/bonusUI/SpeciesPicture", -3f, 0f).renderer.enabled = false;
 		Part<tk2dTextMesh>("GameUI/InGameUI/ObjectiveCounter", -5.6f, 3.5f);
 		Part<tk2dTextMesh>("GameUI/ReviveContainter/ReviveCost", 0.2f, -0.5f);
 		Part<tk2dSprite>("GameUI/ReviveContainter/ReviveStar", 1f, -0.5f);

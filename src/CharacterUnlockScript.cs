@@ -105,7 +105,7 @@ public class CharacterUnlockScript : MonoBehaviour
 
 	public void SetUnlockedToSpeciesContainer()
 	{
-		foreach (var item in Accessor.UserScript.ownedMonomonsList)
+		foreach (var item in Accessor.UserScript.GetOwnedMonomonListForSpecies())
 		{
 			Accessor.SpeciesContainerScript.UnlockNewSpecies(item.ToString());
 		}

@@ -4,9 +4,9 @@ using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// The in-game info text: combo names and species unlocks, one at a time. A text waits in a queue while
-/// another is shown, except that a new combo replaces a combo on screen and any combo still waiting.
-/// Texts are timed in real time, so the slow motion of a combo does not stretch them.
+/// The in-game info text: combo names and species unlocks (with the species' picture), one at a time. A
+/// text waits in a queue while another is shown, except that a new combo replaces a combo on screen and any
+/// combo still waiting. Texts are timed in real time, so the slow motion of a combo does not stretch them.
 /// </summary>
 public class InfoTextController : MonoBehaviour
 {
@@ -14,6 +14,12 @@ public class InfoTextController : MonoBehaviour
 	/// The text shown; left empty, the first text mesh on this object or its children.
 	/// </summary>
 	public tk2dTextMesh infoText;
+
+	/// <summary>
+	/// The picture shown beside a text that names a sprite; left empty, the first sprite on this object or its
+	/// children.
+	/// </summary>
+	public tk2dSprite infoSprite;
 
 	/// <summary>
 	/// Seconds a text stays when its caller gives none.
@@ -29,6 +35,7 @@ public class InfoTextController : MonoBehaviour
 	{
 		public InfoWaitType type;
 		public string text;
+		public string spriteName;
 		public float scale;
 		public float showTime;
 	}
@@ -55,14 +62,16 @@ public class InfoTextController : MonoBehaviour
 
 	/// <summary>
 	/// Shows the text, scaled, for showTime seconds (the default when 0 or less), or queues it behind the
-	/// one shown. A suffix, such as the name of the species unlocked, goes on a line of its own.
+	/// one shown. A sprite name, such as the species unlocked, sets the picture beside the text; empty, none
+	/// is shown.
 	/// </summary>
-	public void CheckQueueAndSet(InfoWaitType type, string text, float scale, float showTime, string suffix)
+	public void CheckQueueAndSet(InfoWaitType type, string text, float scale, float showTime, string spriteName)
 	{
 		InfoTextEntry entry = new InfoTextEntry
 		{
 			type = type,
-			text = string.IsNullOrEmpty(suffix) ? text : text + "\n" + suffix,
+			text = text,
+			spriteName = spriteName,
 			scale = scale > 0f ? scale : 1f,
 			showTime = showTime > 0f ? showTime : defaultShowTime
 		};
@@ -101,6 +110,7 @@ public class InfoTextController : MonoBehaviour
 		{
 			text.renderer.enabled = false;
 		}
+		ShowSprite(null);
 	}
 
 	private void Show(InfoTextEntry entry)
@@ -121,6 +131,7 @@ public class InfoTextController : MonoBehaviour
 			text.Commit();
 			text.renderer.enabled = true;
 		}
+		ShowSprite(entry.spriteName);
 
 		if (gameObject.activeInHierarchy)
 		{
@@ -166,6 +177,7 @@ public class InfoTextController : MonoBehaviour
 		{
 			text.renderer.enabled = false;
 		}
+		ShowSprite(null);
 
 		_showRoutine = null;
 		_current = null;
@@ -183,6 +195,22 @@ public class InfoTextController : MonoBehaviour
 		while (Time.realtimeSinceStartup < end)
 		{
 			yield return null;
+		}
+	}
+
+	private void ShowSprite(string spriteName)
+	{
+		if (infoSprite == null)
+		{
+			infoSprite = GetComponentsInChildren<tk2dSprite>(true).FirstOrDefault();
+		}
+		if (infoSprite != null)
+		{
+			if (!string.IsNullOrEmpty(spriteName))
+			{
+				infoSprite.SetSprite(spriteName);
+			}
+			infoSprite.renderer.enabled = !string.IsNullOrEmpty(spriteName);
 		}
 	}
 

@@ -85,6 +85,7 @@ public class SpeciesContainerScript : MonoBehaviour {
     
         InitShelves();
         InitBounds();
+        Accessor.CharacterUnlockScript.SetUnlockedToSpeciesContainer();
 	}
 
     // Configures shelf distances and locations

@@ -12,12 +12,17 @@ public class SpeciesTests
 	}
 
 	[Fact]
-	public void TheShelvesShowAnOwnedSpeciesUnlockedAndAnotherLocked()
+	public void TheShelvesShowTheSpeciesMetUnlockedAfterARestartAndAnotherLocked()
 	{
-		Play.ToMainMenu();
+		// Saved: a flyer met and a boss beaten; the first species are owned from the start.
+		Play.ToMainMenu(() =>
+		{
+			PlayerPrefs.SetString("UnlockedObstacles", "mon_c13");
+			PlayerPrefs.SetInt("_mon_cboss", 1);
+		});
 		Play.OpenFromMenu(UIElementEnum.ButtonSpecies, SceneEnum.SpeciesScene);
 		var shelfObjects = Accessor.SpeciesContainerScript.shelfObjectScriptList;
-		Assert.False(shelfObjects.First(s => s.monName == "mon_c1").isLocked);
+		Assert.All(new[] { "mon_c1", "mon_c13", "_mon_cboss" }, met => Assert.False(shelfObjects.First(s => s.monName == met).isLocked));
 		Assert.True(shelfObjects.First(s => s.monName == "mon_c4").isLocked);
 		Assert.Empty(Engine.Errors);
 	}
@@ -51,6 +56,11 @@ public class SpeciesTests
 		Assert.True(Engine.RunUntil(() => Accessor.EnemyCollector.enemiesOnScreen.Any(e => e.enemySign != first.enemySign), 600));
 		Play.Draw(Accessor.EnemyCollector.enemiesOnScreen.Last(e => e.enemySign != first.enemySign).enemySign);
 		Assert.Contains(EnemyNameEnum.mon_c4, Accessor.UserScript.ownedMonomonsList);
+		// The message, with the species' picture beside it.
+		InfoTextController info = Accessor.UIManagerScript.gameUIScript.InfoTextController;
+		Assert.True(Engine.RunUntil(() => info.CurrentText == "New Species Unlocked", 300));
+		Assert.Equal("c4", info.infoSprite.GetCurrentSpriteDef().name);
+		Assert.True(info.infoSprite.renderer.enabled);
 		Accessor.PlayerScript.remainingLifeTime = 0.1f;
 		Assert.True(Engine.RunUntil(() => !shelfObject.isLocked, 600));
 		Assert.Empty(Engine.Errors);
