@@ -3,10 +3,11 @@ using UnityEngine;
 
 /// <summary>
 /// Holds the game's achievements by category and checks each event against them: kills of a
-/// species (Mon_Kills: one MonKillAchievement, as its progress is saved per species under one key)
-/// and kills of one species in a row (Same_Kills: one SameKillAchievement per streak length). What
-/// an event unlocks is reported to the platform through GameKitManager. Categories with no
-/// achievement kind (Total_Kills, Family_Unlock) unlock nothing.
+/// species (Mon_Kills: one MonKillAchievement, as its progress is saved per species under one key),
+/// kills of one species in a row (Same_Kills: one SameKillAchievement per streak length), kills of
+/// all species (Total_Kills: one TotalKillAchievement per count) and families owned whole
+/// (Family_Unlock: one FamilyUnlockAchievement per family). What an event unlocks is reported to
+/// the platform through GameKitManager.
 /// </summary>
 public class AchievementsManager : MonoBehaviour
 {
@@ -20,6 +21,12 @@ public class AchievementsManager : MonoBehaviour
 	/// SameKillAchievement.AndroidAchievementIds.
 	/// </summary>
 	public List<int> sameKillNumbers = new List<int> { 3, 5, 6, 7, 10 };
+
+	/// <summary>
+	/// Kills of all species that unlock a total kills achievement; each must have an id in
+	/// TotalKillAchievement.AndroidAchievementIds.
+	/// </summary>
+	public List<int> totalKillNumbers = new List<int> { 100, 500, 1000, 5000, 10000 };
 
 	private Dictionary<AchievementCategoryEnum, List<Achievement>> _achievements;
 
@@ -44,12 +51,31 @@ public class AchievementsManager : MonoBehaviour
 			sameKills.Add(achievement);
 		}
 		_achievements.Add(AchievementCategoryEnum.Same_Kills, sameKills);
+
+		List<Achievement> totalKills = new List<Achievement>();
+		foreach (int number in totalKillNumbers)
+		{
+			Achievement achievement = new TotalKillAchievement();
+			achievement.InitAchievement(number);
+			totalKills.Add(achievement);
+		}
+		_achievements.Add(AchievementCategoryEnum.Total_Kills, totalKills);
+
+		List<Achievement> familyUnlocks = new List<Achievement>();
+		foreach (EnemyFamilyEnum family in System.Enum.GetValues(typeof(EnemyFamilyEnum)))
+		{
+			Achievement achievement = new FamilyUnlockAchievement();
+			achievement.InitAchievement((int)family);
+			familyUnlocks.Add(achievement);
+		}
+		_achievements.Add(AchievementCategoryEnum.Family_Unlock, familyUnlocks);
 	}
 
 	/// <summary>
 	/// Mon_Kills takes a KeyValuePair of the species and its kills this session, Same_Kills the list
-	/// of the last kills. An achievement that says the event is unlocked already is not checked, as
-	/// checking it again would fail.
+	/// of the last kills; Total_Kills (one kill) and Family_Unlock (a species owned) take nothing. An
+	/// achievement that says the event is unlocked already is not checked, as checking it again would
+	/// fail.
 	/// </summary>
 	public void CheckAchievements(AchievementCategoryEnum category, object obj = null)
 	{

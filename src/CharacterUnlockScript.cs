@@ -36,12 +36,12 @@ public class CharacterUnlockScript : MonoBehaviour
 		{
 			if (!Accessor.UserScript.ownedMonomonsList.Contains(item))
 			{
-				Accessor.AchievementsManagerScript.CheckAchievements(AchievementCategoryEnum.Family_Unlock, null);
 				// unlockedMonomons holds display names for this run; GameOver pushes them into the
 				// species container.
 				unlockedMonomons.Add(TypeIdentifier.GetEnemyName(item));
 				Accessor.EnemyManagerScript.AddEnemiesToAvailableMonomonList(item);
 				Accessor.UserScript.ownedMonomonsList.Add(item);
+				Accessor.AchievementsManagerScript.CheckAchievements(AchievementCategoryEnum.Family_Unlock, null);
 
 				string newUnlockText = tk2dTextMeshExtentions.GetTextWithProperLanguage("INFOTEXT");
 				newUnlockText = Utilities.ToTitleCase(newUnlockText, Utilities.TitleCase.All);

@@ -42,9 +42,10 @@ public class SameKillAchievement : Achievement
         isAchievementUnlocked = new Dictionary<EnemyNameEnum, bool>();
         for (int i = 1; i < Utilities.HighestValueInEnum(typeof (EnemyNameEnum)); i++)
         {
-            _curCount = PlayerPrefs.GetInt(System.Enum.GetName(typeof (EnemyNameEnum), i) + AchievementID, 0);
+            _curCount = PlayerPrefs.GetInt(System.Enum.GetName(typeof (EnemyNameEnum), i) + AchievementID + _sameNumber, 0);
 
-            // A stored value equal to the streak length marks that type as already unlocked.
+            // A stored value equal to the streak length marks that type as already unlocked; the key
+            // holds the length too, as each length is unlocked on its own.
             if (_curCount == _sameNumber)
             {
                 isAchievementUnlocked.Add((EnemyNameEnum) i, true);
@@ -103,10 +104,14 @@ public class SameKillAchievement : Achievement
     }
 
     /// <summary>
-    /// no need for this kind of achievement, dont save nothing;
+    /// Writes the streak length under each unlocked type's key, as InitAchievement reads it.
     /// </summary>
     public override void SavePlayerPrefs()
     {
+        foreach (EnemyNameEnum enemyName in isAchievementUnlocked.Keys)
+        {
+            Accessor.PlayerPrefsManagerScript.SetPlayerPref(enemyName + AchievementID + _sameNumber, _sameNumber);
+        }
     }
 
     #endregion

@@ -151,4 +151,34 @@ public class MissionTests
 		Assert.DoesNotContain(Engine.Logs, l => l.Contains("Achievement unlocked: "));
 		Assert.Empty(Engine.Errors);
 	}
+
+	[Fact]
+	public void AFamilyOwnedWholeTheTotalKillsAndAStreakUnlockTheirAchievementsOnceNotAgainAfterARestart()
+	{
+		// Saved: all Forest species but the last owned (it comes at 200 kills), 99 kills of the first total.
+		Play.StartRun(() =>
+		{
+			PlayerPrefs.SetInt("TotalKillCount1", 199);
+			PlayerPrefs.SetInt("total_kill100", 99);
+		});
+		// One kill: the host left for another.
+		PossessNext();
+		PossessNext();
+		List<EnemyNameEnum> streak = new List<EnemyNameEnum> { EnemyNameEnum.mon_c1, EnemyNameEnum.mon_c1, EnemyNameEnum.mon_c1 };
+		Accessor.AchievementsManagerScript.CheckAchievements(AchievementCategoryEnum.Same_Kills, streak);
+		string[] ids = { "ACHIEVEMENT_ID_FAMILY_UNLOCK_CRAWLER", "ACHIEVEMENT_ID_TOTAL_KILL_100", "ACHIEVEMENT_ID_SAME_KILL_3" };
+		Assert.Equal(ids.Select(id => "Achievement unlocked: " + id).OrderBy(l => l), Engine.Logs.Where(l => l.Contains("Achievement unlocked: ")).OrderBy(l => l));
+		Assert.All(ids, id => Assert.Single(Engine.Logs, l => l.Contains("achievement " + id + " not reported")));
+		// Home from the pause saves; after a new start none unlocks again.
+		Play.Tap(UIElementEnum.ButtonPause);
+		Play.Tap(UIElementEnum.ButtonHome);
+		Play.NewStart(keepSavedData: true);
+		Play.Load(2);
+		Assert.True(Engine.RunUntil(() => Application.loadedLevel == 4, 100));
+		Accessor.AchievementsManagerScript.CheckAchievements(AchievementCategoryEnum.Family_Unlock);
+		Accessor.AchievementsManagerScript.CheckAchievements(AchievementCategoryEnum.Total_Kills);
+		Accessor.AchievementsManagerScript.CheckAchievements(AchievementCategoryEnum.Same_Kills, streak);
+		Assert.DoesNotContain(Engine.Logs, l => l.Contains("Achievement unlocked: "));
+		Assert.Empty(Engine.Errors);
+	}
 }
