@@ -246,6 +246,7 @@ public class BonusTutorial : MonoBehaviour
         foreach (Enemy enemyObj in _removedList.ToList())
         {
             Accessor.EnemyManagerScript.AddToEnemiesInGame(enemyObj);
+            enemyObj.ResetSpeed();
             _removedList.Remove(enemyObj);
         }
     }

@@ -284,8 +284,8 @@ public class CharacterScript : MonoBehaviour
                     // and recorded, and the rest of the ring is only slowed.
                     if (Utilities.InAreaAccordingToBounds(_curParentEnemy.bodyMeshRenderer.bounds, recoilForceRadius, enemy.bodyMeshRenderer.bounds))
                     {
-                        // Enemies recorded here are skipped by CheckIntersectionWithEnemies, so a
-                        // push never counts as touching the character.
+                        // Enemies recorded here are skipped by CheckIntersectionWithEnemies until
+                        // their recoil ends, so a push never counts as touching the character.
                         Accessor.EnemyCollector.enemiesInRecoilArea.Add(enemy.gameObject);
 
                         DirectionEnum recoilDir;

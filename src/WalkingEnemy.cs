@@ -122,6 +122,7 @@ public class WalkingEnemy : Enemy
 		_recoilTimer = recoilDuration;
 		_slowFactor = 1f;
 		_slowTimer = slowDownRecoverDuration;
+		Accessor.EnemyCollector.enemiesInRecoilArea.Remove(gameObject);
 
 		gameObject.SetActive(false);
 
@@ -132,12 +133,14 @@ public class WalkingEnemy : Enemy
 	}
 
 	/// <summary>
-	/// The x the recoil moves this step: the recoil eases out over recoilDuration.
+	/// The x the recoil moves this step: the recoil eases out over recoilDuration. Once no recoil
+	/// runs, the enemy leaves the hero's recoil list and can kill him again.
 	/// </summary>
 	private float RecoilStep(float step)
 	{
 		if (_recoilTimer >= recoilDuration || recoilDuration <= 0f)
 		{
+			Accessor.EnemyCollector.enemiesInRecoilArea.Remove(gameObject);
 			return 0f;
 		}
 

@@ -31,6 +31,28 @@ public class RunTests
 	}
 
 	[Fact]
+	public void AMonsterPushedBackByAJumpKillsTheHeroOnceItsRecoilIsOver()
+	{
+		Play.StartRun();
+		EnemyCollector monsters = Accessor.EnemyCollector;
+		Play.Draw(monsters.enemiesOnScreen.Last().enemySign);
+		// Into the monster nearing the hero, then into one that has another close behind it.
+		Assert.True(Engine.RunUntil(() => monsters.enemiesInBounds.Any(e => Mathf.Abs(e.transform.position.x - Accessor.Character.transform.position.x) < 3f), 300));
+		Play.Draw(monsters.enemiesInBounds[0].enemySign);
+		Enemy host = monsters.enemiesInBounds.First(e => monsters.enemiesInGame.Any(n => n != e && n.direction == e.direction
+			&& Utilities.InAreaAccordingToBounds(e.bodyMeshRenderer.bounds, Accessor.CharacterScript.recoilForceRadius, n.bodyMeshRenderer.bounds)));
+		Play.Draw(host.enemySign);
+		Assert.Same(host, Accessor.CharacterScript._curParentEnemy);
+		Enemy pushed = monsters.enemiesInGame.Single(e => monsters.enemiesInRecoilArea.Contains(e.gameObject));
+
+		// No more drawing: the pushed monster walks back into the hero.
+		Assert.True(Engine.RunUntil(() => Accessor.GameStateScript.CurGameState == GameStateEnum.GameOver, 300));
+		Assert.Equal(GameOverReason.Enemy, Accessor.StageManagerScript.GameOverReason);
+		Assert.Same(pushed, Accessor.CharacterScript.EnemyKilledLum);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void TheLifeTimeRunningOutEndsTheRunByTime()
 	{
 		Play.StartRun();

@@ -108,6 +108,15 @@ public class TutorialTests
 		Assert.Equal(1, Accessor.PlayerScript.bonusAmount);
 		Assert.True(Engine.RunUntil(() => PlayerPrefs.GetInt("BonusTutorialPassed") == 1, 200));
 		Assert.True(Engine.RunUntil(() => Message() == "DRAW THIS SIGN\nTO FINISH YOUR FIRST MISSION", 100));
+
+		// Drawn once the monsters walking past the hero have gone by, the sign ends the lessons in play, with every
+		// monster walking (those the lesson stopped too) and the hero alive.
+		Engine.Step(60);
+		Play.Draw(GestureTypeEnum.tutorial);
+		Assert.True(Engine.RunUntil(() => Accessor.GameStateScript.CurGameState == GameStateEnum.GameDuring, 100));
+		Engine.Step(30);
+		Assert.Equal(GameStateEnum.GameDuring, Accessor.GameStateScript.CurGameState);
+		Assert.All(Accessor.EnemyCollector.enemiesInGame, monster => Assert.True(monster.moveSpeed > 0f));
 		Assert.Empty(Engine.Errors);
 	}
 
