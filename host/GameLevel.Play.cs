@@ -48,11 +48,14 @@ public static partial class GameLevel
 		return anim;
 	}
 
-	// The names of CharacterInfo's species of a type (WalkingEnemy, Obstacle).
-	static string[] PlaySpecies(string type)
+	// The names of CharacterInfo's species of a type, as the game reads them.
+	static string[] PlaySpecies(EnemyTypeEnum type)
 	{
-		return System.Xml.Linq.XDocument.Parse(Resources.Load("CharacterInfo").ToString()).Descendants("character")
-			.Where(c => (string)c.Attribute("type") == type).Select(c => (string)c.Attribute("name")).ToArray();
+		if (EnemyXMLParser.enemyList == null)
+		{
+			EnemyXMLParser.InitEnemiesFromXML();
+		}
+		return EnemyXMLParser.enemyList.Where(e => e.enemyType == type).Select(e => e.stringName).ToArray();
 	}
 
 	// A depth k units nearer the game camera than the stage (or than the object named).
@@ -129,7 +132,7 @@ public static partial class GameLevel
 	// pooled holder EnemyManagerScript copies per family, and the run's managers' tuning.
 	static void BuildMonsters()
 	{
-		foreach (string name in PlaySpecies("WalkingEnemy"))
+		foreach (string name in PlaySpecies(EnemyTypeEnum.WalkingEnemy))
 		{
 			string path = Prefabs + "Monsters/" + name;
 			PlayClips(path, 1f, "walk", "walk_mirror").wrapMode = WrapMode.Loop;
@@ -257,7 +260,7 @@ public static partial class GameLevel
 		PlaySprite("CompanionManager/Faerie/explosioneffect", "explosioneffect").renderer.enabled = false;
 
 		ObstaclePrefabScript obstacleHolder = Obj(Prefabs + "ObstaclePrefab", typeof(ObstaclePrefabScript)).GetComponent<ObstaclePrefabScript>();
-		obstacleHolder.obstacleList = PlaySpecies("Obstacle").Select(name =>
+		obstacleHolder.obstacleList = PlaySpecies(EnemyTypeEnum.Obstacle).Select(name =>
 		{
 			string path = Prefabs + "Obstacles/" + name;
 			PlayClips(path, 1f, "walk", "walk_mirror");

@@ -118,8 +118,10 @@ public static partial class GameLevel
 		Part<tk2dSprite>("GameUI/GameOverUI/Star_Endgame/StarIcon", 0.8f, 0f);
 		Obj("GameUI/InGameUI/TimerCarrier", typeof(TimerScript));
 		Part<tk2dTextMesh>("GameUI/InGameUI/TimerCarrier/TimerText", 0f, 0f);
-		Obj("GameUI/InGameUI/bonusUI", typeof(InfoTextController));
-		Part<tk2dSprite>("GameUI/InGameUI/bonusUI/SpeciesPicture", -3f, 0f).renderer.enabled = false;
+		InfoTextController info = Obj("GameUI/InGameUI/bonusUI", typeof(InfoTextController)).GetComponent<InfoTextController>();
+		info.infoText = info.GetComponent<tk2dTextMesh>();
+		info.infoSprite = Part<tk2dSprite>("GameUI/InGameUI/bonusUI/SpeciesPicture", -3f, 0f);
+		info.infoSprite.renderer.enabled = false;
 		Part<tk2dTextMesh>("GameUI/InGameUI/ObjectiveCounter", -5.6f, 3.5f);
 		Part<tk2dTextMesh>("GameUI/ReviveContainter/ReviveCost", 0.2f, -0.5f);
 		Part<tk2dSprite>("GameUI/ReviveContainter/ReviveStar", 1f, -0.5f);

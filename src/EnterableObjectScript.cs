@@ -79,22 +79,7 @@ public class EnterableObjectScript : MonoBehaviour, IEnterable
 			yield break;
 		}
 
-		Color color = gesture.gestureSprite.color;
-		color.a = 0f;
-		gesture.gestureSprite.color = color;
-		gesture.gestureSprite.renderer.enabled = true;
-
-		float timer = 0f;
-		while (timer < gestureFadeTime && gameObject.activeInHierarchy)
-		{
-			timer += Time.deltaTime;
-			color.a = Mathf.Clamp01(timer / gestureFadeTime);
-			gesture.gestureSprite.color = color;
-			yield return null;
-		}
-
-		color.a = 1f;
-		gesture.gestureSprite.color = color;
+		yield return gesture.gestureSprite.FadeVertexColor(gestureFadeTime, 0f, 1f);
 	}
 
 	/// <summary>

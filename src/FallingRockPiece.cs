@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -126,7 +125,7 @@ public class FallingRockPiece : MonoBehaviour, IEnterable
 		gesture.gestureSprite.scale = new Vector3(-1f, 1f, 1f);
 		gesture.gestureType = tempGesture.Value;
 
-		StartCoroutine(FadeGestureIn());
+		StartCoroutine(gesture.gestureSprite.FadeVertexColor(gestureFadeTime, 0f, 1f));
 	}
 
 	/// <summary>
@@ -146,25 +145,5 @@ public class FallingRockPiece : MonoBehaviour, IEnterable
 		_bodySprite.renderer.sharedMaterial = _originalMaterial;
 		gesture.gestureSprite.renderer.enabled = false;
 		gameObject.SetActive(false);
-	}
-
-	private IEnumerator FadeGestureIn()
-	{
-		Color color = gesture.gestureSprite.color;
-		color.a = 0f;
-		gesture.gestureSprite.color = color;
-		gesture.gestureSprite.renderer.enabled = true;
-
-		float timer = 0f;
-		while (timer < gestureFadeTime)
-		{
-			timer += Time.deltaTime;
-			color.a = Mathf.Clamp01(timer / gestureFadeTime);
-			gesture.gestureSprite.color = color;
-			yield return null;
-		}
-
-		color.a = 1f;
-		gesture.gestureSprite.color = color;
 	}
 }

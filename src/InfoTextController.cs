@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -11,13 +10,12 @@ using UnityEngine;
 public class InfoTextController : MonoBehaviour
 {
 	/// <summary>
-	/// The text shown; left empty, the first text mesh on this object or its children.
+	/// The text shown.
 	/// </summary>
 	public tk2dTextMesh infoText;
 
 	/// <summary>
-	/// The picture shown beside a text that names a sprite; left empty, the first sprite on this object or its
-	/// children.
+	/// The picture shown beside a text that names a sprite.
 	/// </summary>
 	public tk2dSprite infoSprite;
 
@@ -43,22 +41,6 @@ public class InfoTextController : MonoBehaviour
 	private readonly List<InfoTextEntry> _queue = new List<InfoTextEntry>();
 	private InfoTextEntry _current;
 	private Coroutine _showRoutine;
-
-	/// <summary>
-	/// The text on screen, or null.
-	/// </summary>
-	public string CurrentText
-	{
-		get { return _current != null ? _current.text : null; }
-	}
-
-	/// <summary>
-	/// The texts waiting.
-	/// </summary>
-	public int QueuedCount
-	{
-		get { return _queue.Count; }
-	}
 
 	/// <summary>
 	/// Shows the text, scaled, for showTime seconds (the default when 0 or less), or queues it behind the
@@ -105,10 +87,9 @@ public class InfoTextController : MonoBehaviour
 		StopShowing();
 		_current = null;
 
-		tk2dTextMesh text = GetText();
-		if (text != null)
+		if (infoText != null)
 		{
-			text.renderer.enabled = false;
+			infoText.renderer.enabled = false;
 		}
 		ShowSprite(null);
 	}
@@ -118,7 +99,7 @@ public class InfoTextController : MonoBehaviour
 		StopShowing();
 		_current = entry;
 
-		tk2dTextMesh text = GetText();
+		tk2dTextMesh text = infoText;
 		if (text != null)
 		{
 			text.text = entry.text;
@@ -156,22 +137,18 @@ public class InfoTextController : MonoBehaviour
 
 	private IEnumerator ShowRoutine(InfoTextEntry entry)
 	{
-		yield return StartCoroutine(WaitRealTime(entry.showTime));
+		yield return StartCoroutine(Utilities.WaitRealTime(entry.showTime));
 
-		tk2dTextMesh text = GetText();
+		tk2dTextMesh text = infoText;
 		if (text != null && fadeOutTime > 0f)
 		{
-			float elapsed = 0f;
-			float lastTime = Time.realtimeSinceStartup;
-			while (elapsed < fadeOutTime)
+			// Stops once another text or a Clear has taken the screen.
+			yield return Utilities.TweenRealTime(fadeOutTime, () => _current == entry, t =>
 			{
 				Color color = text.color;
-				color.a = 1f - elapsed / fadeOutTime;
+				color.a = 1f - t;
 				text.color = color;
-				yield return null;
-				elapsed += Time.realtimeSinceStartup - lastTime;
-				lastTime = Time.realtimeSinceStartup;
-			}
+			});
 		}
 		if (text != null)
 		{
@@ -189,21 +166,8 @@ public class InfoTextController : MonoBehaviour
 		}
 	}
 
-	private static IEnumerator WaitRealTime(float seconds)
-	{
-		float end = Time.realtimeSinceStartup + seconds;
-		while (Time.realtimeSinceStartup < end)
-		{
-			yield return null;
-		}
-	}
-
 	private void ShowSprite(string spriteName)
 	{
-		if (infoSprite == null)
-		{
-			infoSprite = GetComponentsInChildren<tk2dSprite>(true).FirstOrDefault();
-		}
 		if (infoSprite != null)
 		{
 			if (!string.IsNullOrEmpty(spriteName))
@@ -212,14 +176,5 @@ public class InfoTextController : MonoBehaviour
 			}
 			infoSprite.renderer.enabled = !string.IsNullOrEmpty(spriteName);
 		}
-	}
-
-	private tk2dTextMesh GetText()
-	{
-		if (infoText == null)
-		{
-			infoText = GetComponentsInChildren<tk2dTextMesh>(true).FirstOrDefault();
-		}
-		return infoText;
 	}
 }

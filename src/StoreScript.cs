@@ -95,14 +95,17 @@ public class StoreScript : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Reads the items once, on the first ask: the user's data asks for them before the shop wakes.
 	/// StoreItems: sections in the list's order, each holding its items:
 	/// section name (a StoreSectionEnum), then shopitem title, display, price, description, category
 	/// and type (pickup, upgrade, costumes, companions, colors or skipObjective).
 	/// </summary>
-	private void LoadItemInfos()
+	internal List<ItemInfo> LoadItemInfos()
 	{
-		itemInfoList.Clear();
-		_itemSections.Clear();
+		if (itemInfoList.Count > 0)
+		{
+			return itemInfoList;
+		}
 
 		TextAsset storeItems = Resources.Load("StoreItems") as TextAsset;
 		XDocument doc = XDocument.Parse(storeItems.ToString());
@@ -123,6 +126,7 @@ public class StoreScript : MonoBehaviour
 				_itemSections.Add(sectionEnum);
 			}
 		}
+		return itemInfoList;
 	}
 
 	/// <summary>

@@ -2,7 +2,7 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// A coroutine that can be paused, resumed and stopped from outside. An auto-started task runs at
+/// A coroutine that can be paused and stopped from outside. An auto-started task runs at
 /// once on a runner object kept across levels; a task made without auto start runs when a caller
 /// yields task.StartAndWait(), in that caller's coroutine. Either way the routine runs only once,
 /// and StartAndWait waits until it ends or is stopped.
@@ -22,11 +22,6 @@ public class Task
 		get { return task.Running; }
 	}
 
-	public bool Paused
-	{
-		get { return task.Paused; }
-	}
-
 	public Task(IEnumerator routine, bool autoStart = true)
 	{
 		task = new TaskState(routine);
@@ -38,16 +33,11 @@ public class Task
 	}
 
 	/// <summary>
-	/// The routine stops advancing, after its current wait, until Unpause.
+	/// The routine stops advancing, after its current wait.
 	/// </summary>
 	public void Pause()
 	{
 		task.Pause();
-	}
-
-	public void Unpause()
-	{
-		task.Unpause();
 	}
 
 	/// <summary>
@@ -76,19 +66,9 @@ public class Task
 			get { return _running; }
 		}
 
-		public bool Paused
-		{
-			get { return _paused; }
-		}
-
 		public void Pause()
 		{
 			_paused = true;
-		}
-
-		public void Unpause()
-		{
-			_paused = false;
 		}
 
 		public void Stop()

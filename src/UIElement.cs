@@ -176,31 +176,10 @@ public class UIElement : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Calls apply each frame with the part done, 0 to 1, over duration seconds of real time, and last with 1.
-	/// Ends early once owner is destroyed.
+	/// Utilities.TweenRealTime, ending early once owner is destroyed.
 	/// </summary>
 	internal static IEnumerator Tween(UnityEngine.Object owner, float duration, Action<float> apply)
 	{
-		float elapsed = 0f;
-		float lastTime = Time.realtimeSinceStartup;
-
-		while (elapsed < duration)
-		{
-			if (owner == null)
-			{
-				yield break;
-			}
-
-			apply(elapsed / duration);
-			yield return null;
-
-			elapsed += Time.realtimeSinceStartup - lastTime;
-			lastTime = Time.realtimeSinceStartup;
-		}
-
-		if (owner != null)
-		{
-			apply(1f);
-		}
+		return Utilities.TweenRealTime(duration, () => owner != null, apply);
 	}
 }

@@ -225,7 +225,7 @@ public class UIElementManager : MonoBehaviour
 		Transform target = element.transform;
 		Vector3 startPos = target.localPosition;
 		Vector3 endPos = element.GetPosition(pos);
-		Task task = new Task(UIElement.Tween(target, ElementMoveTime, t => target.localPosition = Vector3.Lerp(startPos, endPos, EaseOutCubic(t))));
+		Task task = new Task(UIElement.Tween(target, ElementMoveTime, t => target.localPosition = Vector3.Lerp(startPos, endPos, Utilities.EaseOutCubic(0f, 1f, t, 1f))));
 		element.moveTask = task;
 
 		if (onTaskCreated != null)
@@ -279,7 +279,7 @@ public class UIElementManager : MonoBehaviour
 
 		Transform target = element.transform;
 		target.localScale = fromScale;
-		Task task = new Task(UIElement.Tween(target, ElementMoveTime, t => target.localScale = Vector3.Lerp(fromScale, toScale, EaseOutCubic(t))));
+		Task task = new Task(UIElement.Tween(target, ElementMoveTime, t => target.localScale = Vector3.Lerp(fromScale, toScale, Utilities.EaseOutCubic(0f, 1f, t, 1f))));
 		element.scaleTask = task;
 
 		if (onTaskCreated != null)
@@ -310,7 +310,7 @@ public class UIElementManager : MonoBehaviour
 		float turn = isClockwise ? -angle : angle;
 
 		IEnumerator tween = UIElement.Tween(target, ElementMoveTime, t =>
-			target.localEulerAngles = new Vector3(startAngles.x, startAngles.y, startAngles.z + turn * EaseOutCubic(t)));
+			target.localEulerAngles = new Vector3(startAngles.x, startAngles.y, startAngles.z + turn * Utilities.EaseOutCubic(0f, 1f, t, 1f)));
 		while (tween.MoveNext())
 		{
 			yield return tween.Current;
@@ -324,11 +324,5 @@ public class UIElementManager : MonoBehaviour
 			task.Stop();
 			task = null;
 		}
-	}
-
-	private static float EaseOutCubic(float t)
-	{
-		float rest = 1f - t;
-		return 1f - rest * rest * rest;
 	}
 }

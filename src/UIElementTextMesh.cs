@@ -31,7 +31,7 @@ public class UIElementTextMesh : UIElement
 	public void SetText(string text)
 	{
 		Init();
-		SetMeshText(TextMeshes[0], text);
+		TextMeshes[0].SetAndCommitText(text);
 	}
 
 	/// <summary>
@@ -43,7 +43,7 @@ public class UIElementTextMesh : UIElement
 
 		foreach (tk2dTextMesh textMesh in TextMeshes)
 		{
-			SetMeshText(textMesh, text);
+			textMesh.SetAndCommitText(text);
 		}
 
 		if (placeSprites)
@@ -111,16 +111,5 @@ public class UIElementTextMesh : UIElement
 		pos.x = textRenderer.bounds.max.x + SpriteSpacing + spriteRenderer.bounds.extents.x - pivotToCentre;
 		pos.y = textRenderer.bounds.center.y - (spriteRenderer.bounds.center.y - spriteTransform.position.y);
 		spriteTransform.position = pos;
-	}
-
-	protected static void SetMeshText(tk2dTextMesh textMesh, string text)
-	{
-		if (textMesh == null)
-		{
-			return;
-		}
-
-		textMesh.text = text;
-		textMesh.Commit();
 	}
 }

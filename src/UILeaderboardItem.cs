@@ -26,12 +26,12 @@ public class UILeaderboardItem : UIElementTextMesh
 
 		if (TextMeshes.Count > 0)
 		{
-			SetMeshText(TextMeshes[0], playerName);
+			TextMeshes[0].SetAndCommitText(playerName);
 		}
 
 		if (TextMeshes.Count > 1)
 		{
-			SetMeshText(TextMeshes[1], score);
+			TextMeshes[1].SetAndCommitText(score);
 		}
 	}
 

@@ -168,29 +168,15 @@ public class UIManager : MonoBehaviour
 
 		if (transitionLayer == null)
 		{
-			yield return StartCoroutine(WaitRealTime(transitionTime));
+			yield return StartCoroutine(Utilities.WaitRealTime(transitionTime));
 			yield break;
 		}
 
 		float from = GetLayerAlpha(transitionLayer);
 		float duration = transitionTime * Mathf.Abs(target - from);
 		SetLayerVisible(transitionLayer, true);
-
-		float elapsed = 0f;
-		float lastTime = Time.realtimeSinceStartup;
-		while (elapsed < duration)
-		{
-			SetLayerAlpha(transitionLayer, Mathf.Lerp(from, target, elapsed / duration));
-			yield return null;
-			if (version != _transitionVersion)
-			{
-				yield break;
-			}
-			elapsed += Time.realtimeSinceStartup - lastTime;
-			lastTime = Time.realtimeSinceStartup;
-		}
-
-		SetLayerAlpha(transitionLayer, target);
+		yield return Utilities.TweenRealTime(duration, () => version == _transitionVersion,
+			t => SetLayerAlpha(transitionLayer, Mathf.Lerp(from, target, t)));
 	}
 
 	/// <summary>
@@ -260,7 +246,7 @@ public class UIManager : MonoBehaviour
 
 		if (FadeLayer == null)
 		{
-			yield return StartCoroutine(WaitRealTime(time));
+			yield return StartCoroutine(Utilities.WaitRealTime(time));
 			yield break;
 		}
 
@@ -272,21 +258,8 @@ public class UIManager : MonoBehaviour
 		}
 
 		SetLayerVisible(FadeLayer, true);
-		float elapsed = 0f;
-		float lastTime = Time.realtimeSinceStartup;
-		while (elapsed < time)
-		{
-			SetLayerAlpha(FadeLayer, Mathf.Lerp(from, target, elapsed / time));
-			yield return null;
-			if (version != _fadeLayerVersion)
-			{
-				yield break;
-			}
-			elapsed += Time.realtimeSinceStartup - lastTime;
-			lastTime = Time.realtimeSinceStartup;
-		}
-
-		SetLayerAlpha(FadeLayer, target);
+		yield return Utilities.TweenRealTime(time, () => version == _fadeLayerVersion,
+			t => SetLayerAlpha(FadeLayer, Mathf.Lerp(from, target, t)));
 	}
 
 	#endregion
@@ -353,15 +326,6 @@ public class UIManager : MonoBehaviour
 		if (layer.renderer != null)
 		{
 			layer.renderer.enabled = isVisible;
-		}
-	}
-
-	private static IEnumerator WaitRealTime(float seconds)
-	{
-		float end = Time.realtimeSinceStartup + seconds;
-		while (Time.realtimeSinceStartup < end)
-		{
-			yield return null;
 		}
 	}
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Xml.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -511,16 +510,8 @@ public class UserScript : MonoBehaviour
 	/// </summary>
 	private static List<string> StoreTitles(string categoryType)
 	{
-		TextAsset storeItems = Resources.Load("StoreItems") as TextAsset;
-		if (storeItems == null)
-		{
-			return new List<string>();
-		}
-
-		return XDocument.Parse(storeItems.text).Descendants("shopitem")
-			.Where(item => (string)item.Attribute("type") == categoryType)
-			.Select(item => item.Attribute("title").Value)
-			.ToList();
+		return Accessor.StoreScript.LoadItemInfos().Where(item => item.CategoryType == categoryType)
+			.Select(item => item.Title).ToList();
 	}
 
 	private static void AddOwned(List<string> ownedList, string title)

@@ -20,22 +20,9 @@ public static class Utilities
 	// Set before Initialize too, so scripts of a level loaded on its own can draw numbers.
 	public static System.Random R = new System.Random();
 
-	// Runs the fades that callers start without a coroutine of their own; kept across levels.
-	static Runner _runner;
-
-	class Runner : MonoBehaviour
-	{
-	}
-
 	public static void Initialize()
 	{
 		R = new System.Random();
-		if (_runner == null)
-		{
-			GameObject runnerObject = new GameObject("Utilities");
-			UnityEngine.Object.DontDestroyOnLoad(runnerObject);
-			_runner = runnerObject.AddComponent<Runner>();
-		}
 	}
 
 	/// <summary>
@@ -103,15 +90,11 @@ public static class Utilities
 	}
 
 	/// <summary>
-	/// Starts the same fade and returns at once.
+	/// Starts the same fade, as a task, and returns at once.
 	/// </summary>
 	public static void FadeMaterialColor(this GameObject target, float duration, float toAlpha)
 	{
-		if (_runner == null)
-		{
-			Initialize();
-		}
-		_runner.StartCoroutine(FadeMaterialColorAndWaitUntilComplete(target, duration, toAlpha));
+		new Task(FadeMaterialColorAndWaitUntilComplete(target, duration, toAlpha));
 	}
 
 	public static string ToTitleCase(this string text, TitleCase titleCase)
@@ -314,6 +297,47 @@ public static class Utilities
 			}
 			yield return null;
 			elapsed += Time.deltaTime;
+		}
+	}
+
+	#endregion
+
+	#region Real time
+
+	/// <summary>
+	/// Calls apply each frame with the part done, 0 to 1, over duration seconds of real time, so it also runs while
+	/// the game is paused, and last with 1. Ends at once, without calling apply again, when goOn turns false.
+	/// </summary>
+	public static IEnumerator TweenRealTime(float duration, Func<bool> goOn, Action<float> apply)
+	{
+		float elapsed = 0f;
+		float lastTime = Time.realtimeSinceStartup;
+		while (elapsed < duration)
+		{
+			if (!goOn())
+			{
+				yield break;
+			}
+			apply(elapsed / duration);
+			yield return null;
+			elapsed += Time.realtimeSinceStartup - lastTime;
+			lastTime = Time.realtimeSinceStartup;
+		}
+		if (goOn())
+		{
+			apply(1f);
+		}
+	}
+
+	/// <summary>
+	/// Waits the given seconds of real time.
+	/// </summary>
+	public static IEnumerator WaitRealTime(float seconds)
+	{
+		float end = Time.realtimeSinceStartup + seconds;
+		while (Time.realtimeSinceStartup < end)
+		{
+			yield return null;
 		}
 	}
 

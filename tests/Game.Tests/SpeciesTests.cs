@@ -58,7 +58,7 @@ public class SpeciesTests
 		Assert.Contains(EnemyNameEnum.mon_c4, Accessor.UserScript.ownedMonomonsList);
 		// The message, with the species' picture beside it.
 		InfoTextController info = Accessor.UIManagerScript.gameUIScript.InfoTextController;
-		Assert.True(Engine.RunUntil(() => info.CurrentText == "New Species Unlocked", 300));
+		Assert.True(Engine.RunUntil(() => info.infoText.text == "New Species Unlocked", 300));
 		Assert.Equal("c4", info.infoSprite.GetCurrentSpriteDef().name);
 		Assert.True(info.infoSprite.renderer.enabled);
 		Accessor.PlayerScript.remainingLifeTime = 0.1f;

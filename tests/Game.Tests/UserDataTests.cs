@@ -7,6 +7,7 @@ public class UserDataTests
 	public void ThePlayersDataIsSavedAndTheNextStartReadsItBack()
 	{
 		Play.NewStart();
+		new GameObject("StoreScript").AddComponent<StoreScript>();
 		UserScript user = new GameObject("UserScript").AddComponent<UserScript>();
 		user.SetTotalSparkCount(1234);
 		user.SetSpecificPlayerPref(PlayerPrefType.HighScore, 5678);
@@ -17,6 +18,7 @@ public class UserDataTests
 		user.SetUserPrefs();
 
 		Play.NewStart(keepSavedData: true);
+		new GameObject("StoreScript").AddComponent<StoreScript>();
 		UserScript next = new GameObject("UserScript").AddComponent<UserScript>();
 		Assert.Equal(1234, next.totalSparkCount);
 		Assert.Equal(5678, next.highScore);
