@@ -41,6 +41,11 @@ public static partial class GameLevel
 		{
 			Levels.Fill((Component)Obj(type.Name, type).GetComponent(type));
 		}
+		SceneManager scenes = Obj("SceneManager").GetComponent<SceneManager>();
+		scenes.mainMenuStageManager = Obj("MainMenuStageManager").GetComponent<MainMenuStageManager>();
+		scenes.stageManager = Obj("StageManager").GetComponent<StageManager>();
+		scenes.shopStageManager = Obj("ShopStageManager").GetComponent<ShopStageManager>();
+		scenes.speciesStageManager = Obj("SpeciesStageManager").GetComponent<SpeciesStageManager>();
 		Obj("Character", typeof(CharacterScript), typeof(CharacterGenericScript));
 		foreach (string name in new[] { "GroundLeftBound", "GroundRightBound", "GroundYBound", "CharacterSpawnLeft", "CharacterSpawnRight",
 			"EndGameTarget", "Enemies", "SparkManager", "BonusSparkSpawnPoint", "BG_ParticleSystem", "FlyingObstacleLeftTopSpawn",

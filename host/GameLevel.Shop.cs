@@ -98,7 +98,7 @@ public static partial class GameLevel
 		StoreScript store = Obj("StoreScript").GetComponent<StoreScript>();
 		StoreMovementScript movement = Obj("StoreMovementScript").GetComponent<StoreMovementScript>();
 		store.transform.position = movement.transform.position = new Vector3(ShopX, 0f, 0f);
-		// The stars shown in the shop: the shared star counter's text (helper U's element).
+		// The stars shown in the shop: the shared star counter's text.
 		Object.DestroyImmediate(store.starCountText.gameObject);
 		store.starCountText = Obj("SharedUI/StarCounter", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>();
 		// The section tabs' column on the left of the view, where a press doesn't drag the list.

@@ -15,7 +15,9 @@ public static partial class GameLevel
 			Obj(root).transform.localPosition = new Vector3(0f, 100f, 0f);
 		}
 		Obj("MainMenuUI", typeof(MainMenuUIScript), typeof(FeedBackScript));
-		Obj("GameUI", typeof(GameUIScript), typeof(ScreenBottomMessageScript)).GetComponent<ScreenBottomMessageScript>().fadeDuration = 0.4f;
+		GameUIScript gameUI = Obj("GameUI", typeof(GameUIScript), typeof(ScreenBottomMessageScript)).GetComponent<GameUIScript>();
+		gameUI.screenBottomMessageScript = gameUI.GetComponent<ScreenBottomMessageScript>();
+		gameUI.screenBottomMessageScript.fadeDuration = 0.4f;
 
 		// Elements: path, kind, local position, art size (its sprite; a button's collider), offset off screen.
 		string[] rows = { "Spidey", "Bat", "Crow", "Vader", "Viking" };
@@ -99,7 +101,7 @@ public static partial class GameLevel
 		Obj("MainMenuUI/MMButton").GetComponent<tk2dSprite>().SetSprite("MM_Leader");
 		Obj("MainMenuUI/Text_InsertCoin").GetComponent<tk2dTextMesh>().text = "INSERT COIN";
 		Obj("MainMenuUI/LeaderboardMM", typeof(MainMenuLeaderboardUIScript));
-		Obj("GameUI/GameOverUI/LeaderboardGC", typeof(EndGameLeaderboardUIScript));
+		gameUI.LeaderboardUI = Obj("GameUI/GameOverUI/LeaderboardGC", typeof(EndGameLeaderboardUIScript)).GetComponent<EndGameLeaderboardUIScript>();
 		Obj("SharedUI/LevelAndBest", typeof(LevelAndBestScript));
 
 		// The credits: two logos and the credit lines fading in one after another.
@@ -116,23 +118,22 @@ public static partial class GameLevel
 		// the revive price.
 		Part<tk2dSprite>("SharedUI/StarCounter/StarIcon", 0.8f, 0f);
 		Part<tk2dSprite>("GameUI/GameOverUI/Star_Endgame/StarIcon", 0.8f, 0f);
-		Obj("GameUI/InGameUI/TimerCarrier", typeof(TimerScript));
-		Part<tk2dTextMesh>("GameUI/InGameUI/TimerCarrier/TimerText", 0f, 0f);
-		InfoTextController info = Obj("GameUI/InGameUI/bonusUI", typeof(InfoTextController)).GetComponent<InfoTextController>();
+		gameUI.timerScript = Obj("GameUI/InGameUI/TimerCarrier", typeof(TimerScript)).GetComponent<TimerScript>();
+		gameUI.timerScript.timerText = Part<tk2dTextMesh>("GameUI/InGameUI/TimerCarrier/TimerText", 0f, 0f);
+		InfoTextController info = gameUI.InfoTextController = Obj("GameUI/InGameUI/bonusUI", typeof(InfoTextController)).GetComponent<InfoTextController>();
 		info.infoText = info.GetComponent<tk2dTextMesh>();
 		info.infoSprite = Part<tk2dSprite>("GameUI/InGameUI/bonusUI/SpeciesPicture", -3f, 0f);
 		info.infoSprite.renderer.enabled = false;
-		Part<tk2dTextMesh>("GameUI/InGameUI/ObjectiveCounter", -5.6f, 3.5f);
+		gameUI.objectiveCounterText = Part<tk2dTextMesh>("GameUI/InGameUI/ObjectiveCounter", -5.6f, 3.5f);
 		Part<tk2dTextMesh>("GameUI/ReviveContainter/ReviveCost", 0.2f, -0.5f);
 		Part<tk2dSprite>("GameUI/ReviveContainter/ReviveStar", 1f, -0.5f);
-		Part<tk2dSprite>("GameUI/GameOverUI/ButtonShoppe/ShopNotification", 0.6f, 0.6f);
-		Part<tk2dTextMesh>("GameUI/GameOverUI/ButtonShoppe/ShopNotification/Count", 0f, 0f);
-		GameUIScript gameUI = Obj("GameUI").GetComponent<GameUIScript>();
+		gameUI.shopNotification = Part<tk2dSprite>("GameUI/GameOverUI/ButtonShoppe/ShopNotification", 0.6f, 0.6f).gameObject;
+		gameUI.shopNotificationText = Part<tk2dTextMesh>("GameUI/GameOverUI/ButtonShoppe/ShopNotification/Count", 0f, 0f);
 		gameUI.InGameUI = Obj("GameUI/InGameUI");
 		gameUI.GameOverUI = Obj("GameUI/GameOverUI", typeof(GameOverProgressScript));
 
 		// The top message: profile sprite first, the star in its container, the back plate.
-		Obj("SharedUI/ObjectiveNotification", typeof(ShowMessageScript));
+		gameUI.showMessageScript = Obj("SharedUI/ObjectiveNotification", typeof(ShowMessageScript)).GetComponent<ShowMessageScript>();
 		Part<tk2dSprite>("SharedUI/ObjectiveNotification/DarklingProfile", -3f, 0f);
 		Part<tk2dSprite>("SharedUI/ObjectiveNotification/StarContainer", 2.5f, 0f);
 		Part<tk2dSprite>("SharedUI/ObjectiveNotification/StarContainer/Star", 0f, 0f);
@@ -144,7 +145,7 @@ public static partial class GameLevel
 		plane.transform.localEulerAngles = new Vector3(90f, 0f, 0f);
 		plane.transform.localScale = new Vector3(0.3f, 1f, 0.225f);
 		plane.GetComponent<BoxCollider>().size = new Vector3(10f, 0.1f, 10f);
-		ScreenShotScript shot = plane.GetComponent<ScreenShotScript>();
+		ScreenShotScript shot = gameUI.screenShotScript = plane.GetComponent<ScreenShotScript>();
 		shot.ScreenShotCamera = Obj("ScreenShotCamera", typeof(Camera)).GetComponent<Camera>();
 		shot.ScreenShotCamera.orthographic = true;
 		shot.ScreenShotCamera.enabled = false;
@@ -183,6 +184,16 @@ public static partial class GameLevel
 			template.SetActive(false);
 		}
 		Obj("GameUI/GameOverUI").GetComponent<GameOverProgressScript>().rewardText = popUps.t2starCountText;
+
+		// The UI scripts through which UIManager loads each screen's UI.
+		UIManager ui = Obj("UIManager").GetComponent<UIManager>();
+		ui.mainMenuUIScript = Obj("MainMenuUI").GetComponent<MainMenuUIScript>();
+		ui.gameUIScript = gameUI;
+		ui.shopUIScript = Obj("ShopUI").GetComponent<ShopUIScript>();
+		ui.speciesUIScript = Obj("SpeciesUI").GetComponent<SpeciesUIScript>();
+		ui.levelAndBestScript = Obj("SharedUI/LevelAndBest").GetComponent<LevelAndBestScript>();
+		ui.gameOverProgressScript = Obj("GameUI/GameOverUI").GetComponent<GameOverProgressScript>();
+		ui.popUpManager = popUps;
 
 		// The menu's elements show at the start; the game's wait off, in place (SSPlane and ObjectiveNotification stay on for their Awake).
 		foreach (UIElement element in Obj("GameUI").GetComponentsInChildren<UIElement>(true)

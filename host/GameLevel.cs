@@ -48,13 +48,4 @@ public static partial class GameLevel
 	{
 		return Levels.Fill(Obj(path, typeof(T)).GetComponent<T>());
 	}
-
-	// Objects at each path with the components given.
-	static void Objs(Type[] components, params string[] paths)
-	{
-		foreach (string path in paths)
-		{
-			Obj(path, components);
-		}
-	}
 }

@@ -15,16 +15,14 @@ public class GameUIScript : MonoBehaviour
 	#region Roots and parts
 
 	/// <summary>
-	/// The parent of the in-game HUD's elements (Score, TimerCarrier, ButtonPause, bonusUI). Left empty,
-	/// or holding no element, those four are taken by name.
+	/// The parent of the in-game HUD's elements (Score, TimerCarrier, ButtonPause, bonusUI).
 	/// </summary>
 	public GameObject InGameUI;
 
 	/// <summary>
 	/// The parent of the game over screen's own elements (scoreObjectEndgame, Star_Endgame, MissionBadge,
 	/// AllTimeBest, ButtonReplay, ButtonShoppe, JellyPromoteGameOver, the GC leaderboard); it stays
-	/// active, its elements are shown and hidden. Left empty, the level's object named "GameOverUI", else
-	/// an empty child; holding no element, the elements are taken by name.
+	/// active, its elements are shown and hidden.
 	/// </summary>
 	public GameObject GameOverUI;
 
@@ -34,48 +32,27 @@ public class GameUIScript : MonoBehaviour
 	public ScreenBottomMessageScript screenBottomMessageScript;
 
 	/// <summary>
-	/// The combo and unlock texts; left empty, the one on the bonusUI element (added there if none).
+	/// The combo and unlock texts, on the bonusUI element.
 	/// </summary>
 	public InfoTextController InfoTextController;
 
 	/// <summary>
-	/// The life timer; left empty, the one on the TimerCarrier element (added there if none).
+	/// The life timer, on the TimerCarrier element.
 	/// </summary>
 	public TimerScript timerScript;
 
 	/// <summary>
-	/// The current objective's counter ("3 / 10"); left empty, the text of an object named
-	/// "ObjectiveCounter", if the level has one.
+	/// The current objective's counter ("3 / 10").
 	/// </summary>
 	public tk2dTextMesh objectiveCounterText;
 
 	/// <summary>
-	/// The badge on the game over shop button with the number of shop items the stars can buy; left
-	/// empty, an object named "ShopNotification", if the level has one.
+	/// The badge on the game over shop button with the number of shop items the stars can buy.
 	/// </summary>
 	public GameObject shopNotification;
 	public tk2dTextMesh shopNotificationText;
 
 	#endregion
-
-	/// <summary>
-	/// The shop items the player's stars could buy, as last counted.
-	/// </summary>
-	public int shopNotificationAmount;
-
-	private static readonly UIElementEnum[] InGameElementsByName =
-	{
-		UIElementEnum.Score, UIElementEnum.TimerCarrier, UIElementEnum.ButtonPause, UIElementEnum.bonusUI
-	};
-
-	private static readonly UIElementEnum[] GameOverElementsByName =
-	{
-		UIElementEnum.scoreObjectEndgame, UIElementEnum.Star_Endgame, UIElementEnum.MissionBadge,
-		UIElementEnum.AllTimeBest, UIElementEnum.ButtonReplay, UIElementEnum.ButtonShoppe,
-		UIElementEnum.JellyPromoteGameOver, UIElementEnum.GCButton, UIElementEnum.GCFBConnectButton,
-		UIElementEnum.GCSpidey, UIElementEnum.GCBat, UIElementEnum.GCCrow, UIElementEnum.GCVader,
-		UIElementEnum.GCViking
-	};
 
 	/// <summary>
 	/// The game over screen's shared elements, as the shop adds them back when it returns to it.
@@ -106,153 +83,24 @@ public class GameUIScript : MonoBehaviour
 		UIElementEnum.ButtonHome, UIElementEnum.ButtonReplay
 	};
 
-	void Awake()
-	{
-		if (GameOverUI == null)
-		{
-			// The shop moves this object between the UI camera's layers, so it must exist.
-			GameOverUI = FindNamed("GameOverUI");
-			if (GameOverUI == null)
-			{
-				GameOverUI = new GameObject("GameOverUI");
-				GameOverUI.transform.parent = transform;
-			}
-		}
-	}
-
-	void Start()
-	{
-		FindReferences();
-	}
-
 	private UIElementManager ElementManager
 	{
 		get { return Accessor.UIElementManagerScript; }
 	}
 
-	private void FindReferences()
-	{
-		UIElementManager elements = ElementManager;
-
-		if (showMessageScript == null && elements != null)
-		{
-			UIElement notification = elements.GetUIElement(UIElementEnum.ObjectiveNotification);
-			showMessageScript = notification != null ? notification.GetComponent<ShowMessageScript>() : null;
-		}
-		if (screenBottomMessageScript == null)
-		{
-			screenBottomMessageScript = FindInLevel<ScreenBottomMessageScript>();
-		}
-		if (screenShotScript == null)
-		{
-			screenShotScript = FindInLevel<ScreenShotScript>();
-		}
-		if (LeaderboardUI == null)
-		{
-			LeaderboardUI = GameOverUI != null ? GameOverUI.GetComponentsInChildren<EndGameLeaderboardUIScript>(true).FirstOrDefault() : null;
-			if (LeaderboardUI == null)
-			{
-				LeaderboardUI = FindInLevel<EndGameLeaderboardUIScript>();
-			}
-		}
-		if (InfoTextController == null)
-		{
-			InfoTextController = FindInLevel<InfoTextController>();
-			if (InfoTextController == null && elements != null)
-			{
-				UIElement bonusUI = elements.GetUIElement(UIElementEnum.bonusUI);
-				if (bonusUI != null)
-				{
-					InfoTextController = bonusUI.gameObject.AddComponent<InfoTextController>();
-				}
-			}
-		}
-		if (timerScript == null)
-		{
-			timerScript = FindInLevel<TimerScript>();
-			if (timerScript == null && elements != null)
-			{
-				UIElement timerCarrier = elements.GetUIElement(UIElementEnum.TimerCarrier);
-				if (timerCarrier != null)
-				{
-					timerScript = timerCarrier.gameObject.AddComponent<TimerScript>();
-				}
-			}
-		}
-		if (objectiveCounterText == null)
-		{
-			GameObject counter = FindNamed("ObjectiveCounter");
-			objectiveCounterText = counter != null ? counter.GetComponentsInChildren<tk2dTextMesh>(true).FirstOrDefault() : null;
-		}
-		if (shopNotification == null)
-		{
-			shopNotification = FindNamed("ShopNotification");
-		}
-		if (shopNotificationText == null && shopNotification != null)
-		{
-			shopNotificationText = shopNotification.GetComponentsInChildren<tk2dTextMesh>(true).FirstOrDefault();
-		}
-	}
-
-	private static T FindInLevel<T>() where T : Component
-	{
-		return Resources.FindObjectsOfTypeAll(typeof(T)).FirstOrDefault() as T;
-	}
-
-	private static GameObject FindNamed(string objectName)
-	{
-		return Resources.FindObjectsOfTypeAll(typeof(GameObject)).Cast<GameObject>().FirstOrDefault(g => g.name == objectName);
-	}
-
-	private static bool HoldsElements(GameObject root)
-	{
-		return root != null && root.GetComponentsInChildren<UIElement>(true).Length > 0;
-	}
-
-	/// <summary>
-	/// The elements under root, else those named.
-	/// </summary>
-	private List<UIElement> RootElements(GameObject root, UIElementEnum[] byName)
-	{
-		if (HoldsElements(root))
-		{
-			return root.GetComponentsInChildren<UIElement>(true).ToList();
-		}
-
-		UIElementManager elements = ElementManager;
-		return byName.Select(e => elements.GetUIElement(e)).Where(e => e != null).ToList();
-	}
-
-	/// <summary>
-	/// Makes the elements under root, else those named, the current UI.
-	/// </summary>
-	private void SetUIScene(UIElementManager.UISceneEnum uiScene, GameObject root, UIElementEnum[] byName)
-	{
-		UIElementManager elements = ElementManager;
-		bool holdsElements = HoldsElements(root);
-		elements.SetCurUIScene(uiScene, holdsElements ? root : null);
-		if (!holdsElements)
-		{
-			foreach (UIElementEnum element in byName)
-			{
-				elements.AddGenericElementsToCurUI(element);
-			}
-		}
-	}
-
 	private List<UIElement> InGameElements()
 	{
-		return RootElements(InGameUI, InGameElementsByName);
+		return InGameUI.GetComponentsInChildren<UIElement>(true).ToList();
 	}
 
 	private List<UIElement> GameOverElements()
 	{
-		return RootElements(GameOverUI, GameOverElementsByName);
+		return GameOverUI.GetComponentsInChildren<UIElement>(true).ToList();
 	}
 
 	private void SetInGameUIScene()
 	{
-		SetUIScene(UIElementManager.UISceneEnum.InGame, InGameUI, InGameElementsByName);
+		ElementManager.SetCurUIScene(UIElementManager.UISceneEnum.InGame, InGameUI);
 		ElementManager.AddGenericElementsToCurUI(UIElementEnum.StarCounter);
 		ElementManager.AddGenericElementsToCurUI(UIElementEnum.ObjectiveNotification);
 	}
@@ -265,7 +113,6 @@ public class GameUIScript : MonoBehaviour
 	/// </summary>
 	public IEnumerator LoadInGameUICo(bool isRevive)
 	{
-		FindReferences();
 		UIElementManager elements = ElementManager;
 
 		SetInGameUIScene();
@@ -273,10 +120,7 @@ public class GameUIScript : MonoBehaviour
 		elements.ActivateCurUIElements();
 		elements.SetCurUIElementsAvailable(true);
 
-		if (InfoTextController != null)
-		{
-			InfoTextController.Clear();
-		}
+		InfoTextController.Clear();
 		MakeStarVisible();
 		if (!isRevive)
 		{
@@ -284,7 +128,7 @@ public class GameUIScript : MonoBehaviour
 			// A new run shows the current missions at the top, one after another, and the first one's
 			// counter.
 			ObjectiveManager objectives = Accessor.ObjectiveManagerScript;
-			if (objectives != null && showMessageScript != null && objectives.currentObjectives.Count > 0)
+			if (objectives != null && objectives.currentObjectives.Count > 0)
 			{
 				foreach (ObjectiveInfo mission in objectives.currentObjectives.Where(o => o.category != ObjectiveCategoryEnum.Null))
 				{
@@ -311,7 +155,7 @@ public class GameUIScript : MonoBehaviour
 			toMove.RemoveAll(e => e.name == UIElementEnum.TimerCarrier.ToString());
 		}
 
-		if (showMessageScript != null && showMessageScript.gameObject.activeInHierarchy)
+		if (showMessageScript.gameObject.activeInHierarchy)
 		{
 			showMessageScript.StopCoroutine("TopMessageCoroutine");
 			showMessageScript.StartShowingMessage();
@@ -335,18 +179,12 @@ public class GameUIScript : MonoBehaviour
 	{
 		UIElementManager elements = ElementManager;
 
-		if (showMessageScript != null)
+		showMessageScript.StopShowingMessage();
+		if (showMessageScript.gameObject.activeInHierarchy)
 		{
-			showMessageScript.StopShowingMessage();
-			if (showMessageScript.gameObject.activeInHierarchy)
-			{
-				StartCoroutine(elements.MoveUIElement(UIElementEnum.ObjectiveNotification, ButtonMovePos.DestionationPos));
-			}
+			StartCoroutine(elements.MoveUIElement(UIElementEnum.ObjectiveNotification, ButtonMovePos.DestionationPos));
 		}
-		if (InfoTextController != null)
-		{
-			InfoTextController.Clear();
-		}
+		InfoTextController.Clear();
 		SetObjectiveCouterVisibility(false);
 
 		List<UIElement> toMove = InGameElements().Where(e => e.gameObject.activeInHierarchy).ToList();
@@ -377,10 +215,7 @@ public class GameUIScript : MonoBehaviour
 
 	public void UpdateTimerText(float remainingTime)
 	{
-		if (timerScript != null)
-		{
-			timerScript.SetTime(remainingTime);
-		}
+		timerScript.SetTime(remainingTime);
 	}
 
 	public void MakeStarVisible()
@@ -393,24 +228,15 @@ public class GameUIScript : MonoBehaviour
 		ElementManager.SetUIElementVisibility(UIElementEnum.StarCounter, false);
 	}
 
-	/// <summary>
-	/// The misspelling is the callers'.
-	/// </summary>
 	public void SetObjectiveCouterVisibility(bool isVisible)
 	{
-		if (objectiveCounterText != null && objectiveCounterText.renderer != null)
-		{
-			objectiveCounterText.renderer.enabled = isVisible;
-		}
+		objectiveCounterText.renderer.enabled = isVisible;
 	}
 
 	public void SetObjectiveCounterText(string text)
 	{
-		if (objectiveCounterText != null)
-		{
-			objectiveCounterText.text = text;
-			objectiveCounterText.Commit();
-		}
+		objectiveCounterText.text = text;
+		objectiveCounterText.Commit();
 	}
 
 	private void SetElementText(UIElementEnum elementEnum, string text, bool placeSprites)
@@ -503,10 +329,7 @@ public class GameUIScript : MonoBehaviour
 	public void LoadPauseUI()
 	{
 		UIElementManager elements = ElementManager;
-		if (GameOverUI != null && !GameOverUI.activeSelf)
-		{
-			GameOverUI.SetActive(true);
-		}
+		GameOverUI.SetActive(true);
 
 		elements.SetCurUIScene(UIElementManager.UISceneEnum.Pause, null);
 		elements.AddGenericElementsToCurUI(UIElementEnum.ButtonPause);
@@ -598,18 +421,14 @@ public class GameUIScript : MonoBehaviour
 	/// </summary>
 	public IEnumerator LoadGameOverUI(GameOverReason reason)
 	{
-		FindReferences();
 		UIElementManager elements = ElementManager;
 
-		if (GameOverUI != null && !GameOverUI.activeSelf)
-		{
-			GameOverUI.SetActive(true);
-		}
+		GameOverUI.SetActive(true);
 
 		UIElement tutorialText = elements.GetUIElement(UIElementEnum.TutorialText);
 		bool isTutorialTextShown = tutorialText != null && tutorialText.gameObject.activeSelf;
 
-		SetUIScene(UIElementManager.UISceneEnum.GameOver, GameOverUI, GameOverElementsByName);
+		elements.SetCurUIScene(UIElementManager.UISceneEnum.GameOver, GameOverUI);
 		foreach (UIElementEnum element in GameOverGenericElements)
 		{
 			elements.AddGenericElementsToCurUI(element);
@@ -661,10 +480,7 @@ public class GameUIScript : MonoBehaviour
 			levelAndBest.SetColor(true);
 		}
 
-		if (LeaderboardUI != null)
-		{
-			LeaderboardUI.InitLeaderboards();
-		}
+		LeaderboardUI.InitLeaderboards();
 
 		SetGameOverButtonAvailabilities(true);
 		CalculateShopNotificationAmount();
@@ -706,70 +522,19 @@ public class GameUIScript : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Counts the shop items the player's stars can buy now (upgrades below their top level and
-	/// power-ups below 99, at their current price) and shows the number on the shop button's badge, the
-	/// badge hidden at none.
+	/// Counts the upgrades and power-ups the player's stars can buy now, as their shop rows price them,
+	/// and shows the number on the shop button's badge, the badge hidden at none.
 	/// </summary>
-	public int CalculateShopNotificationAmount()
+	public void CalculateShopNotificationAmount()
 	{
-		FindReferences();
+		int stars = Accessor.UserScript.totalSparkCount;
+		Accessor.StoreScript.InitItemAmounts();
+		int count = Accessor.StoreScript.storeItemList.Count(i => (i.ItemInfo.CategoryType == "upgrade" || i.ItemInfo.CategoryType == "pickup")
+			&& i.canBePurchased && i.payButtonScript.Price <= stars);
 
-		int stars = Accessor.UserScript != null ? Accessor.UserScript.totalSparkCount : 0;
-		StoreScript store = Accessor.StoreScript;
-		int maxUpgradeLevel = store != null ? store.MaxUpgradeLevelLimit : 3;
-		IEnumerable<StoreItem> items = store != null && store.storeItemList != null && store.storeItemList.Count > 0
-			? store.storeItemList
-			: Resources.FindObjectsOfTypeAll(typeof(StoreItem)).Cast<StoreItem>();
-
-		int count = 0;
-		foreach (StoreItem item in items)
-		{
-			if (item == null || string.IsNullOrEmpty(item.ItemInfo.Title))
-			{
-				continue;
-			}
-
-			int level = PlayerPrefs.GetInt(item.ItemInfo.Title, 0);
-			float price;
-			if (item.ItemInfo.CategoryType == "upgrade")
-			{
-				int topLevel = item.ItemInfo.Title == "starry" ? 1 : maxUpgradeLevel;
-				if (level >= topLevel)
-				{
-					continue;
-				}
-				price = item.ItemInfo.DefaultPrice * Mathf.Pow(2, level);
-			}
-			else if (item.ItemInfo.CategoryType == "pickup")
-			{
-				if (level >= 99)
-				{
-					continue;
-				}
-				price = item.ItemInfo.DefaultPrice;
-			}
-			else
-			{
-				continue;
-			}
-
-			if (price <= stars)
-			{
-				count++;
-			}
-		}
-
-		shopNotificationAmount = count;
-		if (shopNotificationText != null)
-		{
-			shopNotificationText.text = count.ToString();
-			shopNotificationText.Commit();
-		}
-		if (shopNotification != null)
-		{
-			shopNotification.SetActive(count > 0);
-		}
-		return count;
+		shopNotificationText.text = count.ToString();
+		shopNotificationText.Commit();
+		shopNotification.SetActive(count > 0);
 	}
 
 	/// <summary>
@@ -790,19 +555,10 @@ public class GameUIScript : MonoBehaviour
 			elements.DeactivateSpecificElement(elementEnum);
 		}
 
-		if (showMessageScript != null)
-		{
-			showMessageScript.StopShowingMessage();
-		}
-		if (InfoTextController != null)
-		{
-			InfoTextController.Clear();
-		}
+		showMessageScript.StopShowingMessage();
+		InfoTextController.Clear();
 		SetObjectiveCouterVisibility(false);
-		if (shopNotification != null)
-		{
-			shopNotification.SetActive(false);
-		}
+		shopNotification.SetActive(false);
 
 		ParkObjectiveNotification();
 

@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -35,7 +34,7 @@ public class SceneManager : MonoBehaviour
 
 	/// <summary>
 	/// The UI camera, drawn over MainCamera on every screen. Until set, the camera on the level's
-	/// UICameraProperties object, else on an object named "UICamera".
+	/// UICameraProperties object.
 	/// </summary>
 	public Camera SecondCamera
 	{
@@ -46,11 +45,6 @@ public class SceneManager : MonoBehaviour
 				UICameraProperties uiCameraProperties = Accessor.UICameraPropertiesScript;
 				_secondCamera = uiCameraProperties != null ? uiCameraProperties.GetComponent<Camera>() : null;
 			}
-			if (_secondCamera == null)
-			{
-				GameObject uiCamera = Resources.FindObjectsOfTypeAll(typeof(GameObject)).Cast<GameObject>().FirstOrDefault(g => g.name == "UICamera");
-				_secondCamera = uiCamera != null ? uiCamera.GetComponent<Camera>() : null;
-			}
 			return _secondCamera;
 		}
 		set { _secondCamera = value; }
@@ -60,7 +54,7 @@ public class SceneManager : MonoBehaviour
 	public SceneEnum prevSceneType = SceneEnum.None;
 
 	/// <summary>
-	/// The stage managers of the four screens; left empty, the level's own.
+	/// The stage managers of the four screens.
 	/// </summary>
 	public MainMenuStageManager mainMenuStageManager;
 	public StageManager stageManager;
@@ -73,33 +67,12 @@ public class SceneManager : MonoBehaviour
 	/// </summary>
 	public bool isFirstMainMenu = true;
 
-	/// <summary>
-	/// Whether the last Load asked for an ad (leaving the game over screen). The interstitials are shown
-	/// by the game over progress itself, so this is only kept.
-	/// </summary>
-	public bool lastLoadWithAds;
-
 	private bool _isLoading;
 	private bool _isFinishing;
 	private SceneEnum _requestedWhileFinishing = SceneEnum.None;
 
-	/// <summary>
-	/// True from a Load until the next screen's start has begun.
-	/// </summary>
-	public bool IsLoading
-	{
-		get { return _isLoading; }
-	}
-
-	void Awake()
-	{
-		FindReferences();
-	}
-
 	IEnumerator Start()
 	{
-		FindReferences();
-
 		// The other screens' cameras stay off until their screen is shown; their objects stay active,
 		// for the scripts they may carry.
 		foreach (GameObject sceneCamera in new[] { Accessor.ShopSceneMainCamera, Accessor.SpeciesSceneMainCamera })
@@ -115,31 +88,6 @@ public class SceneManager : MonoBehaviour
 		yield return null;
 
 		yield return StartCoroutine(LoadScene(SceneEnum.MainMenuScene, false, false));
-	}
-
-	private void FindReferences()
-	{
-		if (mainMenuStageManager == null)
-		{
-			mainMenuStageManager = FindInLevel<MainMenuStageManager>();
-		}
-		if (stageManager == null)
-		{
-			stageManager = Accessor.StageManagerScript;
-		}
-		if (shopStageManager == null)
-		{
-			shopStageManager = Accessor.ShopStageManagerScript;
-		}
-		if (speciesStageManager == null)
-		{
-			speciesStageManager = FindInLevel<SpeciesStageManager>();
-		}
-	}
-
-	private static T FindInLevel<T>() where T : Component
-	{
-		return Resources.FindObjectsOfTypeAll(typeof(T)).FirstOrDefault() as T;
 	}
 
 	#region Cameras
@@ -173,7 +121,8 @@ public class SceneManager : MonoBehaviour
 	/// <summary>
 	/// Leaves the screen shown for the given one. isFade covers the screen before the one shown is
 	/// finished. Leaving the shop or the encyclopedia goes where they return to themselves: the shop
-	/// entered from the game over screen goes back to it, otherwise the main menu opens.
+	/// entered from the game over screen goes back to it, otherwise the main menu opens. isAds is not
+	/// read: the game over progress shows the interstitials itself.
 	/// </summary>
 	public void Load(SceneEnum scene, bool isFade, bool isAds)
 	{
@@ -189,7 +138,7 @@ public class SceneManager : MonoBehaviour
 			return;
 		}
 
-		StartCoroutine(LoadRoutine(scene, isFade, isAds));
+		StartCoroutine(LoadRoutine(scene, isFade));
 	}
 
 	/// <summary>
@@ -209,18 +158,16 @@ public class SceneManager : MonoBehaviour
 
 		// Run on this object, so that a caller stopping its own coroutines cannot leave a load half
 		// done.
-		yield return StartCoroutine(LoadRoutine(scene, isFade, isAds));
+		yield return StartCoroutine(LoadRoutine(scene, isFade));
 	}
 
-	private IEnumerator LoadRoutine(SceneEnum scene, bool isFade, bool isAds)
+	private IEnumerator LoadRoutine(SceneEnum scene, bool isFade)
 	{
 		_isLoading = true;
-		lastLoadWithAds = isAds;
-		FindReferences();
 
 		SceneEnum leaving = currentSceneType;
 
-		if (isFade && leaving != SceneEnum.None && Accessor.UIManagerScript != null)
+		if (isFade && leaving != SceneEnum.None)
 		{
 			yield return StartCoroutine(Accessor.UIManagerScript.FadeTransition(Fade.In));
 		}
@@ -263,28 +210,25 @@ public class SceneManager : MonoBehaviour
 		switch (leaving)
 		{
 			case SceneEnum.MainMenuScene:
-				if (mainMenuStageManager != null)
-				{
-					yield return StartCoroutine(mainMenuStageManager.FinishMainMenuScene(next));
-				}
+				yield return StartCoroutine(mainMenuStageManager.FinishMainMenuScene(next));
 				break;
 
 			case SceneEnum.GameScene:
-				if (next != SceneEnum.ShopScene && stageManager != null)
+				if (next != SceneEnum.ShopScene)
 				{
 					yield return StartCoroutine(stageManager.FinishGameScene());
 				}
 				break;
 
 			case SceneEnum.ShopScene:
-				if (shopStageManager != null && (uiManager == null || uiManager.IsShopUILoaded))
+				if (uiManager.IsShopUILoaded)
 				{
 					yield return StartCoroutine(shopStageManager.FinishShopScene());
 				}
 				break;
 
 			case SceneEnum.SpeciesScene:
-				if (speciesStageManager != null && (uiManager == null || uiManager.IsSpeciesUILoaded))
+				if (uiManager.IsSpeciesUILoaded)
 				{
 					yield return StartCoroutine(speciesStageManager.FinishSpeciesScene());
 				}
@@ -297,33 +241,21 @@ public class SceneManager : MonoBehaviour
 		switch (scene)
 		{
 			case SceneEnum.MainMenuScene:
-				if (mainMenuStageManager != null)
-				{
-					bool firstInit = isFirstMainMenu;
-					isFirstMainMenu = false;
-					yield return StartCoroutine(mainMenuStageManager.StartMainMenuScene(firstInit));
-				}
+				bool firstInit = isFirstMainMenu;
+				isFirstMainMenu = false;
+				yield return StartCoroutine(mainMenuStageManager.StartMainMenuScene(firstInit));
 				break;
 
 			case SceneEnum.GameScene:
-				if (stageManager != null)
-				{
-					yield return StartCoroutine(stageManager.StartGameScene(leaving));
-				}
+				yield return StartCoroutine(stageManager.StartGameScene(leaving));
 				break;
 
 			case SceneEnum.ShopScene:
-				if (shopStageManager != null)
-				{
-					yield return StartCoroutine(shopStageManager.StartShopScene(leaving));
-				}
+				yield return StartCoroutine(shopStageManager.StartShopScene(leaving));
 				break;
 
 			case SceneEnum.SpeciesScene:
-				if (speciesStageManager != null)
-				{
-					yield return StartCoroutine(speciesStageManager.StartSpeciesScene());
-				}
+				yield return StartCoroutine(speciesStageManager.StartSpeciesScene());
 				break;
 		}
 	}
@@ -348,35 +280,23 @@ public class SceneManager : MonoBehaviour
 		switch (currentSceneType)
 		{
 			case SceneEnum.MainMenuScene:
-				if (mainMenuStageManager != null)
-				{
-					mainMenuStageManager.UpdateFrame();
-				}
+				mainMenuStageManager.UpdateFrame();
 				break;
 			case SceneEnum.GameScene:
-				if (stageManager != null)
-				{
-					stageManager.UpdateFrame();
-				}
+				stageManager.UpdateFrame();
 				break;
 			case SceneEnum.ShopScene:
-				if (shopStageManager != null)
-				{
-					shopStageManager.UpdateFrame();
-				}
+				shopStageManager.UpdateFrame();
 				break;
 			case SceneEnum.SpeciesScene:
-				if (speciesStageManager != null)
-				{
-					speciesStageManager.UpdateFrame();
-				}
+				speciesStageManager.UpdateFrame();
 				break;
 		}
 	}
 
 	void FixedUpdate()
 	{
-		if (!_isFinishing && currentSceneType == SceneEnum.GameScene && stageManager != null)
+		if (!_isFinishing && currentSceneType == SceneEnum.GameScene)
 		{
 			stageManager.FixedUpdateFrame();
 		}
@@ -384,7 +304,7 @@ public class SceneManager : MonoBehaviour
 
 	void LateUpdate()
 	{
-		if (!_isFinishing && currentSceneType == SceneEnum.GameScene && stageManager != null)
+		if (!_isFinishing && currentSceneType == SceneEnum.GameScene)
 		{
 			stageManager.LateUpdateFrame();
 		}

@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -7,7 +6,7 @@ using UnityEngine;
 public class TimerScript : MonoBehaviour
 {
 	/// <summary>
-	/// The text showing the seconds; left empty, the first text mesh on this object or its children.
+	/// The text showing the seconds.
 	/// </summary>
 	public tk2dTextMesh timerText;
 
@@ -20,29 +19,12 @@ public class TimerScript : MonoBehaviour
 	public Color warningColor = Color.red;
 
 	/// <summary>
-	/// The seconds shown last.
-	/// </summary>
-	public float remainingTime;
-
-	public bool isActive;
-
-	/// <summary>
 	/// Shows the timer afresh, in its normal colour: a new run or a revive.
 	/// </summary>
 	public void ActivateTimer()
 	{
-		isActive = true;
-		tk2dTextMesh text = GetText();
-		if (text != null)
-		{
-			text.color = normalColor;
-			text.renderer.enabled = true;
-		}
-	}
-
-	public void DeactivateTimer()
-	{
-		isActive = false;
+		timerText.color = normalColor;
+		timerText.renderer.enabled = true;
 	}
 
 	/// <summary>
@@ -50,25 +32,9 @@ public class TimerScript : MonoBehaviour
 	/// </summary>
 	public void SetTime(float seconds)
 	{
-		remainingTime = seconds;
-		tk2dTextMesh text = GetText();
-		if (text == null)
-		{
-			return;
-		}
-
 		int shown = (int)System.Math.Ceiling(Mathf.Max(0f, seconds));
-		text.text = shown.ToString();
-		text.color = seconds < warningTime ? warningColor : normalColor;
-		text.Commit();
-	}
-
-	private tk2dTextMesh GetText()
-	{
-		if (timerText == null)
-		{
-			timerText = GetComponentsInChildren<tk2dTextMesh>(true).FirstOrDefault();
-		}
-		return timerText;
+		timerText.text = shown.ToString();
+		timerText.color = seconds < warningTime ? warningColor : normalColor;
+		timerText.Commit();
 	}
 }

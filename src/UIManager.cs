@@ -98,48 +98,9 @@ public class UIManager : MonoBehaviour
 
 	void Awake()
 	{
-		FindReferences();
-
 		// The level opens covered; the main menu's start fades the cover out.
 		SetLayerAlpha(transitionLayer, 1f);
 		SetLayerAlpha(FadeLayer, 0f);
-	}
-
-	private void FindReferences()
-	{
-		if (mainMenuUIScript == null)
-		{
-			mainMenuUIScript = FindInLevel<MainMenuUIScript>();
-		}
-		if (gameUIScript == null)
-		{
-			gameUIScript = FindInLevel<GameUIScript>();
-		}
-		if (shopUIScript == null)
-		{
-			shopUIScript = FindInLevel<ShopUIScript>();
-		}
-		if (speciesUIScript == null)
-		{
-			speciesUIScript = FindInLevel<SpeciesUIScript>();
-		}
-		if (levelAndBestScript == null)
-		{
-			levelAndBestScript = FindInLevel<LevelAndBestScript>();
-		}
-		if (gameOverProgressScript == null)
-		{
-			gameOverProgressScript = FindInLevel<GameOverProgressScript>();
-		}
-		if (popUpManager == null)
-		{
-			popUpManager = FindInLevel<PopUpManager>();
-		}
-	}
-
-	private static T FindInLevel<T>() where T : Component
-	{
-		return Resources.FindObjectsOfTypeAll(typeof(T)).FirstOrDefault() as T;
 	}
 
 	#region Input
@@ -177,14 +138,6 @@ public class UIManager : MonoBehaviour
 		SetLayerVisible(transitionLayer, true);
 		yield return Utilities.TweenRealTime(duration, () => version == _transitionVersion,
 			t => SetLayerAlpha(transitionLayer, Mathf.Lerp(from, target, t)));
-	}
-
-	/// <summary>
-	/// Whether the transition layer covers any of the screen.
-	/// </summary>
-	public bool IsTransitionActive()
-	{
-		return transitionLayer != null && GetLayerAlpha(transitionLayer) > 0f;
 	}
 
 	#endregion
@@ -335,23 +288,12 @@ public class UIManager : MonoBehaviour
 
 	public IEnumerator LoadMainMenuUI(bool firstInit)
 	{
-		FindReferences();
-		if (mainMenuUIScript == null)
-		{
-			yield break;
-		}
-
 		EnsureActive(mainMenuUIScript);
 		yield return StartCoroutine(mainMenuUIScript.LoadUI(firstInit));
 	}
 
 	public IEnumerator UnloadMainMenuUI()
 	{
-		if (mainMenuUIScript == null)
-		{
-			yield break;
-		}
-
 		EnsureActive(mainMenuUIScript);
 		yield return StartCoroutine(mainMenuUIScript.UnloadUI());
 	}
@@ -362,12 +304,6 @@ public class UIManager : MonoBehaviour
 	/// </summary>
 	public IEnumerator LoadGameUI(bool isRevive)
 	{
-		FindReferences();
-		if (gameUIScript == null)
-		{
-			yield break;
-		}
-
 		EnsureActive(gameUIScript);
 		yield return StartCoroutine(gameUIScript.LoadInGameUICo(isRevive));
 	}
@@ -378,16 +314,13 @@ public class UIManager : MonoBehaviour
 	/// </summary>
 	public IEnumerator UnloadGameUI()
 	{
-		if (gameOverProgressScript != null && gameOverProgressScript.gameObject.activeInHierarchy)
+		if (gameOverProgressScript.gameObject.activeInHierarchy)
 		{
 			gameOverProgressScript.StopProgress();
 		}
 
-		if (gameUIScript != null)
-		{
-			EnsureActive(gameUIScript);
-			yield return StartCoroutine(gameUIScript.UnloadGameUICo());
-		}
+		EnsureActive(gameUIScript);
+		yield return StartCoroutine(gameUIScript.UnloadGameUICo());
 
 		DisableFadeUILayer();
 	}
@@ -398,29 +331,16 @@ public class UIManager : MonoBehaviour
 	/// </summary>
 	public IEnumerator LoadGameOverUI(GameOverReason reason)
 	{
-		FindReferences();
-		if (gameUIScript != null)
-		{
-			EnsureActive(gameUIScript);
-			yield return StartCoroutine(gameUIScript.LoadGameOverUI(reason));
-		}
+		EnsureActive(gameUIScript);
+		yield return StartCoroutine(gameUIScript.LoadGameOverUI(reason));
 
-		if (gameOverProgressScript != null)
-		{
-			EnsureActive(gameOverProgressScript);
-			gameOverProgressScript.StartProgress();
-		}
+		EnsureActive(gameOverProgressScript);
+		gameOverProgressScript.StartProgress();
 	}
 
 	public IEnumerator LoadShopUI()
 	{
 		IsShopUILoaded = true;
-		FindReferences();
-		if (shopUIScript == null)
-		{
-			yield break;
-		}
-
 		EnsureActive(shopUIScript);
 		yield return StartCoroutine(shopUIScript.LoadShopUI());
 	}
@@ -430,11 +350,6 @@ public class UIManager : MonoBehaviour
 		// Cleared before anything else, so that a SceneManager.Load asked next knows the shop is
 		// finished.
 		IsShopUILoaded = false;
-		if (shopUIScript == null)
-		{
-			yield break;
-		}
-
 		EnsureActive(shopUIScript);
 		yield return StartCoroutine(shopUIScript.UnloadShopUI());
 	}
@@ -442,12 +357,6 @@ public class UIManager : MonoBehaviour
 	public IEnumerator LoadSpeciesUI()
 	{
 		IsSpeciesUILoaded = true;
-		FindReferences();
-		if (speciesUIScript == null)
-		{
-			yield break;
-		}
-
 		EnsureActive(speciesUIScript);
 		yield return StartCoroutine(speciesUIScript.LoadSpeciesUI());
 	}
@@ -455,11 +364,6 @@ public class UIManager : MonoBehaviour
 	public IEnumerator UnloadSpeciesUI()
 	{
 		IsSpeciesUILoaded = false;
-		if (speciesUIScript == null)
-		{
-			yield break;
-		}
-
 		EnsureActive(speciesUIScript);
 		yield return StartCoroutine(speciesUIScript.UnloadSpeciesUI());
 	}
