@@ -9,8 +9,7 @@ using Object = UnityEngine.Object;
 public enum LanguageCode
 {
 	N,
-	AR, BG, CA, CS, DA, DE, EL, EN, ES, ET, FI, FR, HE, HI, HR, HU, ID, IT, JA, KO, LT, LV, MS, NL, NO, PL, PT, RO, RU, SK, SL, SR,
-	SV, TH, TR, UK, VI, ZH
+	DE, EN, ES, FR, IT, RU, TR
 }
 
 public static class LocalizationSettings

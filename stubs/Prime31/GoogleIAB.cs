@@ -102,9 +102,6 @@ public class GooglePurchase
 
 public enum GooglePurchaseState
 {
-	Purchased,
-	Canceled,
-	Refunded
 }
 
 public class GoogleSkuInfo

@@ -1,6 +1,4 @@
-// Stand-in for Prime31's small shared helpers: P31Error, the Json switch and Utils.logObject, which prints an object (dictionaries and lists in full) to the log.
-using System.Collections;
-using System.Text;
+// Stand-in for Prime31's small shared helpers: P31Error, the Json switch and Utils.logObject, which prints an object to the log.
 using UnityEngine;
 
 namespace Prime31
@@ -18,50 +16,15 @@ namespace Prime31
 	{
 		public static void logObject(object obj)
 		{
-			Debug.Log(P31.ObjectText.Of(obj));
+			Debug.Log(obj);
 		}
 	}
 }
 
 namespace P31
 {
-	internal static class ObjectText
+	// The game names this namespace in a using directive; a namespace exists only with a type in it.
+	internal static class Placeholder
 	{
-		internal static string Of(object obj)
-		{
-			StringBuilder text = new StringBuilder();
-			Write(text, obj, "");
-			return text.ToString();
-		}
-
-		static void Write(StringBuilder text, object obj, string indent)
-		{
-			if (obj is IDictionary dict)
-			{
-				text.Append("{\n");
-				foreach (DictionaryEntry entry in dict)
-				{
-					text.Append(indent).Append('\t').Append(entry.Key).Append(": ");
-					Write(text, entry.Value, indent + "\t");
-					text.Append('\n');
-				}
-				text.Append(indent).Append('}');
-			}
-			else if (obj is IList list)
-			{
-				text.Append("[\n");
-				foreach (object item in list)
-				{
-					text.Append(indent).Append('\t');
-					Write(text, item, indent + "\t");
-					text.Append('\n');
-				}
-				text.Append(indent).Append(']');
-			}
-			else
-			{
-				text.Append(obj == null ? "null" : obj.ToString());
-			}
-		}
 	}
 }

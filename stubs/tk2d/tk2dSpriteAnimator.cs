@@ -17,21 +17,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
 		get { return GetComponent<tk2dBaseSprite>(); }
 	}
 
-	public tk2dSpriteAnimationClip CurrentClip
-	{
-		get { return _clip; }
-	}
-
-	public bool Playing
-	{
-		get { return _playing; }
-	}
-
-	public bool IsPlaying(string name)
-	{
-		return _playing && _clip != null && _clip.name == name;
-	}
-
 	public void Play()
 	{
 		Play(_clip ?? (clips.Length > 0 ? clips[0] : new tk2dSpriteAnimationClip { name = "" }));

@@ -9,11 +9,6 @@ public class USSequencer : MonoBehaviour
 	float _playbackRate = 1f;
 	bool _playing;
 
-	public float RunningTime
-	{
-		get { return _runningTime; }
-	}
-
 	public float PlaybackRate
 	{
 		get { return _playbackRate; }

@@ -16,7 +16,6 @@ namespace UnityEngine
 		// A scene's source holds a clip: a blank one unless the host sets another.
 		public AudioClip clip = new AudioClip();
 		public bool loop;
-		public bool mute;
 		public float pitch = 1f;
 		[SerializeField] float _volume = 1f;
 		bool _playing;
@@ -49,6 +48,5 @@ namespace UnityEngine
 	public partial class AudioListener : Behaviour
 	{
 		public static bool pause;
-		public static float volume = 1f;
 	}
 }

@@ -52,9 +52,6 @@ namespace UnityEngine
 	// No keyboard is ever shown.
 	public sealed partial class TouchScreenKeyboard
 	{
-		TouchScreenKeyboard()
-		{
-		}
 	}
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]

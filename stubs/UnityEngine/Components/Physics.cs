@@ -28,11 +28,11 @@ namespace UnityEngine
 		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
 		{
 			hitInfo = default(RaycastHit);
-			if (!InScene || !Intersect(ray, out float distance, out Vector3 normal) || distance > maxDistance)
+			if (!InScene || !Intersect(ray, out float distance) || distance > maxDistance)
 			{
 				return false;
 			}
-			hitInfo = new RaycastHit { point = ray.GetPoint(distance), normal = normal, distance = distance, collider = this };
+			hitInfo = new RaycastHit { distance = distance };
 			return true;
 		}
 
@@ -42,10 +42,9 @@ namespace UnityEngine
 		}
 
 		// The distance along the ray to where it enters the collider; false when it misses or starts inside.
-		internal virtual bool Intersect(Ray ray, out float distance, out Vector3 normal)
+		internal virtual bool Intersect(Ray ray, out float distance)
 		{
 			distance = 0f;
-			normal = Vector3.zero;
 			return false;
 		}
 
@@ -87,10 +86,9 @@ namespace UnityEngine
 		}
 
 		// Slabs of the box in its own frame.
-		internal override bool Intersect(Ray ray, out float distance, out Vector3 normal)
+		internal override bool Intersect(Ray ray, out float distance)
 		{
 			distance = 0f;
-			normal = Vector3.zero;
 			Quaternion toLocal = Quaternion.Inverse(transform.rotation);
 			Vector3 o = toLocal * (ray.origin - WorldCenter), d = toLocal * ray.direction, e = HalfExtents;
 			float enter = float.NegativeInfinity, exit = float.PositiveInfinity;
@@ -123,8 +121,6 @@ namespace UnityEngine
 				return false;
 			}
 			distance = enter;
-			float side = (enterAxis == 0 ? d.x : enterAxis == 1 ? d.y : d.z) > 0f ? -1f : 1f;
-			normal = Axis(enterAxis) * side;
 			return true;
 		}
 	}
@@ -153,10 +149,9 @@ namespace UnityEngine
 			return new Bounds(WorldCenter, Vector3.one * (WorldRadius * 2f));
 		}
 
-		internal override bool Intersect(Ray ray, out float distance, out Vector3 normal)
+		internal override bool Intersect(Ray ray, out float distance)
 		{
 			distance = 0f;
-			normal = Vector3.zero;
 			Vector3 toOrigin = ray.origin - WorldCenter;
 			float r = WorldRadius, b = Vector3.Dot(toOrigin, ray.direction), c = toOrigin.sqrMagnitude - r * r;
 			float disc = b * b - c;
@@ -169,7 +164,6 @@ namespace UnityEngine
 			{
 				return false;
 			}
-			normal = (ray.GetPoint(distance) - WorldCenter).normalized;
 			return true;
 		}
 	}
@@ -181,20 +175,7 @@ namespace UnityEngine
 
 	public struct RaycastHit
 	{
-		public Vector3 point;
-		public Vector3 normal;
 		public float distance;
-		public Collider collider;
-
-		public Transform transform
-		{
-			get { return collider == null ? null : collider.transform; }
-		}
-
-		public Rigidbody rigidbody
-		{
-			get { return collider == null ? null : collider.attachedRigidbody; }
-		}
 	}
 
 	public enum ForceMode
@@ -280,16 +261,6 @@ namespace UnityEngine
 	{
 		internal static readonly Vector3 Gravity = new Vector3(0f, -9.81f, 0f);
 		static readonly HashSet<(Collider, Collider)> _touching = new HashSet<(Collider, Collider)>();
-
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo)
-		{
-			return Raycast(ray, out hitInfo, float.PositiveInfinity, -5);
-		}
-
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-		{
-			return Raycast(ray, out hitInfo, maxDistance, -5);
-		}
 
 		// Against every collider in the scene whose layer is in the mask; the nearest hit wins.
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)

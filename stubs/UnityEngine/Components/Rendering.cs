@@ -62,44 +62,20 @@ namespace UnityEngine
 
 	public partial class LineRenderer : Renderer
 	{
-		[SerializeField] List<Vector3> _positions = new List<Vector3>();
-		public Color startColor = Color.white, endColor = Color.white;
-		public float startWidth = 1f, endWidth = 1f;
-
-		public int positionCount
-		{
-			get { return _positions.Count; }
-		}
-
 		public void SetVertexCount(int count)
 		{
-			while (_positions.Count < count)
-			{
-				_positions.Add(Vector3.zero);
-			}
-			_positions.RemoveRange(count, _positions.Count - count);
 		}
 
 		public void SetPosition(int index, Vector3 position)
 		{
-			_positions[index] = position;
-		}
-
-		public Vector3 GetPosition(int index)
-		{
-			return _positions[index];
 		}
 
 		public void SetColors(Color start, Color end)
 		{
-			startColor = start;
-			endColor = end;
 		}
 
 		public void SetWidth(float start, float end)
 		{
-			startWidth = start;
-			endWidth = end;
 		}
 	}
 
@@ -130,10 +106,8 @@ namespace UnityEngine
 	public partial class Material : Object
 	{
 		public Shader shader;
+		public Texture mainTexture;
 		[SerializeField] Dictionary<string, Color> _colors = new Dictionary<string, Color>();
-		[SerializeField] Dictionary<string, float> _floats = new Dictionary<string, float>();
-		[SerializeField] Dictionary<string, Texture> _textures = new Dictionary<string, Texture>();
-		[SerializeField] Dictionary<string, Vector2> _offsets = new Dictionary<string, Vector2>();
 
 		Material()
 		{
@@ -148,22 +122,14 @@ namespace UnityEngine
 		{
 			shader = source.shader;
 			name = source.name;
+			mainTexture = source.mainTexture;
 			_colors = new Dictionary<string, Color>(source._colors);
-			_floats = new Dictionary<string, float>(source._floats);
-			_textures = new Dictionary<string, Texture>(source._textures);
-			_offsets = new Dictionary<string, Vector2>(source._offsets);
 		}
 
 		public Color color
 		{
 			get { return GetColor("_Color"); }
 			set { SetColor("_Color", value); }
-		}
-
-		public Texture mainTexture
-		{
-			get { return GetTexture("_MainTex"); }
-			set { SetTexture("_MainTex", value); }
 		}
 
 		// A colour never set reads white, the usual default of a tint.
@@ -177,34 +143,12 @@ namespace UnityEngine
 			_colors[propertyName] = value;
 		}
 
-		public float GetFloat(string propertyName)
-		{
-			return _floats.TryGetValue(propertyName, out float value) ? value : 0f;
-		}
-
 		public void SetFloat(string propertyName, float value)
 		{
-			_floats[propertyName] = value;
-		}
-
-		public Texture GetTexture(string propertyName)
-		{
-			return _textures.TryGetValue(propertyName, out Texture value) ? value : null;
-		}
-
-		public void SetTexture(string propertyName, Texture value)
-		{
-			_textures[propertyName] = value;
-		}
-
-		public Vector2 GetTextureOffset(string propertyName)
-		{
-			return _offsets.TryGetValue(propertyName, out Vector2 value) ? value : Vector2.zero;
 		}
 
 		public void SetTextureOffset(string propertyName, Vector2 offset)
 		{
-			_offsets[propertyName] = offset;
 		}
 	}
 
@@ -227,8 +171,6 @@ namespace UnityEngine
 	// A blank image of its size: reading pixels keeps it blank and encoding gives no bytes.
 	public partial class Texture2D : Texture
 	{
-		public TextureFormat format = TextureFormat.ARGB32;
-
 		Texture2D()
 		{
 		}
@@ -237,7 +179,6 @@ namespace UnityEngine
 		{
 			_width = width;
 			_height = height;
-			this.format = format;
 		}
 
 		public void ReadPixels(Rect source, int destX, int destY)
@@ -257,42 +198,27 @@ namespace UnityEngine
 	public partial class RenderTexture : Texture
 	{
 		public static RenderTexture active;
-		public int depth;
-		public RenderTextureFormat format;
-
-		RenderTexture()
-		{
-		}
 
 		public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
 		{
 			_width = width;
 			_height = height;
-			this.depth = depth;
-			this.format = format;
 		}
 	}
 
 	public enum FilterMode
 	{
-		Point,
-		Bilinear,
-		Trilinear
+		Bilinear
 	}
 
 	public enum TextureFormat
 	{
-		Alpha8 = 1,
-		ARGB4444 = 2,
 		RGB24 = 3,
-		RGBA32 = 4,
 		ARGB32 = 5
 	}
 
 	public enum RenderTextureFormat
 	{
-		ARGB32 = 0,
-		Depth = 1,
-		Default = 7
+		ARGB32 = 0
 	}
 }

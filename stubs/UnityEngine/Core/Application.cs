@@ -44,11 +44,6 @@ namespace UnityEngine
 		{
 			Debug.Log("OpenURL: " + url);
 		}
-
-		public static void Quit()
-		{
-			Debug.Log("Application.Quit");
-		}
 	}
 
 	public class AsyncOperation : YieldInstruction

@@ -85,21 +85,6 @@ namespace UnityEngine
 			return _gameObject.GetComponentInParent<T>();
 		}
 
-		public void SendMessage(string methodName)
-		{
-			_gameObject.SendMessage(methodName);
-		}
-
-		public void SendMessage(string methodName, object value)
-		{
-			_gameObject.SendMessage(methodName, value);
-		}
-
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
-		{
-			_gameObject.SendMessage(methodName, value, options);
-		}
-
 		public void BroadcastMessage(string methodName)
 		{
 			_gameObject.BroadcastMessage(methodName);
@@ -108,11 +93,6 @@ namespace UnityEngine
 		public void BroadcastMessage(string methodName, object value)
 		{
 			_gameObject.BroadcastMessage(methodName, value);
-		}
-
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
-		{
-			_gameObject.BroadcastMessage(methodName, value, options);
 		}
 
 		internal override void DestroyNow()
@@ -147,11 +127,6 @@ namespace UnityEngine
 				_enabled = value;
 				EnabledChanged();
 			}
-		}
-
-		public bool isActiveAndEnabled
-		{
-			get { return _enabled && gameObject.activeInHierarchy; }
 		}
 
 		internal virtual void EnabledChanged()

@@ -22,17 +22,7 @@ namespace UnityEngine
 			Write("", message);
 		}
 
-		public static void Log(object message, Object context)
-		{
-			Write("", message);
-		}
-
 		public static void LogWarning(object message)
-		{
-			Write("Warning: ", message);
-		}
-
-		public static void LogWarning(object message, Object context)
 		{
 			Write("Warning: ", message);
 		}
@@ -45,14 +35,6 @@ namespace UnityEngine
 		public static void LogError(object message, Object context)
 		{
 			Write("Error: ", message);
-		}
-
-		public static void DrawLine(Vector3 start, Vector3 end)
-		{
-		}
-
-		public static void DrawLine(Vector3 start, Vector3 end, Color color)
-		{
 		}
 
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration)

@@ -1,13 +1,11 @@
-// Stand-in for UnityEngine.Input: the mouse, touches and keys that the host or a test sets for the next frame.
+// Stand-in for UnityEngine.Input: the mouse and touches that the host or a test sets for the next frame; no key is ever pressed.
 // A single touch also drives mouse button 0, as on a phone.
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	public static class Input
 	{
 		static readonly bool[] _held = new bool[3], _down = new bool[3], _up = new bool[3];
-		static readonly HashSet<KeyCode> _keys = new HashSet<KeyCode>(), _keysDown = new HashSet<KeyCode>();
 		static Touch[] _touches = new Touch[0];
 
 		public static Vector3 mousePosition { get; private set; }
@@ -39,12 +37,12 @@ namespace UnityEngine
 
 		public static bool GetKey(KeyCode key)
 		{
-			return _keys.Contains(key);
+			return false;
 		}
 
 		public static bool GetKeyDown(KeyCode key)
 		{
-			return _keysDown.Contains(key);
+			return false;
 		}
 
 		// The mouse at a screen position, with button 0 held or not, for the next frame.
@@ -59,16 +57,8 @@ namespace UnityEngine
 		// One finger for the next frame; it also moves mouse button 0.
 		public static void SetTouch(Vector2 position, TouchPhase phase)
 		{
-			Vector2 last = mousePosition;
-			_touches = new[] { new Touch { fingerId = 0, position = position, phase = phase, tapCount = 1,
-				deltaPosition = phase == TouchPhase.Began ? Vector2.zero : position - last, deltaTime = Time.deltaTime } };
+			_touches = new[] { new Touch { fingerId = 0, position = position, phase = phase } };
 			SetMouse(position, phase != TouchPhase.Ended && phase != TouchPhase.Canceled);
-		}
-
-		public static void PressKey(KeyCode key)
-		{
-			_keys.Add(key);
-			_keysDown.Add(key);
 		}
 
 		internal static void EndFrame()
@@ -77,8 +67,6 @@ namespace UnityEngine
 			{
 				_down[i] = _up[i] = false;
 			}
-			_keysDown.Clear();
-			_keys.Clear();
 			_touches = new Touch[0];
 		}
 
@@ -97,9 +85,6 @@ namespace UnityEngine
 	{
 		public int fingerId;
 		public Vector2 position;
-		public Vector2 deltaPosition;
-		public float deltaTime;
-		public int tapCount;
 		public TouchPhase phase;
 	}
 
@@ -114,7 +99,6 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None = 0,
 		A = 97,
 		D = 100,
 		G = 103,

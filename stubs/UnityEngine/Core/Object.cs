@@ -75,11 +75,6 @@ namespace UnityEngine
 			return Alive(o);
 		}
 
-		public static Object Instantiate(Object original)
-		{
-			return Engine.Clone(original, null, null);
-		}
-
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
 			return Engine.Clone(original, position, rotation);
@@ -145,15 +140,9 @@ namespace UnityEngine
 				.SelectMany(g => g.Components).Where(c => type.IsInstanceOfType(c) && Enabled(c)).ToArray();
 		}
 
-		public static T[] FindObjectsOfType<T>() where T : Object
-		{
-			return FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
-		}
-
 		static bool Enabled(Component c)
 		{
 			return !(c is Behaviour b) || b.enabled;
 		}
 	}
-
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.PlayerPrefs: ints, floats and strings kept in a file under
+// Stand-in for UnityEngine.PlayerPrefs: ints and strings kept in a file under
 // Application.persistentDataPath, so that a second start sees the first one's progress.
 using System.Collections.Generic;
 using System.IO;
@@ -11,7 +11,6 @@ namespace UnityEngine
 		class Store
 		{
 			public Dictionary<string, int> Ints { get; set; } = new Dictionary<string, int>();
-			public Dictionary<string, float> Floats { get; set; } = new Dictionary<string, float>();
 			public Dictionary<string, string> Strings { get; set; } = new Dictionary<string, string>();
 		}
 
@@ -41,11 +40,6 @@ namespace UnityEngine
 			return Data.Ints.TryGetValue(key, out int value) ? value : defaultValue;
 		}
 
-		public static float GetFloat(string key, float defaultValue = 0f)
-		{
-			return Data.Floats.TryGetValue(key, out float value) ? value : defaultValue;
-		}
-
 		public static string GetString(string key, string defaultValue = "")
 		{
 			return Data.Strings.TryGetValue(key, out string value) ? value : defaultValue;
@@ -58,13 +52,6 @@ namespace UnityEngine
 			Save();
 		}
 
-		public static void SetFloat(string key, float value)
-		{
-			DeleteKey(key);
-			Data.Floats[key] = value;
-			Save();
-		}
-
 		public static void SetString(string key, string value)
 		{
 			DeleteKey(key);
@@ -74,20 +61,13 @@ namespace UnityEngine
 
 		public static bool HasKey(string key)
 		{
-			return Data.Ints.ContainsKey(key) || Data.Floats.ContainsKey(key) || Data.Strings.ContainsKey(key);
+			return Data.Ints.ContainsKey(key) || Data.Strings.ContainsKey(key);
 		}
 
 		public static void DeleteKey(string key)
 		{
 			Data.Ints.Remove(key);
-			Data.Floats.Remove(key);
 			Data.Strings.Remove(key);
-		}
-
-		public static void DeleteAll()
-		{
-			_store = new Store();
-			Save();
 		}
 
 		// A new start reads the file again.

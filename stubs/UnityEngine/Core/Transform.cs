@@ -170,42 +170,14 @@ namespace UnityEngine
 			return new Vector3(Divide(local.x, localScale.x), Divide(local.y, localScale.y), Divide(local.z, localScale.z));
 		}
 
-		public void Translate(Vector3 translation)
-		{
-			Translate(translation, Space.Self);
-		}
-
 		public void Translate(Vector3 translation, Space relativeTo)
 		{
-			position += relativeTo == Space.Self ? rotation * translation : translation;
-		}
-
-		public void Translate(float x, float y, float z)
-		{
-			Translate(new Vector3(x, y, z), Space.Self);
-		}
-
-		public void Rotate(Vector3 eulerAngles)
-		{
-			Rotate(eulerAngles, Space.Self);
-		}
-
-		public void Rotate(Vector3 eulerAngles, Space relativeTo)
-		{
-			Quaternion turn = Quaternion.Euler(eulerAngles);
-			if (relativeTo == Space.Self)
-			{
-				localRotation = localRotation * turn;
-			}
-			else
-			{
-				rotation = turn * rotation;
-			}
+			position += rotation * translation;
 		}
 
 		public void Rotate(float x, float y, float z)
 		{
-			Rotate(new Vector3(x, y, z), Space.Self);
+			localRotation = localRotation * Quaternion.Euler(x, y, z);
 		}
 
 		internal override void DestroyNow()
@@ -223,7 +195,6 @@ namespace UnityEngine
 
 	public enum Space
 	{
-		World,
 		Self
 	}
 }

@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.WWW and WWWForm: file:// addresses are read from disk; the phone's network is not
 // here, so any other address ends with an error.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Text;
 
@@ -13,7 +12,6 @@ namespace UnityEngine
 
 		public WWW(string url)
 		{
-			this.url = url;
 			_readyFrame = Time.frameCount + 1;
 			if (url.StartsWith("file://"))
 			{
@@ -33,7 +31,6 @@ namespace UnityEngine
 			}
 		}
 
-		public string url { get; private set; }
 		public string error { get; private set; }
 		public byte[] bytes { get; private set; }
 
@@ -50,11 +47,8 @@ namespace UnityEngine
 
 	public class WWWForm
 	{
-		readonly Dictionary<string, byte[]> _fields = new Dictionary<string, byte[]>();
-
 		public void AddBinaryData(string fieldName, byte[] contents, string fileName)
 		{
-			_fields[fieldName] = contents;
 		}
 	}
 }

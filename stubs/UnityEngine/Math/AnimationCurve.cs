@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.AnimationCurve: cubic Hermite interpolation between keys, clamped outside them.
+// Stand-in for UnityEngine.AnimationCurve: cubic Hermite interpolation with flat tangents between keys, clamped outside them.
 using System;
 
 namespace UnityEngine
@@ -9,27 +9,9 @@ namespace UnityEngine
 
 		public AnimationCurve(params Keyframe[] keys)
 		{
-			this.keys = keys;
+			m_keys = keys == null ? new Keyframe[0] : (Keyframe[])keys.Clone();
+			Array.Sort(m_keys, (p, q) => p.time.CompareTo(q.time));
 		}
-
-		public AnimationCurve()
-		{
-			m_keys = new Keyframe[0];
-		}
-
-		public Keyframe[] keys
-		{
-			get { return (Keyframe[])m_keys.Clone(); }
-			set
-			{
-				m_keys = value == null ? new Keyframe[0] : (Keyframe[])value.Clone();
-				Array.Sort(m_keys, (p, q) => p.time.CompareTo(q.time));
-			}
-		}
-
-		public int length { get { return m_keys.Length; } }
-
-		public Keyframe this[int index] { get { return m_keys[index]; } }
 
 		public float Evaluate(float time)
 		{
@@ -57,17 +39,11 @@ namespace UnityEngine
 			{
 				return k1.value;
 			}
-			if (float.IsInfinity(k0.outTangent) || float.IsInfinity(k1.inTangent))
-			{
-				return k0.value;
-			}
 			float s = (time - k0.time) / dt;
 			float s2 = s * s, s3 = s2 * s;
 			float h00 = 2f * s3 - 3f * s2 + 1f;
-			float h10 = s3 - 2f * s2 + s;
 			float h01 = -2f * s3 + 3f * s2;
-			float h11 = s3 - s2;
-			return h00 * k0.value + h10 * dt * k0.outTangent + h01 * k1.value + h11 * dt * k1.inTangent;
+			return h00 * k0.value + h01 * k1.value;
 		}
 	}
 }

@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-	public partial struct Bounds : IEquatable<Bounds>
+	public partial struct Bounds
 	{
 		Vector3 m_center;
 		Vector3 m_extents;
@@ -15,10 +15,10 @@ namespace UnityEngine
 		}
 
 		public Vector3 center { get { return m_center; } set { m_center = value; } }
-		public Vector3 extents { get { return m_extents; } set { m_extents = value; } }
-		public Vector3 size { get { return m_extents * 2f; } set { m_extents = value * 0.5f; } }
-		public Vector3 min { get { return m_center - m_extents; } set { SetMinMax(value, max); } }
-		public Vector3 max { get { return m_center + m_extents; } set { SetMinMax(min, value); } }
+		public Vector3 extents { get { return m_extents; } }
+		public Vector3 size { get { return m_extents * 2f; } }
+		public Vector3 min { get { return m_center - m_extents; } }
+		public Vector3 max { get { return m_center + m_extents; } }
 
 		public void SetMinMax(Vector3 min, Vector3 max)
 		{
@@ -33,12 +33,6 @@ namespace UnityEngine
 				new Vector3(Math.Max(hi.x, point.x), Math.Max(hi.y, point.y), Math.Max(hi.z, point.z)));
 		}
 
-		public void Encapsulate(Bounds bounds)
-		{
-			Encapsulate(bounds.min);
-			Encapsulate(bounds.max);
-		}
-
 		public bool Contains(Vector3 point)
 		{
 			Vector3 lo = min, hi = max;
@@ -50,13 +44,6 @@ namespace UnityEngine
 			Vector3 lo = min, hi = max, olo = other.min, ohi = other.max;
 			return lo.x <= ohi.x && hi.x >= olo.x && lo.y <= ohi.y && hi.y >= olo.y && lo.z <= ohi.z && hi.z >= olo.z;
 		}
-
-		public static bool operator ==(Bounds a, Bounds b) { return a.center == b.center && a.extents == b.extents; }
-		public static bool operator !=(Bounds a, Bounds b) { return !(a == b); }
-
-		public bool Equals(Bounds other) { return m_center.Equals(other.m_center) && m_extents.Equals(other.m_extents); }
-		public override bool Equals(object other) { return other is Bounds b && Equals(b); }
-		public override int GetHashCode() { return HashCode.Combine(m_center, m_extents); }
 
 		public override string ToString()
 		{

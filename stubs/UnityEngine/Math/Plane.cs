@@ -6,29 +6,17 @@ namespace UnityEngine
 		Vector3 m_normal;
 		float m_distance;
 
-		public Plane(Vector3 inNormal, float d)
-		{
-			m_normal = inNormal.normalized;
-			m_distance = d;
-		}
-
 		public Plane(Vector3 inNormal, Vector3 inPoint)
 		{
 			m_normal = inNormal.normalized;
 			m_distance = -Vector3.Dot(m_normal, inPoint);
 		}
 
-		public Vector3 normal { get { return m_normal; } set { m_normal = value; } }
-		public float distance { get { return m_distance; } set { m_distance = value; } }
+		public Vector3 normal { get { return m_normal; } }
 
 		public float GetDistanceToPoint(Vector3 point)
 		{
 			return Vector3.Dot(m_normal, point) + m_distance;
-		}
-
-		public bool GetSide(Vector3 point)
-		{
-			return GetDistanceToPoint(point) > 0f;
 		}
 
 		public override string ToString()

@@ -4,18 +4,10 @@ namespace UnityEngine
 	public static partial class Random
 	{
 		static System.Random s_rng = new System.Random();
-		static int s_seed;
 
 		public static void InitState(int seed)
 		{
-			s_seed = seed;
 			s_rng = new System.Random(seed);
-		}
-
-		public static int seed
-		{
-			get { return s_seed; }
-			set { InitState(value); }
 		}
 
 		// Uniform in [0, 1], both ends included.
