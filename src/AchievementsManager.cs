@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -39,36 +40,26 @@ public class AchievementsManager : MonoBehaviour
 	{
 		_achievements = new Dictionary<AchievementCategoryEnum, List<Achievement>>();
 
-		Achievement monKills = new MonKillAchievement();
-		monKills.InitAchievement(monKillTarget);
-		_achievements.Add(AchievementCategoryEnum.Mon_Kills, new List<Achievement> { monKills });
+		AddAchievements<MonKillAchievement>(AchievementCategoryEnum.Mon_Kills, new[] { monKillTarget });
+		AddAchievements<SameKillAchievement>(AchievementCategoryEnum.Same_Kills, sameKillNumbers);
+		AddAchievements<TotalKillAchievement>(AchievementCategoryEnum.Total_Kills, totalKillNumbers);
+		AddAchievements<FamilyUnlockAchievement>(AchievementCategoryEnum.Family_Unlock,
+			System.Enum.GetValues(typeof(EnemyFamilyEnum)).Cast<int>());
+	}
 
-		List<Achievement> sameKills = new List<Achievement>();
-		foreach (int number in sameKillNumbers)
+	/// <summary>
+	/// One achievement of the kind per number, each started with its number.
+	/// </summary>
+	private void AddAchievements<T>(AchievementCategoryEnum category, IEnumerable<int> numbers) where T : Achievement, new()
+	{
+		List<Achievement> achievements = new List<Achievement>();
+		foreach (int number in numbers)
 		{
-			Achievement achievement = new SameKillAchievement();
+			Achievement achievement = new T();
 			achievement.InitAchievement(number);
-			sameKills.Add(achievement);
+			achievements.Add(achievement);
 		}
-		_achievements.Add(AchievementCategoryEnum.Same_Kills, sameKills);
-
-		List<Achievement> totalKills = new List<Achievement>();
-		foreach (int number in totalKillNumbers)
-		{
-			Achievement achievement = new TotalKillAchievement();
-			achievement.InitAchievement(number);
-			totalKills.Add(achievement);
-		}
-		_achievements.Add(AchievementCategoryEnum.Total_Kills, totalKills);
-
-		List<Achievement> familyUnlocks = new List<Achievement>();
-		foreach (EnemyFamilyEnum family in System.Enum.GetValues(typeof(EnemyFamilyEnum)))
-		{
-			Achievement achievement = new FamilyUnlockAchievement();
-			achievement.InitAchievement((int)family);
-			familyUnlocks.Add(achievement);
-		}
-		_achievements.Add(AchievementCategoryEnum.Family_Unlock, familyUnlocks);
+		_achievements.Add(category, achievements);
 	}
 
 	/// <summary>
