@@ -87,10 +87,7 @@ public class InfoTextController : MonoBehaviour
 		StopShowing();
 		_current = null;
 
-		if (infoText != null)
-		{
-			infoText.renderer.enabled = false;
-		}
+		infoText.renderer.enabled = false;
 		ShowSprite(null);
 	}
 
@@ -99,19 +96,15 @@ public class InfoTextController : MonoBehaviour
 		StopShowing();
 		_current = entry;
 
-		tk2dTextMesh text = infoText;
-		if (text != null)
-		{
-			text.text = entry.text;
-			// The scale given is the text's own (a combo's grows with the combo); a mirrored text stays so.
-			Vector3 scale = text.scale;
-			text.scale = new Vector3(scale.x < 0f ? -entry.scale : entry.scale, entry.scale, scale.z);
-			Color color = text.color;
-			color.a = 1f;
-			text.color = color;
-			text.Commit();
-			text.renderer.enabled = true;
-		}
+		infoText.text = entry.text;
+		// The scale given is the text's own (a combo's grows with the combo); a mirrored text stays so.
+		Vector3 scale = infoText.scale;
+		infoText.scale = new Vector3(scale.x < 0f ? -entry.scale : entry.scale, entry.scale, scale.z);
+		Color color = infoText.color;
+		color.a = 1f;
+		infoText.color = color;
+		infoText.Commit();
+		infoText.renderer.enabled = true;
 		ShowSprite(entry.spriteName);
 
 		if (gameObject.activeInHierarchy)
@@ -139,21 +132,17 @@ public class InfoTextController : MonoBehaviour
 	{
 		yield return StartCoroutine(Utilities.WaitRealTime(entry.showTime));
 
-		tk2dTextMesh text = infoText;
-		if (text != null && fadeOutTime > 0f)
+		if (fadeOutTime > 0f)
 		{
 			// Stops once another text or a Clear has taken the screen.
 			yield return Utilities.TweenRealTime(fadeOutTime, () => _current == entry, t =>
 			{
-				Color color = text.color;
+				Color color = infoText.color;
 				color.a = 1f - t;
-				text.color = color;
+				infoText.color = color;
 			});
 		}
-		if (text != null)
-		{
-			text.renderer.enabled = false;
-		}
+		infoText.renderer.enabled = false;
 		ShowSprite(null);
 
 		_showRoutine = null;
@@ -168,13 +157,10 @@ public class InfoTextController : MonoBehaviour
 
 	private void ShowSprite(string spriteName)
 	{
-		if (infoSprite != null)
+		if (!string.IsNullOrEmpty(spriteName))
 		{
-			if (!string.IsNullOrEmpty(spriteName))
-			{
-				infoSprite.SetSprite(spriteName);
-			}
-			infoSprite.renderer.enabled = !string.IsNullOrEmpty(spriteName);
+			infoSprite.SetSprite(spriteName);
 		}
+		infoSprite.renderer.enabled = !string.IsNullOrEmpty(spriteName);
 	}
 }
