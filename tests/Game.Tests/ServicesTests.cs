@@ -224,17 +224,7 @@ public class ServicesTests
 		Play.Tap(Accessor.SceneManagerScript.MainCamera, blast.payButtonScript.gameObject);
 		Play.Tap(Accessor.SceneManagerScript.MainCamera, blast.payButtonScript.gameObject);
 		Play.Tap(UIElementEnum.GetMoreButton);
-		GoogleIAB.TestPurchasesSucceed = true;
-		try
-		{
-			GameObject pack = Accessor.StorePopUpScript.GetComponentsInChildren<tk2dSprite>(true).First(s => s.CompareTag("PriceSeparator")).gameObject;
-			Play.Tap(Accessor.SceneManagerScript.MainCamera, pack);
-			Engine.Step(60);
-		}
-		finally
-		{
-			GoogleIAB.TestPurchasesSucceed = false;
-		}
+		ShopTests.TapMoneyPack(true);
 		Assert.True(Logged("GA design event: First Buy Item: blast"));
 		Assert.True(Logged("GA design event: Second Buy Item:blast"));
 		Assert.True(Logged("GA business event: 1000 Stars"));

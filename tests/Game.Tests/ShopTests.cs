@@ -72,17 +72,7 @@ public class ShopTests
 	public void AMoneyPackGivesStarsOnlyWhenTheBillingSucceeds(bool paid)
 	{
 		ToShop(100, UIElementEnum.GetMoreButton);
-		GoogleIAB.TestPurchasesSucceed = paid;
-		try
-		{
-			GameObject pack = Accessor.StorePopUpScript.GetComponentsInChildren<tk2dSprite>(true).First(s => s.CompareTag("PriceSeparator")).gameObject;
-			Play.Tap(Accessor.SceneManagerScript.MainCamera, pack);
-			Engine.Step(60);
-		}
-		finally
-		{
-			GoogleIAB.TestPurchasesSucceed = false;
-		}
+		TapMoneyPack(paid);
 		Assert.Equal(paid ? 1100 : 100, PlayerPrefs.GetInt("Sparks"));
 		Assert.Empty(Engine.Errors);
 	}
@@ -111,5 +101,21 @@ public class ShopTests
 		Engine.Step(45 * 30);
 		Assert.All(Accessor.UIElementManagerScript.GetUIElement(UIElementEnum.StarCounter).Sprites, s => Assert.Equal(1f, s.color.a));
 		Assert.Empty(Engine.Errors);
+	}
+
+	// A tap on the first money pack of the "get more stars" pop-up, billing set to succeed or not for that tap only.
+	public static void TapMoneyPack(bool paid)
+	{
+		GoogleIAB.TestPurchasesSucceed = paid;
+		try
+		{
+			GameObject pack = Accessor.StorePopUpScript.GetComponentsInChildren<tk2dSprite>(true).First(s => s.CompareTag("PriceSeparator")).gameObject;
+			Play.Tap(Accessor.SceneManagerScript.MainCamera, pack);
+			Engine.Step(60);
+		}
+		finally
+		{
+			GoogleIAB.TestPurchasesSucceed = false;
+		}
 	}
 }
