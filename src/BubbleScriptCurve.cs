@@ -470,12 +470,19 @@ public class BubbleScriptCurve : MonoBehaviour
         {
             _totalPointNumber = minBubble;
         }
+        if (_totalPointNumber > _allBubbleTailList.Count)
+        {
+            _totalPointNumber = _allBubbleTailList.Count;
+        }
+        foreach (tk2dSprite activeTail in _activatedBubbleTailList.ToList())
+        {
+            Deactivate(activeTail);
+        }
 
         for (int i = 0; i < _totalPointNumber; i++)
         {
-            // This always takes the first pooled tail. If the count needed is larger than
-            // MaxBubbleTails, or tails are already active, the pool runs empty and indexing [0]
-            // throws.
+            // This always takes the first pooled tail. Active tails are returned to the pool
+            // above and the count is capped at the pool size, so the pool never runs empty.
             var bubbleTailSprite = Activate(_deactivatedBubbleTailList[0]);
             // Scale grows linearly from near MinTailScale to 1 at the last tail. With MinTailScale
             // 0.5 and 3 tails the scales are 0.667, 0.833 and 1.0.
