@@ -92,6 +92,7 @@ public class CameraShakeScript : MonoBehaviour {
         }
 
         Vector3 _initPos;
+        bool _hasRestPos;
         Vector3 _minVector;
         Vector3 _maxVector;
 
@@ -107,7 +108,11 @@ public class CameraShakeScript : MonoBehaviour {
             float delta = ShakeFrequency;
             Vector3 posVelocity = new Vector3();
             
-            this._initPos = this.transform.localPosition;
+            if (!_hasRestPos)
+            {
+                this._initPos = this.transform.localPosition;
+                _hasRestPos = true;
+            }
             while (isShakeActive)
             {
                
@@ -187,6 +192,7 @@ public class CameraShakeScript : MonoBehaviour {
             // Snaps to the rest position to remove the small error the approximate comparison
             // allows.
             this.transform.localPosition = _initPos;
+            _hasRestPos = false;
         }
 
         /// <summary>
