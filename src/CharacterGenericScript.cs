@@ -39,7 +39,7 @@ public class CharacterGenericScript : MonoBehaviour
 	{
 		// CharacterInit must run first, because it assigns boundsCenterObject and LumGlow, which
 		// RelocateBounds uses.
-		_currDirection = _lumSpriteList[0].scale.x == -1.0f ? DirectionEnum.Right : DirectionEnum.Left;
+		_currDirection = _lumSpriteList[0].scale.x == -1.0f ? DirectionEnum.Left : DirectionEnum.Right;
 	}
 	
 	public DirectionEnum CurDirection
