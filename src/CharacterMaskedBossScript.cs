@@ -234,7 +234,7 @@ public class CharacterMaskedBossScript : CharacterBossBaseScript {
 	
 	public override IEnterable CheckAndEnterEnterable (IEnterable enterable, bool bringToFront) {
 		if (Accessor.BossStageMainManagerScript.curBossStagePhase == BossStagePhaseEnum.MaskedPhase2) {
-			isInFallingRockPiece = true;
+			isInFallingRockPiece = enterable is FallingRockPiece;
 			// Counted for every enterable entered in phase 2, not only rock pieces.
 			enteredRockPieceCount++;
 		}
