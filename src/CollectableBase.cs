@@ -82,6 +82,7 @@ public abstract class CollectableBase : MonoBehaviour, ICollectable
         // previous approach.
         StopCoroutine("CloseCollect");
         StopCoroutine("WaitForReachMagnet");
+        StopCoroutine("ActiveSwiping");
         DefaultDampTime = dampTime;
         currentDampTime = DefaultDampTime;
         SetBelongingFinger(fingerId);
@@ -99,7 +100,7 @@ public abstract class CollectableBase : MonoBehaviour, ICollectable
 
             if (isSwipe)
             {
-                StartCoroutine(ActiveSwiping());
+                StartCoroutine("ActiveSwiping");
             }
             else
             {
