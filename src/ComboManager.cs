@@ -95,8 +95,8 @@ public class ComboManager : MonoBehaviour
 
 	private void SetGetOutTime()
 	{
-		// A combo at or past the array length gets a 0.1 s window.
-		if (comboCount < _curComboTimerArray.Length)
+		// A combo past the array length gets a 0.1 s window.
+		if (comboCount <= _curComboTimerArray.Length)
 		{
 			_remGetOutOfTime = _curComboTimerArray[comboCount - 1];
 		}
