@@ -142,7 +142,10 @@ public class CrawlerBossStageManager : BossStageManagerBase
 		Accessor.AlchemistCircleScript.FinishGameScene();
 		Accessor.SoundManagerScript.Stop_RainSound(true);
 
-		_characterCrawlerBossScript.FinishBossStage();
+		if (_characterCrawlerBossScript != null)
+		{
+			_characterCrawlerBossScript.FinishBossStage();
+		}
 	}
 
 
