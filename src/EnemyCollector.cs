@@ -121,6 +121,8 @@ public class EnemyCollector : MonoBehaviour
 	public IEnumerator PopAllEnemies ()
 	{
 		foreach (Enemy enemy in enemiesInGame.ToList()) {
+			if (!enemiesInGame.Contains (enemy))
+				continue;
 			InstantKill (enemy, KillType.ByBonus);
 			yield return null;
 		}
