@@ -337,7 +337,11 @@ public class EnemyManagerScript : MonoBehaviour
     // Spawns specific enemy. When we have star or life star object, we do not want to spawn new one from screen. Instead of that we need spawn from exact point.
     public IEnumerator SpawnDefinedEnemy(DirectionEnum direction, bool isStarCertain, bool isBigStarCertain, bool restartStarsWhenMissed, Vector3 definedSpawnPos, bool canRecoil = true, bool isBonusCertain = false, BonusTypeEnum bonusTypeEnum = BonusTypeEnum.blast)
     {
-        
+        // Wait until any spawn in progress has finished before taking a prefab from the pool.
+        while (isSpawnActive)
+        {
+            yield return null;
+        }
         isSpawnActive = true;
         var deactivatedCurMapEnemyPrefabs =
             deactivatedEnemyPrefabs.Where(val => (MapEnum)val.enemyPrefabFamily == Accessor.MapManagerScript.curMap).ToList();
