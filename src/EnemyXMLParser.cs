@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Xml.Linq;
 using System;
 using System.Linq;
+using System.Globalization;
 
 /// <summary>
 /// enemyList stays null until InitEnemiesFromXML runs. Every lookup uses First, which throws
@@ -69,8 +70,8 @@ public static class EnemyXMLParser
             attributes.displayName = character.Attribute("display").Value;
             // unlocklevel is used below both as a kill threshold and as an exact level number.
             attributes.killCount = Convert.ToInt32(character.Attribute("unlocklevel").Value);
-            attributes.maxScale = (float)Convert.ToDouble(character.Attribute("MaxScale").Value);
-            attributes.minScale = (float)Convert.ToDouble(character.Attribute("MinScale").Value);
+            attributes.maxScale = (float)Convert.ToDouble(character.Attribute("MaxScale").Value, CultureInfo.InvariantCulture);
+            attributes.minScale = (float)Convert.ToDouble(character.Attribute("MinScale").Value, CultureInfo.InvariantCulture);
             enemyList.Add(attributes);
         }
     }
@@ -107,7 +108,7 @@ public static class EnemyXMLParser
             string[] animationCoefs = animCoefs.Split(',');
             foreach (string animCoef in animationCoefs)
             {
-                list.Add((float)Convert.ToDouble(animCoef));
+                list.Add((float)Convert.ToDouble(animCoef, CultureInfo.InvariantCulture));
             }
         }
         return list;
@@ -124,7 +125,7 @@ public static class EnemyXMLParser
         {
             foreach (string animTime in animationTimes)
             {
-                list.Add((float)Convert.ToDouble(animTime));
+                list.Add((float)Convert.ToDouble(animTime, CultureInfo.InvariantCulture));
             }
         }
         return list;
