@@ -49,7 +49,7 @@ public class FBConnector : MonoBehaviour
 
     private int tempScore;
 	/// <summary>
-	/// Stays -1 until a score is known, so any real score counts as higher in SaveScore.
+	/// Stays -1 until a score is known; SaveScore then reads the stored score before posting.
 	/// </summary>
 	private int _bestScore = -1;
 	/// <summary>
@@ -85,6 +85,7 @@ public class FBConnector : MonoBehaviour
 	private bool _processCompleted = false;
 	public bool ProcessCompleted{ get { return _processCompleted;} }
 	private bool _permissionCheckFinished = false;
+	private List<ActionType> _runningActions = null;
 	private PopUpFacebookManager _fbmanagerparent = null;
 	
 	private LeaderboardUIType _leaderboardUIType {get;set;}
@@ -207,6 +208,7 @@ public class FBConnector : MonoBehaviour
 	private IEnumerator ActionsProcess(List<ActionType> actArray)
 	{
 		this._processCompleted = false;
+		this._runningActions = actArray;
 		foreach(ActionType nextAct in actArray)
 		{
 			if (nextAction == ActionType.None)
@@ -222,6 +224,7 @@ public class FBConnector : MonoBehaviour
 				}
 			}
 		}
+		this._runningActions = null;
 		this._processCompleted = true;
 	}
 
@@ -306,6 +309,12 @@ public class FBConnector : MonoBehaviour
     /// </summary>
     public void SaveScore(int score)
     {
+        if (_bestScore == -1)
+        {
+            ApiQuery = "me/scores";
+            CallFBAPI(HttpMethod.GET, result => OnStoredScoreBeforeSave(result, score));
+            return;
+        }
         if(score > _bestScore)
             _bestScore = score;
         else
@@ -322,6 +331,13 @@ public class FBConnector : MonoBehaviour
     {
         ApiQuery = "me/scores";
         CallFBAPI(HttpMethod.GET, OnGetScoreComplete);
+    }
+
+    private void OnStoredScoreBeforeSave(FBResult result, int score)
+    {
+        JSONNode data = result.Error == null ? JSON.Parse(result.Text)["data"] : null;
+        _bestScore = data != null && data.Count > 0 ? data[0]["score"].AsInt : 0;
+        SaveScore(score);
     }
 
     void OnPostImageComplete(FBResult result)
@@ -394,8 +410,8 @@ public class FBConnector : MonoBehaviour
 	}
 
 	/// <summary>
-	/// When the local high score beats the best known score, this starts SaveScoreToFB. That resets
-	/// nextAction and launches a second queue next to the running one.
+	/// When the local high score beats the best known score, this starts SaveScoreToFB once the
+	/// running queue ends; a running queue that posts the score itself is left to do so.
 	/// </summary>
 	public void CompareUserScriptScore(int score)
 	{
@@ -415,7 +431,10 @@ public class FBConnector : MonoBehaviour
 			// So save the local phone's score to FB
 			
 			// trigger save to fb
-			SaveScoreToFB();
+			if (_runningActions == null)
+				SaveScoreToFB();
+			else if (!_runningActions.Contains(ActionType.PostScore))
+				StartCoroutine(SaveScoreAfterQueue());
 		}
 		else
 		{
@@ -427,6 +446,14 @@ public class FBConnector : MonoBehaviour
 			// Check if user has local high score
 			Accessor.UserScript.CheckHighScore();
 		}
+	}
+
+	private IEnumerator SaveScoreAfterQueue()
+	{
+		while (_runningActions != null)
+			yield return null;
+		if (bestScore < Accessor.UserScript.highScore)
+			SaveScoreToFB();
 	}
 
 	/// <summary>
@@ -564,6 +591,7 @@ public class FBConnector : MonoBehaviour
             lastResponse = "challenge was successful!";
 
 		APICallbackArrived = true;
+		nextActionComplete = true;
    	}
 	
     /// <summary>
@@ -587,6 +615,7 @@ public class FBConnector : MonoBehaviour
 		}
 
 		APICallbackArrived = true;
+		nextActionComplete = true;
    	}
 	void CallFBFeed(string picture = "null")
 	{
