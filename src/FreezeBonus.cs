@@ -258,8 +258,15 @@ public class FreezeBonus : Bonus
 
     public override void RestartBonusMode()
     {
-        // Stops the timer and UseFreeze; currently frozen enemies are not unfrozen here.
+        // Stops the timer and UseFreeze; currently frozen enemies still in play are unfrozen here.
         StopAllCoroutines();
+        foreach (var enemy in frozenEnemies)
+        {
+            if (Accessor.EnemyCollector.enemiesInGame.Contains(enemy))
+            {
+                UnfreezeEnemy(enemy);
+            }
+        }
         isActive = false;
         StartBonusMode();
     }
