@@ -9,12 +9,14 @@ public class GameCenterScript : MonoBehaviour {
 	public GameObject gameCenterText;
 
 	tk2dTextMesh gameCenterTextMesh;
+	string gameCenterIdleText;
 
 	bool isPressedAuthenticate;
 	
 	// Use this for initialization
 	void Start () {
 		gameCenterTextMesh = gameCenterText.GetComponent<tk2dTextMesh>();
+		gameCenterIdleText = gameCenterTextMesh.text;
 	}
 	
 	// Update is called once per frame
@@ -25,15 +27,13 @@ public class GameCenterScript : MonoBehaviour {
 			RaycastHit hit;
 			
 			if(!isPressedAuthenticate){
-				// The first click sets the flag even when it misses the logo, so only that click
-				// can start authentication.
+				// Only a click on the logo sets the flag and starts authentication.
 				if(gameCenterLogo.collider.Raycast(mousePos, out hit, 500)){
+					isPressedAuthenticate = true;
 					gameCenterTextMesh.text = "CONNECTING";
 					gameCenterTextMesh.Commit();
 					Social.localUser.Authenticate(ProcessAuthentication);
 				}
-				
-				isPressedAuthenticate = true;
 			}
 
 			// These buttons respond only once ProcessAuthentication activates them after a
@@ -54,7 +54,7 @@ public class GameCenterScript : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// When sign-in fails, the text stays "CONNECTING" and both buttons stay hidden.
+	/// When sign-in fails, the text is restored, both buttons stay hidden and the logo can be tapped again.
 	/// </summary>
 	void ProcessAuthentication(bool success){
 		if(success){
@@ -63,6 +63,10 @@ public class GameCenterScript : MonoBehaviour {
 
 			achievements.SetActive(true);
 			leaderboards.SetActive(true);
+		}else{
+			gameCenterTextMesh.text = gameCenterIdleText;
+			gameCenterTextMesh.Commit();
+			isPressedAuthenticate = false;
 		}
 	}
 
