@@ -27,6 +27,7 @@ public class GameEndScoreScript : MonoBehaviour {
 		Accessor.PlayerPrefsManagerScript.SetPlayerPref("sparks", Accessor.PlayerScript.GetSpark());
 		
 		this.gameObject.SetActive(true);
+		this.gameObject.SetActiveImmediateChildren(true);
 		StartCoroutine(WaitForSeconds(2f));
 		FadeSpriteColor(0, 2f, 1f, string.Empty);
 	}
