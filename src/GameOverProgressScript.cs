@@ -44,11 +44,11 @@ public class GameOverProgressScript : MonoBehaviour
         }
 
         // The count is kept in PlayerPrefs, so the cycle carries over between sessions. With 3
-        // needed, stored values 0, 1, 2 step to 1, 2, 3, and a stored 3 resets to 0 with the
+        // needed, stored values 0, 1 step to 1, 2, and a stored 2 or more resets to 0 with the
         // popup.
         _totalGameOver = PlayerPrefs.GetInt("TotalGameOvers", 0);
 
-        if (_totalGameOver < GAMEOVERSNEEDED)
+        if (_totalGameOver < GAMEOVERSNEEDED - 1)
         {
             _totalGameOver++;
 

@@ -162,9 +162,9 @@ public class ServicesTests
 	}
 
 	[Fact]
-	public void EveryFourthGameOverOffersTheCompanionsInsteadOfAnAdAndNoRewardedAdIsReady()
+	public void EveryThirdGameOverOffersTheCompanionsInsteadOfAnAdAndNoRewardedAdIsReady()
 	{
-		Play.StartRun(() => PlayerPrefs.SetInt("TotalGameOvers", 3));
+		Play.StartRun(() => PlayerPrefs.SetInt("TotalGameOvers", 2));
 		Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "Advertisement.json")));
 		object step = AdStep.GetValue(null);
 		EndRun();
