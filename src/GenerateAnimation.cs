@@ -95,8 +95,8 @@ public class GenerateAnimation : MonoBehaviour
 			{
 				xmlFakeReadString += "<pos";
 				// Only x and y are kept; z is dropped at recording time.
-				xmlFakeReadString += " x =\"" + pos.x + "\" ";
-				xmlFakeReadString += " y =\"" + pos.y + "\" ";
+				xmlFakeReadString += " x =\"" + pos.x.ToString(System.Globalization.CultureInfo.InvariantCulture) + "\" ";
+				xmlFakeReadString += " y =\"" + pos.y.ToString(System.Globalization.CultureInfo.InvariantCulture) + "\" ";
 				xmlFakeReadString += "/>";
 			}
 			xmlFakeReadString += "</node>";
