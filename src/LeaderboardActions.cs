@@ -236,6 +236,7 @@ public static class LeaderboardActions
                 spriteName = "FB_Friends";
                 break;
             case LeaderboardType.None:
+                newScores = Accessor.GameKitManager.GlobalNameAndScores;
                 spriteName = "MM_Leader";
                 yield return button.StartCoroutine(MoveLeaderboardItemsToOutOfScreen(items));
                 break;
