@@ -91,6 +91,8 @@ public class LifeSparkManagerScript : MonoBehaviour
 
     public void CheckSpawn(Vector3 parentPos, bool isLifeSparkCertain, bool isTutorialLifeSpark)
     {
+        bool intervalTimerStopped = spawnInNextKill;
+
         if (isLifeSparkCertain)
         {
             spawnInNextKill = true;
@@ -104,7 +106,8 @@ public class LifeSparkManagerScript : MonoBehaviour
         {
             SpawnLifeSpark(parentPos, Vector3.zero, Vector3.zero);
             spawnInNextKill = false;
-            StartCoroutine(WaitForLifeSparkInterval());
+            if (intervalTimerStopped)
+                StartCoroutine(WaitForLifeSparkInterval());
         }
     }
 
