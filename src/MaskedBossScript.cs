@@ -362,14 +362,15 @@ public class MaskedBossScript : BossScript
 
         SetShaker(false);
 
-        // Unlike the character hit path, this branch does not stop, so the fall and ground
-        // animations still follow a death.
+        // Like the character hit path, this branch stops after a death, so the fall and ground
+        // animations do not follow it.
         if (_tempHealth <= 0)
         {
             Accessor.SoundManagerScript.Play_BossDieSound(bossType);
             SetAnimation(WrapMode.ClampForever, _gethitAnimationString, 0.7f);
             yield return new WaitForSeconds(_gethitAnimationDuration);
             StartCoroutine(Die());
+            yield break;
         }
 
         SetAnimation(WrapMode.ClampForever, _falldownAnimationString, 0.1f);
