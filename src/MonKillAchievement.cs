@@ -26,9 +26,9 @@ public class MonKillAchievement : Achievement
         LockedEnemiesUnsavedCount = new Dictionary<EnemyNameEnum, int>();
 
 
-        // The loop starts at 1 and stops before the highest value, so enum values 0 and the
-        // highest are never tracked.
-        for (int i = 1; i < Utilities.HighestValueInEnum(typeof(EnemyNameEnum)); i++)
+        // The loop starts at 1 and runs through the highest value, so enum value 0 is never
+        // tracked.
+        for (int i = 1; i <= Utilities.HighestValueInEnum(typeof(EnemyNameEnum)); i++)
         {
             // The key is the enum name followed by "mon_kill", the same form SavePlayerPrefs
             // writes with pair.Key + AchievementID.
