@@ -82,7 +82,7 @@ public class NewAnimationSystemTest : MonoBehaviour {
 
 		// The speed factor is 1 at minimum scale and 0 at maximum. For example, min 0.8, max 1.2
 		// and current 0.9 give 1 - 0.1/0.4 = 0.75.
-		float speedController = 1 - (( (scaleControl.y - minScale) / (maxScale-minScale))) ;
+		float speedController = (maxScale-minScale) > 0f ? 1 - (( (scaleControl.y - minScale) / (maxScale-minScale))) : 1f ;
 		Debug.Log(speedController);
 
 
