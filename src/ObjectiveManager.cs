@@ -120,7 +120,7 @@ public class ObjectiveManager : MonoBehaviour
 	}
 
 	public void StartCountingObjective () {
-		if (currentObjectives [0].isCountable) {
+		if (currentObjectives.Count > 0 && currentObjectives [0].isCountable) {
 			string counterText;
 			if (currentObjectives[0].category == ObjectiveCategoryEnum.Live_X_Seconds) {
 				// Live_X_Seconds shows remaining time; 90 gives "01.30". Hours are dropped, so
