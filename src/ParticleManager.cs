@@ -438,10 +438,10 @@ public class ParticleManager : MonoBehaviour
 		}
 
 		rainParticle.enableEmission = true;
-		rainParticle.emissionRate = _heavyRainEmissionRate;
+		rainParticle.emissionRate = isHeavy ? _heavyRainEmissionRate : _lightRainEmissionRate;
 		rainParticle.Play();
 		bounceParticle.enableEmission = true;
-		bounceParticle.emissionRate = _heavyBounceEmissionRate;
+		bounceParticle.emissionRate = isHeavy ? _heavyBounceEmissionRate : _lightBounceEmissionRate;
 		bounceParticle.Play();
 	}
 	public IEnumerator Activate_Rain(float time, bool isHeavy)
@@ -482,14 +482,14 @@ public class ParticleManager : MonoBehaviour
 		{
 			curEmissionRate += emissionStep;
 			rainParticle.emissionRate = curEmissionRate * emissionRate;
-			bounceParticle.emissionRate = curEmissionRate * emissionRate;
+			bounceParticle.emissionRate = curEmissionRate * (isHeavy ? _heavyBounceEmissionRate : _lightBounceEmissionRate);
 			time -= Time.fixedDeltaTime;
 			yield return new WaitForEndOfFrame();
 		}
 		
 		// Sets the exact target, because the summed steps can stop slightly off 1.
 		rainParticle.emissionRate = emissionRate;
-		bounceParticle.emissionRate = emissionRate;
+		bounceParticle.emissionRate = isHeavy ? _heavyBounceEmissionRate : _lightBounceEmissionRate;
 	}
 	/// <summary>
 	/// deactivate rain with ease animation, time is seconds
@@ -522,7 +522,7 @@ public class ParticleManager : MonoBehaviour
 		{
 			curEmissionRate -= emissionStep;
 			rainParticle.emissionRate = curEmissionRate * emissionRate;
-			bounceParticle.emissionRate = curEmissionRate * emissionRate;
+			bounceParticle.emissionRate = curEmissionRate * (isHeavy ? _heavyBounceEmissionRate : _lightBounceEmissionRate);
 			time -= Time.fixedDeltaTime;
 			yield return new WaitForEndOfFrame();
 		}
