@@ -52,8 +52,8 @@ public class PlayAnimation : MonoBehaviour
 				xPos = pos.Attribute("x").Value;
 				yPos = pos.Attribute("y").Value;
 				//AnimationScale ile orijinal baðlantý animasyonuna göre runtime cloneSkeletondaki rope boyutunda animasyon üretebileceðiz.
-				list[list.Count - 1].PosList.Add( new Vector3( (float)System.Convert.ToDouble( xPos ) * AnimationScale + zeroPoint.x,
-				                                              (float)System.Convert.ToDouble( yPos ) * AnimationScale + zeroPoint.y, 0 ) );
+				list[list.Count - 1].PosList.Add( new Vector3( (float)System.Convert.ToDouble( xPos, System.Globalization.CultureInfo.InvariantCulture ) * AnimationScale + zeroPoint.x,
+				                                              (float)System.Convert.ToDouble( yPos, System.Globalization.CultureInfo.InvariantCulture ) * AnimationScale + zeroPoint.y, 0 ) );
 			}
 		}
 		return list;
