@@ -260,6 +260,7 @@ public class PopUpManager : MonoBehaviour
 
         // For example, a target of 500 with 120 stars owned needs a pack of at least 380.
         int tempMoneyAmount = targetAmount - Accessor.UserScript.totalSparkCount;
+        _tempProduct = null;
         foreach (StoreKitProduct item in Accessor.StorePopUpScript.storekitItemsScript.ProductList.Where(val => val.Type == StoreKitItemType.IAP))
         {
             // Products are checked in list order, so the list must run from small to large for the
@@ -271,14 +272,21 @@ public class PopUpManager : MonoBehaviour
             }
         }
 
+        if (_tempProduct == null)
+        {
+            _targetPopUpTemplate = null;
+            Accessor.UIButtonManagerScript.IsActionPerforming = false;
+
+            return;
+        }
+
         foreach (tk2dSprite item in t1lvlSpriteList)
         {
             item.gameObject.SetActive(false);
         }
 
         string proMessage = ("POP_UP_" + _targetPopUpObject.reasonName.ToUpper()).GetTextWithProperLanguage();
-        // If no pack covers the shortfall, _tempProduct is left from an earlier call or null, and
-        // null throws here.
+        // Setup stops above when no pack covers the shortfall, so _tempProduct is set here.
         proMessage = proMessage.Replace("{stars}", _tempProduct.Amount);
         proMessage = Utilities.ToTitleCase(proMessage, Utilities.TitleCase.All);
 
