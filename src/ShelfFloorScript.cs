@@ -67,9 +67,9 @@ public abstract class ShelfFloorScript : MonoBehaviour {
 			// Runs once, on the first index, so callers must ask for index 0 before any other;
 			// repeating index 0 shrinks the width again.
 			_totalDistance -= (2 * _nameTagSizeX * Accessor.SpeciesContainerScript.ShelfObjectScale);
-			// With a single object this divides by zero, giving infinity or NaN spacing. Example:
+			// With a single object the gap is zero. Example:
 			// width 10, count 5 gives a gap of 2.5.
-			_distancBetweenObjects = _totalDistance / (objectCount - 1);
+			_distancBetweenObjects = objectCount > 1 ? _totalDistance / (objectCount - 1) : 0.0f;
 		}
 		// Result is local to the floor: the offset from the edge, plus the scaled name tag width
 		// and margin, plus index times the gap.
