@@ -169,6 +169,7 @@ public class ShowMessageScript : MonoBehaviour
 			isActive = false;
 			
 			_messageList.RemoveAt(0);
+			_canStop = false;
 			
 			if(_messageList.Count>0)
 				yield return new WaitForSeconds(1.0f * Time.timeScale);
