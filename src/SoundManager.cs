@@ -602,6 +602,7 @@ public class SoundManager : MonoBehaviour
 	{
 		// Cancels every fade still running so none of them fights the intro cross-fade.
 		StopAllCoroutines();
+		_activeEnemySource.Clear();
 		StartCoroutine(FadeSound(mm_LumEnter_AudioSource, PlayType.OneShot));
 		// The level theme starts 4 seconds after the intro, without a fade, replacing whatever
 		// FadeSound left active.
