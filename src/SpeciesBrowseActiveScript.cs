@@ -533,9 +533,8 @@ public class SpeciesBrowseActiveScript : MonoBehaviour
 			_monstyAndScript[monster.gameObject].SetScaleTo(FocusScale,true);
 			
 			
-			// PreviousScaledMonsty must be set before the first non-start focus. Its .gameObject
-			// is dereferenced here.
-			if(PreviousScaledMonsty.gameObject != null)
+			// A previous focus that was destroyed or is no longer tracked is not rescaled.
+			if(PreviousScaledMonsty != null && _monstyAndScript.ContainsKey(PreviousScaledMonsty))
 				_monstyAndScript[PreviousScaledMonsty.gameObject].SetScaleTo(InitScale,false);
 			PlayAnim(monster, PreviousScaledMonsty);
 		}
