@@ -296,7 +296,7 @@ public class SpeciesContainerScript : MonoBehaviour {
     private void FinishScrolling(Vector3 inputPos) {
         // Settings for targeted speed
         _currentMousePos = inputPos;
-        _currentPos = Camera.mainCamera.ScreenToWorldPoint(_currentMousePos);
+        _currentPos = Camera.main.ScreenToWorldPoint(_currentMousePos);
         _lastMovements.Add(new KeyValuePair<float, float>(_currentPos.x, Time.time));
         if (_lastMovements.Count > 3) {
             _lastMovements.RemoveAt(0);

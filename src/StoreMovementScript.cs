@@ -244,9 +244,9 @@ public class StoreMovementScript : MonoBehaviour
 		{
 			newCarrierPosition.y = -bottomInterval + (newCarrierPosition.y + bottomInterval) / damper;
 		}
-		else if (newCarrierPosition.y <= topInterval)
+		else if (newCarrierPosition.y <= -topInterval)
 		{
-			newCarrierPosition.y = topInterval + (newCarrierPosition.y - topInterval) / damper;
+			newCarrierPosition.y = -topInterval + (newCarrierPosition.y + topInterval) / damper;
 		}
 		
 		transform.position = newCarrierPosition;
@@ -260,7 +260,7 @@ public class StoreMovementScript : MonoBehaviour
 	private void FinishScrolling(Vector3 inputPos)
 	{
 		_currentMousePos = inputPos;
-		_currentPos = Camera.mainCamera.ScreenToWorldPoint(_currentMousePos);
+		_currentPos = Camera.main.ScreenToWorldPoint(_currentMousePos);
 		_lastMovements.Add(new KeyValuePair<float, float>(_currentPos.y, Time.time));
 		if (_lastMovements.Count > 3)
 		{

@@ -27,11 +27,6 @@ namespace UnityEngine
 			get { return FindObjectsOfType(typeof(Camera)).Cast<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera")); }
 		}
 
-		public static Camera mainCamera
-		{
-			get { return main; }
-		}
-
 		public int pixelWidth
 		{
 			get { return targetTexture != null ? targetTexture.width : Screen.width; }
