@@ -169,7 +169,7 @@ public class SurvivalStageManager : MonoBehaviour
 				Accessor.GameStateScript.CurGameState = GameStateEnum.GameBegin;
 				// Replay restarts as Play after setting the state, so both paths share the same
 				// initialisation.
-				StartCoroutine(InitGameScene(InteractionActionEnum.Play));
+				yield return StartCoroutine(InitGameScene(InteractionActionEnum.Play));
 				break;
 
 			case InteractionActionEnum.GameOver:
