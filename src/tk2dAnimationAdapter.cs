@@ -14,8 +14,8 @@ public class tk2dAnimationAdapter : MonoBehaviour
         sprite = GetComponent<tk2dBaseSprite>();
         textMesh = GetComponent<tk2dTextMesh>();
         // When both components exist, the text mesh colour wins as the starting value.
-        if (sprite != null) color = sprite.color;
-        if (textMesh != null) color = textMesh.color;
+        if (sprite != null) { color = sprite.color; scale = sprite.scale; }
+        if (textMesh != null) { color = textMesh.color; scale = textMesh.scale; }
     }
 
     // Update is called once per frame
