@@ -171,19 +171,19 @@ public class BonusManagerScript : MonoBehaviour {
 	private void ActivateBonusBubble(Vector3 parentPos, bool isTutorialBonus, Vector3 prevPos, Vector3 prevForce)
 	{
 		// The caller must make sure the pool is not empty. SpawnNewBonus does not check this.
-		BonusBubbleScript pulseMissBubbleScript = deactiveBonusBubbleScript[0];
+		BonusBubbleScript bubbleScript = deactiveBonusBubbleScript[0];
 		
-		Accessor.CollectableCollector.AddNewCollectableInGame(pulseMissBubbleScript.GetInterface());
+		Accessor.CollectableCollector.AddNewCollectableInGame(bubbleScript.GetInterface());
 
 		// First throws if candidateBonus has no Bonus component on this object.
-		pulseMissBubbleScript.Activate(parentPos, pulseMissBubbleScript.GetBonusSpriteID(candidateBonus), 
+		bubbleScript.Activate(parentPos, bubbleScript.GetBonusSpriteID(candidateBonus), 
 		                               bonusAndSpriteIdList.First(val => val.bonus.bonusType == candidateBonus).bonus,
 		                               isTutorialBonus, prevPos, prevForce);
 		bonusesInGame.Add(candidateBonus);
 		candidateBonus = BonusTypeEnum.None;
 
-		deactiveBonusBubbleScript.Remove(pulseMissBubbleScript);
-		ActiveBonusBubbleScript.Add(pulseMissBubbleScript);
+		deactiveBonusBubbleScript.Remove(bubbleScript);
+		ActiveBonusBubbleScript.Add(bubbleScript);
 		
 		StopCoroutine("WaitBonusInterval");
 		StartCoroutine("WaitBonusInterval");

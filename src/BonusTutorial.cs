@@ -104,7 +104,7 @@ public class BonusTutorial : MonoBehaviour
         {
             Accessor.PlayerScript.StopPlayerLifeTime();
             // Waits until the first enemy in bounds is within the set distance of the character.
-            while (Accessor.EnemyCollector.enemiesInBounds.Count == 0 || Accessor.EnemyCollector.enemiesInBounds[0].distanceToTargetPoint > enemyDistanceFromCharacter)
+            while (Accessor.EnemyCollector.enemiesInBounds.Count == 0 || Accessor.EnemyCollector.enemiesInBounds[0].distanceToCharacter > enemyDistanceFromCharacter)
             {
                 yield return null;
             }

@@ -100,7 +100,7 @@ public abstract class BossScript : MonoBehaviour
 
     protected abstract IEnumerator PhaseOne();
 
-    protected abstract Vector3 SetEnterableForce();
+    protected abstract Vector3 GetEnterableForce();
 
     public abstract IEnumerator Walk();
 

@@ -314,22 +314,22 @@ public class CharacterGenericScript : MonoBehaviour
 	
 	public void MoveLumInFrontOfUIFadeLayer()
 	{
-		bool hasEnterTensiveObject = false;
+		bool isInEnterable = false;
 		IEnterable curEnterable = null;
 		// In stage types other than NORMAL and BossStage, nothing is ever entered, so the
 		// character itself is moved.
 		if(Accessor.StageManagerScript.curStageType == StageTypeEnum.NORMAL)
 		{
-			hasEnterTensiveObject = Accessor.CharacterScript.IsInEnemy;
+			isInEnterable = Accessor.CharacterScript.IsInEnemy;
 			curEnterable = Accessor.CharacterScript.GetCurEnterable();
 		}
 		else if(Accessor.StageManagerScript.curStageType == StageTypeEnum.BossStage)
 		{
-			hasEnterTensiveObject = Accessor.BossStageMainManagerScript.curCharacterBossScript.isInEnterable;
+			isInEnterable = Accessor.BossStageMainManagerScript.curCharacterBossScript.isInEnterable;
 			curEnterable = Accessor.BossStageMainManagerScript.curCharacterBossScript.GetCurEnterable();
 		}
 		
-		if(!hasEnterTensiveObject)
+		if(!isInEnterable)
 		{
 			Vector3 pos = this.transform.position;
 			// The z value is saved here so that MoveLumBack(false) can restore it. It is only
@@ -351,22 +351,22 @@ public class CharacterGenericScript : MonoBehaviour
 	Vector3 _prevPos;
 	public void MoveLumBack(bool toInitPos = true)
 	{
-		bool hasEnterTensiveObject = false;
+		bool isInEnterable = false;
 		IEnterable curEnterable = null;
 		Vector3 parentPos = Vector3.zero;
 		
 		if(Accessor.StageManagerScript.curStageType == StageTypeEnum.NORMAL)
 		{
-			hasEnterTensiveObject = Accessor.CharacterScript.IsInEnemy;
+			isInEnterable = Accessor.CharacterScript.IsInEnemy;
 			curEnterable = Accessor.CharacterScript.GetCurEnterable();
 		}
 		else if(Accessor.StageManagerScript.curStageType == StageTypeEnum.BossStage)
 		{
-			hasEnterTensiveObject = Accessor.BossStageMainManagerScript.curCharacterBossScript.isInEnterable;
+			isInEnterable = Accessor.BossStageMainManagerScript.curCharacterBossScript.isInEnterable;
 			curEnterable = Accessor.BossStageMainManagerScript.curCharacterBossScript.GetCurEnterable();
 		}
 		
-		if(!hasEnterTensiveObject)
+		if(!isInEnterable)
 		{
 			Vector3 pos = this.transform.position;
 			

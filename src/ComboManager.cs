@@ -147,13 +147,13 @@ public class ComboManager : MonoBehaviour
 		}
 
 		// The text scale rises from the minimum at combo 4 by a sixth of the range per level.
-		float tempTimeScale = (comboNum - comboSpecs.ElementAt(0).Key) * ((MaxBonusTextScale - _minBonusTextScale) / comboSpecs.Count) + _minBonusTextScale;
+		float textScale = (comboNum - comboSpecs.ElementAt(0).Key) * ((MaxBonusTextScale - _minBonusTextScale) / comboSpecs.Count) + _minBonusTextScale;
 		Time.timeScale *= 0.9f;
 		_comboSlow = true;
 
 		string comboText = tk2dTextMeshExtentions.GetTextWithProperLanguage(comboSpecs[comboNum].ToUpper());
 		comboText = comboText.ToLower();
-		Accessor.UIManagerScript.gameUIScript.InfoTextController.CheckQueueAndSet(InfoWaitType.Combo, comboText, tempTimeScale, 5f, string.Empty);
+		Accessor.UIManagerScript.gameUIScript.InfoTextController.CheckQueueAndSet(InfoWaitType.Combo, comboText, textScale, 5f, string.Empty);
 	}
 
 	private void ComboExplosion()

@@ -192,7 +192,7 @@ public class CrawlerBossScript : BossScript
 
     protected IEnumerator ThrowEgg()
     {
-        _enterableThrowForce = SetEnterableForce();
+        _enterableThrowForce = GetEnterableForce();
 
         int spriteId = GetEnterableSpriteID();
 
@@ -206,7 +206,7 @@ public class CrawlerBossScript : BossScript
         return spriteId;
     }
 
-    protected override Vector3 SetEnterableForce()
+    protected override Vector3 GetEnterableForce()
     {
         Vector3 forceDirection;
         // Throws up and forward in the facing direction; each axis is scaled by its own random

@@ -61,8 +61,8 @@ public class CreditsScript : MonoBehaviour {
 		// The logos fade first, then each credit group starts delayBetweenCredits after the one
 		// before it.
 		yield return new WaitForSeconds(delayBetweenCredits);
-		foreach (Credit creditTextMesh in CreditList) {
-			foreach (tk2dTextMesh textMesh in creditTextMesh.textMeshList) {
+		foreach (Credit credit in CreditList) {
+			foreach (tk2dTextMesh textMesh in credit.textMeshList) {
 				StartCoroutine(Utilities.FadeTextMeshColor(textMesh, fadeDuration, 0f, 1f));
 			}
 			yield return new WaitForSeconds(delayBetweenCredits);
@@ -74,8 +74,8 @@ public class CreditsScript : MonoBehaviour {
 		// back to full opacity.
 		StartCoroutine(Utilities.FadeVertexColor(IxraRix, fadeOutDuration, IxraRix.color.a, 0f));
 		StartCoroutine(Utilities.FadeVertexColor(UnityLogo, fadeOutDuration, UnityLogo.color.a, 0f));
-		foreach (Credit textMeshList in CreditList) {
-			foreach (tk2dTextMesh textMesh in textMeshList.textMeshList) {
+		foreach (Credit credit in CreditList) {
+			foreach (tk2dTextMesh textMesh in credit.textMeshList) {
 				StartCoroutine(Utilities.FadeTextMeshColor(textMesh, fadeOutDuration, textMesh.color.a, 0f));
 			}
 		}
@@ -89,11 +89,11 @@ public class CreditsScript : MonoBehaviour {
 	/// Only IxraRix and the credit texts are set here; UnityLogo keeps whatever alpha it had.
 	/// </summary>
 	private void SetAllAlphas(float alpha) {
-		Color mmc = IxraRix.color;
-		mmc.a = alpha;
-		IxraRix.color = mmc;
-		foreach (Credit textMeshList in CreditList) {
-			foreach (tk2dTextMesh textMesh in textMeshList.textMeshList) {
+		Color logoColor = IxraRix.color;
+		logoColor.a = alpha;
+		IxraRix.color = logoColor;
+		foreach (Credit credit in CreditList) {
+			foreach (tk2dTextMesh textMesh in credit.textMeshList) {
 				Color c = textMesh.color;
 				c.a = alpha;
 				textMesh.color = c;

@@ -13,12 +13,12 @@ public class CrystalLightScript : MonoBehaviour
     public bool isActive;
 
     private Material _material;
-    private Transform _parentGameObject;
+    private Transform _parentTransform;
 
     void Awake()
     {
         _material = renderer.material;
-        _parentGameObject = transform.parent;
+        _parentTransform = transform.parent;
         gameObject.SetActive(false);
     }
 

@@ -3,12 +3,12 @@ using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
-/// Orders enemies by their stored distance to the target point, ascending.
+/// Orders enemies by their stored distance to the character, ascending.
 /// </summary>
 public class DistanceComparer : IComparer<Enemy>
 {
     public int Compare(Enemy x, Enemy y)
     {
-        return x.distanceToTargetPoint.CompareTo(y.distanceToTargetPoint);
+        return x.distanceToCharacter.CompareTo(y.distanceToCharacter);
     }
 }

@@ -27,7 +27,7 @@ public abstract class Enemy : MonoBehaviour, IEnterable, ISpeaker
     public Vector3 targetPoint;
     public Vector3 position;
     public DirectionEnum direction;
-    public float distanceToTargetPoint;
+    public float distanceToCharacter;
     public GameObject bodyObject;
     public GameObject signObject;
     public GestureTypeEnum enemySign;
@@ -42,7 +42,7 @@ public abstract class Enemy : MonoBehaviour, IEnterable, ISpeaker
 
     //PROTECTED
     protected float prevSpeed;
-    protected float prevAnimationTime;
+    protected float prevAnimationSpeed;
     public List<Transform> ChildCarrierList;
 
     //INTERNAL
@@ -241,9 +241,8 @@ public abstract class Enemy : MonoBehaviour, IEnterable, ISpeaker
     //calculates the horizontal distance between character and enemy
     private void UpdateDistanceToCharacter()
     {
-        // Despite the field name, this stores the x distance to the character, not to targetPoint.
         // The tutorial uses it as the trigger distance.
-        distanceToTargetPoint = Mathf.Abs(Accessor.Character.transform.position.x - transform.position.x);
+        distanceToCharacter = Mathf.Abs(Accessor.Character.transform.position.x - transform.position.x);
     }
 
     //sets the playing animation by name
@@ -258,12 +257,12 @@ public abstract class Enemy : MonoBehaviour, IEnterable, ISpeaker
     private void SetEnemySpeed()
     {
         // Without recoil, the enemy always takes 20 seconds to cross.
-        float random = 20;
+        float timeToReachTarget = 20;
         if (canRecoil)
         {
-            random = Random.Range(Accessor.WaveScript.minTimeForEnemyReachTarget, Accessor.WaveScript.maxTimeForEnemyReachTarget);
+            timeToReachTarget = Random.Range(Accessor.WaveScript.minTimeForEnemyReachTarget, Accessor.WaveScript.maxTimeForEnemyReachTarget);
         }
-        SetSpeed(random);
+        SetSpeed(timeToReachTarget);
     }
 
     //sets the move speed to be able to reach the target in specified time
@@ -288,7 +287,7 @@ public abstract class Enemy : MonoBehaviour, IEnterable, ISpeaker
     public void StopAnimation()
     {
         // The saved animation speed is not read back; PlayAnimation always resets the speed to 1.
-        prevAnimationTime= animation[walkAnimationString].speed;
+        prevAnimationSpeed= animation[walkAnimationString].speed;
         animation[walkAnimationString].speed = 0;
     }
 

@@ -575,9 +575,9 @@ public class EnemyManagerScript : MonoBehaviour
         activatedEnemyPrefabs.Remove(enemy.parentEnemyPrefab);
     }
 
-    public void AddToEnemiesInGame(Enemy tempPrefab)
+    public void AddToEnemiesInGame(Enemy enemy)
     {
-        Accessor.EnemyCollector.AddNewEnemyInGame(tempPrefab);
+        Accessor.EnemyCollector.AddNewEnemyInGame(enemy);
     }
 
     // Removes enemy from available enemies.

@@ -57,13 +57,13 @@ public class EnemyPrefabScript : MonoBehaviour
         foreach (GameObject prefab in Accessor.UserScript.monomonPrefabsList)
         {
             
-            EnemyFamilyEnum enemyPrefabFamily = EnemyXMLParser.ReadFamilyFromXML(prefab.name, false);
-            if (this.enemyPrefabFamily == enemyPrefabFamily)
+            EnemyFamilyEnum family = EnemyXMLParser.ReadFamilyFromXML(prefab.name, false);
+            if (this.enemyPrefabFamily == family)
             {
                 var tempPrefab = Instantiate(prefab, transform.position, Quaternion.identity) as GameObject;
            
                 Enemy tempScript = AddEnemyScript(tempPrefab, prefab.name);
-                tempScript.enemyFamily = enemyPrefabFamily;
+                tempScript.enemyFamily = family;
                 tempScript.enemyName = TypeIdentifier.IdentifyEnemyName(prefab.name);
                 tempScript.enemySign = EnemyXMLParser.ReadSignListFromXML(prefab.name);
                 tempScript.unlockLevel = EnemyXMLParser.ReadUnlockKillCountFromXML(prefab.name, EnemyTypeEnum.WalkingEnemy);
@@ -86,7 +86,7 @@ public class EnemyPrefabScript : MonoBehaviour
                 enemyList.Add(tempScript);
                 Accessor.EnemyManagerScript.allEnemies.Add(tempScript);
 
-                Accessor.GestureComparer.AddGestureToList(tempScript.enemySign, enemyPrefabFamily);
+                Accessor.GestureComparer.AddGestureToList(tempScript.enemySign, family);
             }
 
         }

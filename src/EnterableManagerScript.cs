@@ -55,10 +55,10 @@ public class EnterableManagerScript : MonoBehaviour
         // create more.
         for (int i = 0; i < maxEggOnScreen; i++)
         {
-            var gameObject = Instantiate(EggPrefab, Vector3.zero, Quaternion.identity) as GameObject;
-            gameObject.transform.parent = transform;
+            var eggObject = Instantiate(EggPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+            eggObject.transform.parent = transform;
 
-            var eggScript = gameObject.GetComponent<EnterableObjectScript>();
+            var eggScript = eggObject.GetComponent<EnterableObjectScript>();
 
             _deactiveEnterableList.Add(eggScript);
         }

@@ -755,13 +755,13 @@ public class FBConnector : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// needRequestPermissions ends up true exactly when publish_actions was found, and that value
+	/// hasPublishPermission ends up true exactly when publish_actions was found, and that value
 	/// becomes permissionIsValid. If the permission is missing and requestIfNeeded is set, the
 	/// login runs again.
 	/// </summary>
 	void CheckReturnedPermissions(bool requestIfNeeded = true)
 	{
-		bool needRequestPermissions = false;
+		bool hasPublishPermission = false;
 		int numfoundPerm = 0;
 		
         if (userPermissions != null && userPermissions.Count > 0)
@@ -775,13 +775,13 @@ public class FBConnector : MonoBehaviour
 		}
 
 		if (numfoundPerm >= 1)
-			needRequestPermissions = true;
+			hasPublishPermission = true;
 		
 		
-		if (requestIfNeeded && !needRequestPermissions)
+		if (requestIfNeeded && !hasPublishPermission)
 			CallFBLogin();
 		
-		permissionIsValid = needRequestPermissions;
+		permissionIsValid = hasPublishPermission;
 		
 		nextActionComplete = true;
 	}

@@ -160,37 +160,37 @@ public class FreezeBonus : Bonus
     void SetFreezeObjects()
     {
         // Parent follows the character's x but keeps its original height.
-        Vector3 _initPos = FreezeBonusParent.position;
-        _initPos.x = Accessor.Character.transform.position.x;
-        _initPos.y = this._initPos.y;
-        FreezeBonusParent.position = _initPos;
-        _spawnPos = _initPos;
+        Vector3 pos = FreezeBonusParent.position;
+        pos.x = Accessor.Character.transform.position.x;
+        pos.y = _initPos.y;
+        FreezeBonusParent.position = pos;
+        _spawnPos = pos;
 
-        _initPos = Vector3.zero;
-        _initPos.y -= freezeobjectHeight;
+        pos = Vector3.zero;
+        pos.y -= freezeobjectHeight;
         // Row starts left of centre by half the tiles plus half the right edge. E.g. 5 tiles of
         // width 1, edge 0.5: x = -(2.5 + 0.25) = -2.75.
-        _initPos.x = -((freezeRadius / 2f * freezeobjectWidth) + (freezeEdgeWidthRight / 2f));
-        freezeRight.transform.localPosition = _initPos;
+        pos.x = -((freezeRadius / 2f * freezeobjectWidth) + (freezeEdgeWidthRight / 2f));
+        freezeRight.transform.localPosition = pos;
         _activeFreezeObjects.Add(freezeRight);
         freezeRight.SetActive(true);
 
         // Moves from the edge centre to the first tile centre.
-        _initPos.x += (freezeEdgeWidthRight + freezeobjectWidth) / 2f;
+        pos.x += (freezeEdgeWidthRight + freezeobjectWidth) / 2f;
 
         for (int i = 0; i < freezeRadius; i++)
         {
-            _allFreezeObjects[i].transform.localPosition = _initPos;
-            _initPos.x += freezeobjectWidth;
+            _allFreezeObjects[i].transform.localPosition = pos;
+            pos.x += freezeobjectWidth;
             _allFreezeObjects[i].SetActive(true);
             _activeFreezeObjects.Add(_allFreezeObjects[i]);
         }
 
         // Steps back from the next tile slot to the last tile's right edge, then to the left edge
         // piece's centre.
-        _initPos.x -= (freezeobjectWidth / 2f);
-        _initPos.x += freezeEdgeWidthLeft / 2f;
-        freezeLeft.transform.localPosition = _initPos;
+        pos.x -= (freezeobjectWidth / 2f);
+        pos.x += freezeEdgeWidthLeft / 2f;
+        freezeLeft.transform.localPosition = pos;
         _activeFreezeObjects.Add(freezeLeft);
         freezeLeft.SetActive(true);
 

@@ -22,13 +22,13 @@ public class GameCenterScript : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		if(Input.GetMouseButtonDown(0)){
-			Ray mousePos = Accessor.SceneManagerScript.MainCamera.ScreenPointToRay(Input.mousePosition); // define a new Ray using MainCamera and Mouse Position
+			Ray ray = Accessor.SceneManagerScript.MainCamera.ScreenPointToRay(Input.mousePosition); // define a new Ray using MainCamera and Mouse Position
 			
 			RaycastHit hit;
 			
 			if(!isPressedAuthenticate){
 				// Only a click on the logo sets the flag and starts authentication.
-				if(gameCenterLogo.collider.Raycast(mousePos, out hit, 500)){
+				if(gameCenterLogo.collider.Raycast(ray, out hit, 500)){
 					isPressedAuthenticate = true;
 					gameCenterTextMesh.text = "CONNECTING";
 					gameCenterTextMesh.Commit();
@@ -39,13 +39,13 @@ public class GameCenterScript : MonoBehaviour {
 			// These buttons respond only once ProcessAuthentication activates them after a
 			// successful sign-in.
 			if(achievements.activeInHierarchy){
-				if(achievements.collider.Raycast(mousePos, out hit, 500)){
+				if(achievements.collider.Raycast(ray, out hit, 500)){
 					Social.LoadAchievements(ProcessLoadedAchievements);
 				}
 			}
 
 			if(leaderboards.activeInHierarchy){
-				if(leaderboards.collider.Raycast(mousePos, out hit, 500)){
+				if(leaderboards.collider.Raycast(ray, out hit, 500)){
 					// "1" is the leaderboard id passed to the platform.
 					Social.LoadScores("1", ProcessLoadedScores);
 				}

@@ -181,13 +181,13 @@ public class GestureComparer : MonoBehaviour
 				{
 					// A new list each time, so the tutorial templates are never merged into the
 					// stored map set.
-					List<Gesture>	randomList		= new List<Gesture>();
-					randomList.AddRange(_tutorialGestures);
-					randomList.AddRange(_curMapGestures);
+					List<Gesture>	tutorialAndMapGestures		= new List<Gesture>();
+					tutorialAndMapGestures.AddRange(_tutorialGestures);
+					tutorialAndMapGestures.AddRange(_curMapGestures);
 					
 					// Reads points 0 and 1, so every drawn gesture needs at least two points or
 					// this throws.
-					result			= GestureRecognizer.ProtractorRecognize(vectorForComparer, onScreenGesture.points[0], onScreenGesture.points[1], randomList);
+					result			= GestureRecognizer.ProtractorRecognize(vectorForComparer, onScreenGesture.points[0], onScreenGesture.points[1], tutorialAndMapGestures);
 				}
 				else
 				{

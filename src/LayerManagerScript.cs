@@ -64,8 +64,8 @@ public class LayerManagerScript : MonoBehaviour
     //Original Shader Material of Layer2 and Layer5
     private Shader _originalShader;
 
-    //Buggum Shader
-    private Shader _buggumShader;
+    //Bonus Shader
+    private Shader _bonusShader;
 
     //Layer5 Shader
     private Shader _layer5Shader;
@@ -133,7 +133,7 @@ public class LayerManagerScript : MonoBehaviour
 
         _layer5Shader = Shader.Find("IxraRix/BlendVertexColorTintCGWOAlpha");
         _originalShader = Shader.Find("IxraRix/BlendVertexColorTintCG");
-        _buggumShader = Shader.Find("IxraRix/PremulAlphaOnly");
+        _bonusShader = Shader.Find("IxraRix/PremulAlphaOnly");
 
         //Set Ground Material
         Layer5.renderer.sharedMaterial.shader = _layer5Shader;
@@ -515,8 +515,8 @@ public class LayerManagerScript : MonoBehaviour
             Layer1.SetActive(false);
             // Layer2 stays active in the bonus stage but draws with the bonus shader, set on its
             // shared material.
-            Layer2_1.renderer.sharedMaterial.shader = _buggumShader;
-            Layer2_2.renderer.sharedMaterial.shader = _buggumShader;
+            Layer2_1.renderer.sharedMaterial.shader = _bonusShader;
+            Layer2_2.renderer.sharedMaterial.shader = _bonusShader;
             Layer3.SetActive(false);
             Layer4.SetActive(false);
             Layer5.SetActive(false);

@@ -148,10 +148,10 @@ public class LiveXSecondsObjectives : Objective
     public override string CountObjective(object obj)
     {
         string counterText;
-        float tempDoubleValue = (float)obj;
+        float elapsedSeconds = (float)obj;
         // Elapsed time is truncated to whole seconds; e.g. target 90 and 30.7 elapsed leaves 60 s,
         // shown as "01.00". Past the target the span is negative.
-        TimeSpan remainingTimeSpan = TimeSpan.FromSeconds(selectedLiveXSecondsObjectiveList[0].TargetLifeTime - (int)tempDoubleValue);
+        TimeSpan remainingTimeSpan = TimeSpan.FromSeconds(selectedLiveXSecondsObjectiveList[0].TargetLifeTime - (int)elapsedSeconds);
         counterText = string.Format("{0:D2}.{1:D2}", remainingTimeSpan.Minutes, remainingTimeSpan.Seconds);
         Accessor.ObjectiveManagerScript.SetObjectCounterText(counterText);
         return counterText;

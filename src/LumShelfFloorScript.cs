@@ -20,7 +20,7 @@ public class LumShelfFloorScript : ShelfFloorScript
 		base.InitShelf(objectList, null);
 		
 		GameObject shelfObject;
-		GameObject monPert;
+		GameObject monInstance;
 		Vector3 objectPos;
 		int itemInfoCount = 0;
 		
@@ -36,15 +36,15 @@ public class LumShelfFloorScript : ShelfFloorScript
 			shelfObject.transform.parent = this.transform;
 			_parentShelfScript.shelfObjectScriptList.Add(shelfObject.GetComponent<ShelfObjectScript>());
 			//monsterlar
-			monPert = Instantiate(objectList[i], Vector3.zero, Quaternion.identity) as GameObject;
-			_parentShelfScript.createdMonList.Add(monPert);
+			monInstance = Instantiate(objectList[i], Vector3.zero, Quaternion.identity) as GameObject;
+			_parentShelfScript.createdMonList.Add(monInstance);
 			
 			//raf objelerinin pozisyonunu ayarlýyoruz
 			objectPos = CalculateObjectPosition(itemInfoCount);
 			
 			//(_parentShelfScript.shelfObjectScriptList[_parentShelfScript.shelfObjectScriptList.Count - 1] shelfobjectscript'lerden en son elemaný alýyoruz)
 			//itemInfoList parametresini case koduna alabiliyoruz.
-			_parentShelfScript.shelfObjectScriptList[_parentShelfScript.shelfObjectScriptList.Count - 1].InitShelfObjectForLum(monPert, itemInfoList[i], objectPos, _yDistanceFromGround);
+			_parentShelfScript.shelfObjectScriptList[_parentShelfScript.shelfObjectScriptList.Count - 1].InitShelfObjectForLum(monInstance, itemInfoList[i], objectPos, _yDistanceFromGround);
 			itemInfoCount++;
 		}
 	}

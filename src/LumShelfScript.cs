@@ -21,7 +21,7 @@ public class LumShelfScript : ShelfScript
 		createdMonList =  new List<GameObject>();
 		this.distanceFromEdges = distanceFromEdges;
 		
-		List<GameObject> monspertList = new List<GameObject>();
+		List<GameObject> floorPrefabs = new List<GameObject>();
 		List<ItemInfo> _itemInfoList = new List<ItemInfo>(); 
 		
 		int count = 0;
@@ -29,7 +29,7 @@ public class LumShelfScript : ShelfScript
 		foreach(ShelfFloorScript script in shelfFloorList)
 		{
 			//do sonraki shelf floorunda farkl覺 sayida(perShelfFloor){monster} basilacak. ona gore ayarlama yapiyoruz.
-			monspertList.Clear();
+			floorPrefabs.Clear();
 			_itemInfoList.Clear();
 			// Needs one per-floor count for each floor found in the children.
 			for(int i = 0; i < _objectPerShelfFloorList[shelfFloorCount]; i++)
@@ -38,13 +38,13 @@ public class LumShelfScript : ShelfScript
                 {
 					_itemInfoList.Add(_lumInfoList[count]);
 					// Every costume slot uses the first monster prefab.
-					monspertList.Add(MonPrefabList[0]);
+					floorPrefabs.Add(MonPrefabList[0]);
 					count++;
 				}
 			}
 			shelfFloorCount++;
 			
-			script.InitShelf(monspertList, _itemInfoList);
+			script.InitShelf(floorPrefabs, _itemInfoList);
 		}
 	}
 }

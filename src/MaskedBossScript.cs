@@ -334,10 +334,10 @@ public class MaskedBossScript : BossScript
     IEnumerator JumpRock(int rockIndex, float distanceBetweenRocks, Vector3 bossPos)
     {
         _enterableInitRotation = Vector3.zero;
-        _enterableThrowForce = SetEnterableForce();
+        _enterableThrowForce = GetEnterableForce();
         int spriteID = GetEnterableSpriteID();
 
-        _enterableParentTransform.position = SetJumpingRockParentPosition(rockIndex, distanceBetweenRocks, bossPos);
+        _enterableParentTransform.position = GetJumpingRockParentPosition(rockIndex, distanceBetweenRocks, bossPos);
         Vector3 particlePos = GetJumpingRockParticlePos();
         Accessor.ParticleManagerScript.Activate_RockfromGround(particlePos, rockIndex);
 
@@ -445,7 +445,7 @@ public class MaskedBossScript : BossScript
     /// Offsets rock rockIndex by (rockIndex + 1) gaps from the boss, toward -x when facing Right;
     /// index 0 with gap 3 sits 3 units away.
     /// </summary>
-    protected Vector3 SetJumpingRockParentPosition(int rockIndex, float distanceBetweenRocks, Vector3 bossPos)
+    protected Vector3 GetJumpingRockParentPosition(int rockIndex, float distanceBetweenRocks, Vector3 bossPos)
     {
         Vector3 newPos = bossPos;
 
@@ -463,7 +463,7 @@ public class MaskedBossScript : BossScript
     protected IEnumerator ThrowEnterable()
     {
         _enterableInitRotation = Vector3.zero;
-		_enterableThrowForce = SetEnterableForce();
+		_enterableThrowForce = GetEnterableForce();
 		SetEnterableParentPostion();
 		int spriteID = GetEnterableSpriteID();
 		
@@ -533,7 +533,7 @@ public class MaskedBossScript : BossScript
     /// <summary>
     /// Only MaskedPhase1 gets a force, straight up; any other phase returns zero.
     /// </summary>
-    protected override Vector3 SetEnterableForce()
+    protected override Vector3 GetEnterableForce()
     {
         Vector3 throwForce = new Vector3(0, 0, 0);
         if (Accessor.BossStageMainManagerScript.curBossStagePhase == BossStagePhaseEnum.MaskedPhase1)

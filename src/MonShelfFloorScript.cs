@@ -20,7 +20,7 @@ public class MonShelfFloorScript : ShelfFloorScript
 		_family = _parentShelfScript.family;
 		
 		GameObject shelfObject;
-		GameObject monPert;
+		GameObject monInstance;
 		Vector3 objectPos;
 		int round = 0;
 		foreach(var obj in objectList)
@@ -34,17 +34,17 @@ public class MonShelfFloorScript : ShelfFloorScript
 				_nameTagSizeX = shelfObject.transform.FindChild("ObjectNameTag").renderer.bounds.extents.x;
 			}
 			//monsterlar
-			monPert = Instantiate(obj, Vector3.zero, Quaternion.identity) as GameObject;
-			_parentShelfScript.createdMonList.Add(monPert);
+			monInstance = Instantiate(obj, Vector3.zero, Quaternion.identity) as GameObject;
+			_parentShelfScript.createdMonList.Add(monInstance);
 			
 			//raf objelerinin pozisyonunu ayarlýyoruz
 			objectPos = CalculateObjectPosition(round);
 			
 			// Only the last prefab of the parent list is shown as the boss.
 			if(obj != _parentShelfScript.MonPrefabList[_parentShelfScript.MonPrefabList.Count - 1])
-				_parentShelfScript.shelfObjectScriptList[_parentShelfScript.shelfObjectScriptList.Count - 1].InitShelfObjectForMons(monPert, objectPos, _yDistanceFromGround, _family);
+				_parentShelfScript.shelfObjectScriptList[_parentShelfScript.shelfObjectScriptList.Count - 1].InitShelfObjectForMons(monInstance, objectPos, _yDistanceFromGround, _family);
 			else
-				_parentShelfScript.shelfObjectScriptList[_parentShelfScript.shelfObjectScriptList.Count - 1].InitShelfObjectForBoss(monPert, objectPos, _yDistanceFromGround, _family);
+				_parentShelfScript.shelfObjectScriptList[_parentShelfScript.shelfObjectScriptList.Count - 1].InitShelfObjectForBoss(monInstance, objectPos, _yDistanceFromGround, _family);
 
 			round ++;
 		}

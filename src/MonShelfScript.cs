@@ -17,26 +17,26 @@ public class MonShelfScript : ShelfScript
 		createdMonList =  new List<GameObject>();
 		this.distanceFromEdges = distanceFromEdges;
 		
-		List<GameObject> monspertList = new List<GameObject>();
+		List<GameObject> floorPrefabs = new List<GameObject>();
 		int count = 0;
 		int shelfFloorCount = 0;
 		foreach(ShelfFloorScript script in shelfFloorList)
 		{
 			//do sonraki shelf floorunda farkl覺 sayida(perShelfFloor){monster} basilacak. ona gore ayarlama yapiyoruz.
-			monspertList.Clear();
+			floorPrefabs.Clear();
 			for(int i = 0; i < _objectPerShelfFloorList[shelfFloorCount]; i++)
 			{
 				// Monsters are handed out in order; after they run out, the remaining floors get
 				// fewer or none.
 				if(count < MonPrefabList.Count)
 				{
-					monspertList.Add(MonPrefabList[count]);
+					floorPrefabs.Add(MonPrefabList[count]);
 					count++;
 				}
 			}
 			shelfFloorCount++;
 			
-			script.InitShelf(monspertList, null);
+			script.InitShelf(floorPrefabs, null);
 		}
 	}
 }

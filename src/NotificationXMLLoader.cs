@@ -6,7 +6,7 @@ using System.IO;
 public class NotificationXMLLoader : MonoBehaviour 
 {
     /// <summary>
-    /// This stays null until LoadStoreXML has finished.
+    /// This stays null until LoadNotificationXML has finished.
     /// </summary>
     public static string currentNotificationAsset;
 
@@ -24,10 +24,10 @@ public class NotificationXMLLoader : MonoBehaviour
         // The tick count makes every request URL unique, so a cached copy is not served.
         wGlobal = new WWW(url + "?t=" + DateTime.UtcNow.Ticks.ToString());
 
-        StartCoroutine(LoadStoreXML());
+        StartCoroutine(LoadNotificationXML());
     }
 
-    public IEnumerator LoadStoreXML()
+    public IEnumerator LoadNotificationXML()
     {
         yield return wLocal;
         yield return wGlobal;

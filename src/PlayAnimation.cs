@@ -19,13 +19,13 @@ public class PlayAnimation : MonoBehaviour
 		lineRenderer = GetComponent<LineRenderer>();
 
 		//load the pre-written xml.
-		var smokeRingFiles = Resources.LoadAll("NodePositionXML",typeof(TextAsset));
+		var nodePositionFiles = Resources.LoadAll("NodePositionXML",typeof(TextAsset));
 				
 		//loop through each item in the loaded list.
-		foreach (var smokeRingFile in smokeRingFiles) 
+		foreach (var nodePositionFile in nodePositionFiles) 
 		{ 
 			// Load the file data
-			XDocument xmlDoc = XDocument.Parse(smokeRingFile.ToString()); 
+			XDocument xmlDoc = XDocument.Parse(nodePositionFile.ToString()); 
 			
 			//her bir nodedaki pozisyonlarý tek tek istliyorum
 			nodeList = XmlToNodeList(xmlDoc);

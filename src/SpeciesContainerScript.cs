@@ -213,7 +213,7 @@ public class SpeciesContainerScript : MonoBehaviour {
         Vector3 newPos = transform.position;
         newPos.x = _currentPos.x - interval;
 
-        SpeciesOutOfBounds outOfBoundsInfo = CheckOutOfBoundsVertical(newPos);
+        SpeciesOutOfBounds outOfBoundsInfo = CheckOutOfBounds(newPos);
         float multiplier = 1f;
         // Once past a bound, movement is scaled by 1/6 to give a rubber-band resistance. A finger
         // 6 units past the edge moves the shelves 1 unit.
@@ -312,7 +312,7 @@ public class SpeciesContainerScript : MonoBehaviour {
     }
 
     // Check if our map passed the boundaries
-    private SpeciesOutOfBounds CheckOutOfBoundsVertical(Vector3 position) {
+    private SpeciesOutOfBounds CheckOutOfBounds(Vector3 position) {
         // Left means past the lowest allowed x (_leftBound) and Right means past the highest.
         if (position.x > _leftBound) {
             return SpeciesOutOfBounds.Left;

@@ -39,12 +39,12 @@ public class StoreSceneScript : MonoBehaviour
     
     void Awake()
     {
-        var transactionXmlPath = Resources.Load("StoreItems") as TextAsset;
+        var storeItemsXml = Resources.Load("StoreItems") as TextAsset;
         
         ShopItemList = new List<Transform>();
         ProductList = new List<StoreProduct>();
 
-        XDocument doc = XDocument.Parse(transactionXmlPath.ToString());
+        XDocument doc = XDocument.Parse(storeItemsXml.ToString());
 
         int i = 0;
         foreach (var shopitem in doc.Descendants("shopitem"))

@@ -192,7 +192,7 @@ public class TutorialManager : MonoBehaviour
 
 		// The sign can be drawn only on a monster in bounds, and may be drawn before it stops.
 		int prevSuccessCount = Accessor.PlayerScript.successCount;
-		while ((!Accessor.EnemyCollector.enemiesInBounds.Contains(enemy) || enemy.distanceToTargetPoint > enemyDistanceFromCharacter) && prevSuccessCount == Accessor.PlayerScript.successCount)
+		while ((!Accessor.EnemyCollector.enemiesInBounds.Contains(enemy) || enemy.distanceToCharacter > enemyDistanceFromCharacter) && prevSuccessCount == Accessor.PlayerScript.successCount)
 		{
 			yield return null;
 		}

@@ -312,7 +312,7 @@ public class WingedBossScript : BossScript
 		}
 	}
 
-	protected override Vector3 SetEnterableForce()
+	protected override Vector3 GetEnterableForce()
 	{
 		// Only the upward component is randomised. x and z stay 0, so eggs are launched straight
 		// up.
@@ -347,24 +347,24 @@ public class WingedBossScript : BossScript
 		_divesFinished = 0;
 		_isDiving = false;
 		Decision turnDecision;
-		int decision;
+		int attacksLeft;
 		// The turn is a 50/50 choice. The count is then capped by how many crystals are active, so
 		// with 1 crystal an egg turn drops only 1 egg.
 		if (Utilities.NextInt(0, 100) < 50)
 		{
 			turnDecision = Decision.Egg;
-			decision = TotalEggsInTurn;
+			attacksLeft = TotalEggsInTurn;
 		}
 		else
 		{
 			turnDecision = Decision.Dive;
-			decision = TotalDivesInTurn;
+			attacksLeft = TotalDivesInTurn;
 		}
 		int activeCrystalsForBoss = _wingedBossStageManager.GetCrystalManagerScript().activeCrystalsForBossList.Count;
-		decision = ((decision <= activeCrystalsForBoss) ? decision : activeCrystalsForBoss);
+		attacksLeft = ((attacksLeft <= activeCrystalsForBoss) ? attacksLeft : activeCrystalsForBoss);
 		// Coroutines started in this loop run in parallel, and each one waits on position. A dive
 		// turn starts all its Dive coroutines at once.
-		while (decision > 0 && activeCrystalsForBoss > 0)
+		while (attacksLeft > 0 && activeCrystalsForBoss > 0)
 		{
 			switch (turnDecision)
 			{
@@ -379,7 +379,7 @@ public class WingedBossScript : BossScript
 				dive++;
 				break;
 			}
-			decision--;
+			attacksLeft--;
 		}
 		// With no crystals left for the boss, one dive is forced so the turn still attacks.
 		if (activeCrystalsForBoss == 0)
@@ -432,7 +432,7 @@ public class WingedBossScript : BossScript
 	protected IEnumerator ActivateNonEnterables(Transform eggParent, Vector3 dropPos)
 	{
 		_enterableInitRotation = Vector3.zero;
-		_enterableThrowForce = SetEnterableForce();
+		_enterableThrowForce = GetEnterableForce();
 		int spriteId = GetEnterableSpriteID();
 		yield return StartCoroutine(Accessor.EnterableManagerScript.SpawnNonEnterable(eggParent, _enterableInitRotation, spriteId));
 		yield return StartCoroutine(ThrowNonEnterableOnTime(dropPos));
@@ -743,15 +743,15 @@ public class WingedBossScript : BossScript
 		int bossStageToMaxDifficulty = Accessor.BossStageMainManagerScript.bossStageToMaxDifficulty;
 		// Speed is linear and not clamped. For example, min 2, max 6, 4 stages to max and stage 5
 		// give 2 + 1 × 4 = 6, and stages past that keep getting faster.
-		float tempChanceDif = (maxSpeed - minSpeed) / (float)bossStageToMaxDifficulty;
-		defaultSpeed = minSpeed + tempChanceDif * (float)bossStageCount;
-		tempChanceDif = (float)(maxEnterableCount - minEnterableCount) / (float)bossStageToMaxDifficulty;
+		float stepPerStage = (maxSpeed - minSpeed) / (float)bossStageToMaxDifficulty;
+		defaultSpeed = minSpeed + stepPerStage * (float)bossStageCount;
+		stepPerStage = (float)(maxEnterableCount - minEnterableCount) / (float)bossStageToMaxDifficulty;
 		// The cast truncates toward zero, so the egg count steps up only on whole increments.
-		_eggCount = (int)((float)minEnterableCount + tempChanceDif * (float)bossStageCount);
-		tempChanceDif = (maxDelayBetweenAttacks - minDelayBetweenAttacks) / (float)bossStageToMaxDifficulty;
-		_delayBetweenAttacks = maxDelayBetweenAttacks - tempChanceDif * (float)bossStageCount;
-		tempChanceDif = (maxDelayAfterHit - minDelayAfterHit) / (float)bossStageToMaxDifficulty;
-		_delayAfterHit = maxDelayAfterHit - tempChanceDif * (float)bossStageCount;
+		_eggCount = (int)((float)minEnterableCount + stepPerStage * (float)bossStageCount);
+		stepPerStage = (maxDelayBetweenAttacks - minDelayBetweenAttacks) / (float)bossStageToMaxDifficulty;
+		_delayBetweenAttacks = maxDelayBetweenAttacks - stepPerStage * (float)bossStageCount;
+		stepPerStage = (maxDelayAfterHit - minDelayAfterHit) / (float)bossStageToMaxDifficulty;
+		_delayAfterHit = maxDelayAfterHit - stepPerStage * (float)bossStageCount;
 		if (_eggCount > maxEnterableCount)
 		{
 			_eggCount = maxEnterableCount;
