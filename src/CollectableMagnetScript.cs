@@ -94,7 +94,7 @@ public class CollectableMagnetScript : MonoBehaviour
 	public void CheckToUseMagnet (Vector2 inputPos)
 	{
 		if (Accessor.BonusManagerScript.activeBonusList.Any (val => val.bonus.bonusType == BonusTypeEnum.magnet)) {
-			Vector3 touchPos = (Vector3)Accessor.SceneManagerScript.MainCamera.ScreenToWorldPoint (inputPos);
+			Vector3 touchPos = Accessor.SceneManagerScript.MainCamera.ScreenToWorldPoint (inputPos);
 			
 			UseMagnet (touchPos, 0.08f);
 		}

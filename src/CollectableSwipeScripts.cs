@@ -92,7 +92,7 @@ public class CollectableSwipeScripts : MonoBehaviour
 			foreach(BonusBubbleScript bonus in Accessor.BonusManagerScript.ActiveBonusBubbleScript)
 				availableCollectables.Add(bonus.GetInterface());
 		}	
-		Vector3 touchPos = (Vector3)Accessor.SceneManagerScript.MainCamera.ScreenToWorldPoint (inputPos);
+		Vector3 touchPos = Accessor.SceneManagerScript.MainCamera.ScreenToWorldPoint (inputPos);
 		
 		SetSwipeCenters (fingerId, touchPos);
 		
@@ -138,7 +138,7 @@ public class CollectableSwipeScripts : MonoBehaviour
 		// The swipe center is updated again only while the finger is active, though
 		// CheckToUseSwipe above already set it.
 		if (GetIsActiveForFinger (fingerId)) {
-			Vector3 touchPos = (Vector3)Accessor.SceneManagerScript.MainCamera.ScreenToWorldPoint (inputPos);
+			Vector3 touchPos = Accessor.SceneManagerScript.MainCamera.ScreenToWorldPoint (inputPos);
 			
 			SetSwipeCenters (fingerId, touchPos);
 		}

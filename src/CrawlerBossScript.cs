@@ -311,7 +311,7 @@ public class CrawlerBossScript : BossScript
         _eggCount = (int) (minEnterableCount + changePerStage*bossStageCount);
 
         //eggdelay
-        changePerStage = (float) (maxEggDelay - minEggDelay)/maxDiffChangingStageCount;
+        changePerStage = (maxEggDelay - minEggDelay)/maxDiffChangingStageCount;
         // Delays ramp the other way, from max down to min, e.g. 3 s to 1 s over 4 stages takes 0.5
         // s off per stage.
         _eggDelay = maxEggDelay - changePerStage * bossStageCount;

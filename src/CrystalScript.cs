@@ -31,12 +31,12 @@ public class CrystalScript : MonoBehaviour, IEnterable
 		// shake script, child 1 the gesture sprite, and a "LightCarrier" child.
 		_crystalManagerScript = transform.parent.GetComponent<CrystalManagerScript>();
 		crystalSprite = transform.GetChild(0).GetComponent<tk2dSprite>();
-		_bodyMeshRenderer = crystalSprite.GetComponent<MeshRenderer>() as MeshRenderer;
+		_bodyMeshRenderer = crystalSprite.GetComponent<MeshRenderer>();
 		// Saved so SetMaterial can undo whatever material was put on while the hero was inside.
 		_originalMaterial = crystalSprite.renderer.sharedMaterial;
 		_crystalLightScript = transform.FindChild("LightCarrier").GetChild(0).GetComponent<CrystalLightScript>();
 		_crystalShakeScript = transform.GetChild(0).GetComponent<CrystalShakeScript>();
-		_enterableInterface = gameObject.GetInterface<IEnterable>() as IEnterable;
+		_enterableInterface = gameObject.GetInterface<IEnterable>();
 
 		gesture = new GestureAndSprite();
 		gesture.gestureSprite = transform.GetChild(1).GetComponent<tk2dSprite>();

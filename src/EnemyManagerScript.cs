@@ -449,7 +449,7 @@ public class EnemyManagerScript : MonoBehaviour
         // limit above.
         if (distance < minDistanceFromBounds)
         {
-            if((int)newDirection == (int)DirectionEnum.Left)
+            if(newDirection == DirectionEnum.Left)
             {
                 newDirection = DirectionEnum.Right;
             }

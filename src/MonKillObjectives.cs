@@ -51,7 +51,7 @@ public class MonKillObjectives : Objective
 				// The sprite is looked up by the enemy name without its "mon_" prefix.
 				spriteid = Accessor.ObjectiveManagerScript.darklingSpriteCollectionData.GetSpriteIdByName (enemyName);
 				baseDescription = tempDescription;
-				enemyName = EnemyXMLParser.GetEnemyDisplayName ((EnemyNameEnum)i).ToString();
+				enemyName = EnemyXMLParser.GetEnemyDisplayName ((EnemyNameEnum)i);
 				enemyName = enemyName.ToUpper ();
 				enemyName = enemyName.GetTextWithProperLanguage ();
 				// Placeholders are replaced after localization, so translated texts must keep

@@ -197,13 +197,13 @@ public class StarShakeScript : MonoBehaviour {
 	{
 		ControlAmountTime = time;
 		
-		double curRotationX = (int) change == (int) Change.Increase ? 0 : RotateAmountX;
-		double curRotationY = (int) change == (int) Change.Increase ? 0 : RotateAmountY;
-		double curRotationZ = (int) change == (int) Change.Increase ? 0 : RotateAmountZ;
+		double curRotationX = change == Change.Increase ? 0 : RotateAmountX;
+		double curRotationY = change == Change.Increase ? 0 : RotateAmountY;
+		double curRotationZ = change == Change.Increase ? 0 : RotateAmountZ;
 		
-		double curPosX = (int) change == (int) Change.Increase ? 0 : PositionAmountX;
-		double curPosY = (int) change == (int) Change.Increase ? 0 : PositionAmountY;
-		double curPosZ = (int) change == (int) Change.Increase ? 0 : PositionAmountZ;
+		double curPosX = change == Change.Increase ? 0 : PositionAmountX;
+		double curPosY = change == Change.Increase ? 0 : PositionAmountY;
+		double curPosZ = change == Change.Increase ? 0 : PositionAmountZ;
 		
 		float deltaTime = 0;
 		float curTime = 0;
