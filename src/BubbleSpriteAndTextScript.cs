@@ -134,19 +134,16 @@ public class BubbleSpriteAndTextScript : MonoBehaviour
 
 	private string GetPauseText()
 	{
-		string txt = "take a deep breath!";
-
-		return txt;
+		return "take a deep breath!";
 	}
 
 	private string RandomDeathQuote(ISpeaker speaker)
 	{
-		var speakerKilledLum = speaker;
-		Debug.Log("speaker: " + speakerKilledLum);
+		Debug.Log("speaker: " + speaker);
 		// The upper bound is the list count, so it is taken as exclusive. First throws if no
 		// loaded quote has the chosen id.
-		int randomQuoteIndex = Utilities.NextInt(0, speakerKilledLum.GetDeathQuoteIdList().Count);
-		return _deathQuotes.First(val => val.id == speakerKilledLum.GetDeathQuoteIdList()[randomQuoteIndex]).deathQuote;
+		int randomQuoteIndex = Utilities.NextInt(0, speaker.GetDeathQuoteIdList().Count);
+		return _deathQuotes.First(val => val.id == speaker.GetDeathQuoteIdList()[randomQuoteIndex]).deathQuote;
 	}
 
 	public string GetTutorialQuote(int quoteId)

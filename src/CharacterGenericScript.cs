@@ -454,10 +454,9 @@ public class CharacterGenericScript : MonoBehaviour
 		from = toWidth = lumBodyRenderer.bounds.size.y;
 		
 		Vector3 toSetFrom = lumBodyRenderer.bounds.min + lumBodyRenderer.bounds.extents;
-		Vector3 toSetTo = to;
 		
 		Accessor.JumpLineScript.SetWidth(from,toWidth);
-		Accessor.JumpLineScript.SetPositionsAndColor(toSetFrom,toSetTo);
+		Accessor.JumpLineScript.SetPositionsAndColor(toSetFrom,to);
 		
 		Accessor.JumpLineScript.InvokeFader();
 	}

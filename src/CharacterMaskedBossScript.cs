@@ -151,11 +151,9 @@ public class CharacterMaskedBossScript : CharacterBossBaseScript {
 		// Stopped first so the teleport frames cannot trigger a boss-catch game over.
 		FinishCheckIntersection ();
 		
-		Vector3 bossPos = bossStagePos;
-		
 		// Offset of the stored position from the camera, reused to mirror the jump; e.g. camera
 		// 10, stored 4 gives 6, landing at 16.
-		float distanceX = -bossPos.x + Accessor.SmoothFollowScript.transform.position.x;
+		float distanceX = -bossStagePos.x + Accessor.SmoothFollowScript.transform.position.x;
 		
 		Vector3 teleportPos = _charGeneric.initCharacterPos;
 		Vector3 shieldBoundPos = _charGeneric.shieldBound.localPosition;

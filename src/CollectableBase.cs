@@ -399,19 +399,16 @@ public abstract class CollectableBase : MonoBehaviour, ICollectable
 
     protected void SetScale()
     {
-        float preScale = initScale;
         float changePercentage = Utilities.NextFloat(Accessor.CollectableCollector.MinScaleChangePercentage, Accessor.CollectableCollector.MaxScaleChangePercentage);
         // Scale is the initial x scale times a random factor; z stays as is.
-        float modScale = preScale*changePercentage;
+        float modScale = initScale*changePercentage;
         transform.localScale = new Vector3(modScale, modScale, transform.localScale.z);
     }
 
     protected void SetDamping()
     {
-        float preDamping = initDamping;
         float changePercentage = Utilities.NextFloat(Accessor.CollectableCollector.MinDampingChangePercentage, Accessor.CollectableCollector.MaxDampingChangePercentage);
-        float modDamping = preDamping*changePercentage;
-        rigidbody.drag = modDamping;
+        rigidbody.drag = initDamping*changePercentage;
     }
 
     virtual protected void RemoveCollectable()
@@ -511,8 +508,7 @@ public abstract class CollectableBase : MonoBehaviour, ICollectable
 
     public float GetDistanceFromTop()
     {
-        float dist = Mathf.Abs(Accessor.CalculateCameraFrustumScript.cameraTopY - rigidbody.position.y);
-        return dist;
+        return Mathf.Abs(Accessor.CalculateCameraFrustumScript.cameraTopY - rigidbody.position.y);
     }
 
     public void SavePrevPos()

@@ -202,8 +202,7 @@ public class CrawlerBossScript : BossScript
 
     protected override int GetEnterableSpriteID()
     {
-        var spriteId = _voidSpriteIdList[Utilities.NextInt(0, _voidSpriteIdList.Count)];
-        return spriteId;
+        return _voidSpriteIdList[Utilities.NextInt(0, _voidSpriteIdList.Count)];
     }
 
     protected override Vector3 GetEnterableForce()

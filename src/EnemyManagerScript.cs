@@ -392,9 +392,7 @@ public class EnemyManagerScript : MonoBehaviour
         // available for the map.
         var tempEnemy = SelectEnemy(deactivatedCurMapEnemyPrefabs);
         var tempSprite = tempEnemy.enemyPartsList.First(val => val.isSign == true).spriteScript;
-        var tempGuide = new KeyValuePair<int, GestureTypeEnum>(tempSprite.spriteId, tempEnemy.enemySign);
-
-        return tempGuide;
+        return new KeyValuePair<int, GestureTypeEnum>(tempSprite.spriteId, tempEnemy.enemySign);
     }
 
 
@@ -405,9 +403,7 @@ public class EnemyManagerScript : MonoBehaviour
         var id = Utilities.NextInt(0, tempList.Count);
         var tempEnemy = tempList[id];
         var tempSprite = tempEnemy.enemyPartsList.First(val => val.isSign == true).spriteScript;
-        var tempGuide = new KeyValuePair<int, GestureTypeEnum>(tempSprite.spriteId, tempEnemy.enemySign);
-
-        return tempGuide;
+        return new KeyValuePair<int, GestureTypeEnum>(tempSprite.spriteId, tempEnemy.enemySign);
     }
 
     // If player is response are higher then default, spawn time is increased vice versa.

@@ -79,9 +79,7 @@ public static class EnemyXMLParser
     static GestureTypeEnum GetGestureTypes(XElement element)
     {
         string signs = element.Attribute("SignList").Value;
-        GestureTypeEnum enemySigns = TypeIdentifier.IdendifyGestureType(signs);
-
-        return enemySigns;
+        return TypeIdentifier.IdendifyGestureType(signs);
     }
 
     static List<int> GetDeathQuoteIds(XElement element)

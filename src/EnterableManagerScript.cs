@@ -104,15 +104,13 @@ public class EnterableManagerScript : MonoBehaviour
 
         var enterableScript = _deactiveEnterableList[0];
 
-        int spriteId = spriteID;
-
         _deactiveEnterableList.Remove(enterableScript);
         activeEnterableList.Add(enterableScript);
         
 
         // Spawned without being added to the available list; ActivateGesturesRespectively adds
         // them later.
-        yield return StartCoroutine(enterableScript.Activate(parent, throwForce, initRotation, enterableDelayDuration, false, spriteId, false, true));
+        yield return StartCoroutine(enterableScript.Activate(parent, throwForce, initRotation, enterableDelayDuration, false, spriteID, false, true));
         
     }
 
@@ -145,14 +143,12 @@ public class EnterableManagerScript : MonoBehaviour
 
         var enterableScript = _deactiveEnterableList[0];
 
-        int spriteId = spriteID;
-
         _deactiveEnterableList.Remove(enterableScript);
         activeEnterableList.Add(enterableScript);
         // These orbs can be handled as soon as they are spawned.
         availableEnterablesToEnter.Add(enterableScript);
 
-        yield return StartCoroutine(enterableScript.Activate(parent, throwForce, initRotation, enterableDelayDuration, isTutorialEnterable, spriteId, true, false));
+        yield return StartCoroutine(enterableScript.Activate(parent, throwForce, initRotation, enterableDelayDuration, isTutorialEnterable, spriteID, true, false));
         
     }
 
@@ -165,11 +161,10 @@ public class EnterableManagerScript : MonoBehaviour
         // Held back until ThrowNonEnterable; orbs are thrown in the order they were spawned.
         _nonEnterableScript = _deactiveEnterableList[0];
 
-        int spriteId = spriteID;
         _deactiveEnterableList.Remove(_nonEnterableScript);
         activeEnterableList.Add(_nonEnterableScript);
 
-        _nonEnterableScript.ActivateNonEnterable(parent, initRotation, false, spriteId);
+        _nonEnterableScript.ActivateNonEnterable(parent, initRotation, false, spriteID);
         _nonEnterableList.Add(_nonEnterableScript);
     }
 

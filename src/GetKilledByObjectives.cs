@@ -120,10 +120,9 @@ public class GetKilledByObjectives: Objective
 
         foreach (GetKilledByObjective item in getKilledList)
         {
-            GetKilledByObjective getKilledObjective = item;
-            if (availableObjectiveListWithOneCategory.Any(val => val.id == getKilledObjective.Id))
+            if (availableObjectiveListWithOneCategory.Any(val => val.id == item.Id))
             {
-                availableGetKilledByObjectivesList.Add(getKilledObjective);
+                availableGetKilledByObjectivesList.Add(item);
             }
         }
     }

@@ -43,8 +43,7 @@ public class GlowSineSprites : MonoBehaviour {
             _degree += Time.deltaTime * 360 / SecondsToMax;
             _degree = _degree % 360;
             _currAlpha = _midAlpha + (MaxAlpha - MinAlpha) / 2 * Mathf.Sin(Mathf.Deg2Rad * _degree);
-            Color spriteColor = updateColor;
-            _currSprite.color = new Color(spriteColor.r, spriteColor.g, spriteColor.b, _currAlpha);
+            _currSprite.color = new Color(updateColor.r, updateColor.g, updateColor.b, _currAlpha);
             yield return new WaitForEndOfFrame();
         }
     }

@@ -38,8 +38,7 @@ public class HUDFPS : MonoBehaviour
 		{
 			// display two fractional digits (f2 format)
 			float fps = accum/frames;
-			string format = System.String.Format("{0:F2} FPS",fps);
-			fpsText.text = format;
+			fpsText.text = System.String.Format("{0:F2} FPS",fps);
 			
 				// Resets only after a full interval, so the text updates about every
 				// updateInterval seconds.

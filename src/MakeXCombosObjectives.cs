@@ -66,7 +66,6 @@ public class MakeXCombosObjectives : Objective
 
         foreach (KeyValuePair<int, string> combo in Accessor.ComboManagerScript.comboSpecs)
         {
-            tempString = tempText;
             // Text is lowercased before substitution, so the inserted combo key and name keep
             // their own case.
             tempString = tempText.Replace("{amount}", number.ToString());

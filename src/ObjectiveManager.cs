@@ -89,9 +89,7 @@ public class ObjectiveManager : MonoBehaviour
 	}
 
 	private List<ObjectiveInfo> InitObjectives (ObjectiveCategoryEnum category, int number, string description) {
-		List<ObjectiveInfo> returnPrototype = new List<ObjectiveInfo>();
-		returnPrototype = objectiveTypes.First (val => val.GetCategory () == category).InitObjectives (number, description);
-		return returnPrototype;
+		return objectiveTypes.First (val => val.GetCategory () == category).InitObjectives (number, description);
 	}
 
 	public void InitNewGame (bool isNewGame = true) {

@@ -513,7 +513,6 @@ public class PopUpManager : MonoBehaviour
     public PopUpReasonEnum IdentifyPopUpReasonEnum(string popUpReason)
     {
         // Case-sensitive; an unknown name throws ArgumentException.
-        PopUpReasonEnum temp = (PopUpReasonEnum)Enum.Parse(typeof(PopUpReasonEnum), popUpReason);
-        return temp;
+        return (PopUpReasonEnum)Enum.Parse(typeof(PopUpReasonEnum), popUpReason);
     }
 }

@@ -32,7 +32,7 @@ public abstract class ReachXTargetAmountObjectives : Objective {
 		string tempDescription;
 		// The id holds no other part, so two XML entries with the same number in one category
 		// collide.
-		string idBase = category.ToString () + "_" + number.ToString();
+		string id = category.ToString () + "_" + number.ToString();
 		tempDescription = description;
 		tempDescription = tempDescription.ToUpper ();
 		string tempDescriptionTr = tempDescription.GetTextWithProperLanguage ();
@@ -40,7 +40,6 @@ public abstract class ReachXTargetAmountObjectives : Objective {
 		// Placeholder is replaced after localization, so translations must keep "{amount}"
 		// literally.
 		tempDescriptionTr = tempDescriptionTr.Replace ("{amount}", number.ToString ());
-		string id = idBase;
 		ReachXTargetAmountObjective tempReachXTargetAmountObjective = new ReachXTargetAmountObjective (id, -1, number);
 		allObjectiveList.Add (tempReachXTargetAmountObjective);
 		ObjectiveInfo tempInfo = new ObjectiveInfo (category, id, number, tempDescriptionTr, isCountable);

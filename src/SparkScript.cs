@@ -12,8 +12,7 @@ public class SparkScript : CollectableBase
     {
         base.Awake();
 
-        float zPos = Accessor.Character.transform.position.z;
-        sparkZInterval += zPos;
+        sparkZInterval += Accessor.Character.transform.position.z;
 
         transformRenderer = transform.GetChild(0).gameObject.renderer;
         collectableType = CollectableTypeEnum.Spark;

@@ -369,8 +369,7 @@ public class SpeciesContainerScript : MonoBehaviour {
             // slowed. A timeScale of zero would break the division.
             curTime += Time.deltaTime / Time.timeScale;
             float stepIterator  = Utilities.EaseOutCubic(0, 1, curTime, time);
-            Vector3 newPosition = (Vector3.Lerp(startPos, targetPos, stepIterator));
-            transform.position  = newPosition;
+            transform.position  = Vector3.Lerp(startPos, targetPos, stepIterator);
             yield return null;
         }       
         // The last eased step can stop short of the target, so the final position is set exactly.

@@ -176,8 +176,7 @@ public class StoreItem : MonoBehaviour
             iconName = "boost_" + itemInfo.Title;
         }
 
-        int spriteID = iconSprite.GetSpriteIdByName(iconName);
-        iconSprite.spriteId = spriteID;
+        iconSprite.spriteId = iconSprite.GetSpriteIdByName(iconName);
 
     }
 

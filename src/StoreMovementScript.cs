@@ -459,8 +459,7 @@ public class StoreMovementScript : MonoBehaviour
 			curTime += Time.deltaTime / Time.timeScale;
 
 			var stepIterator = Utilities.EaseOutCubic(0, 1, curTime, time);
-			Vector3 newPosition = Vector3.Lerp(startPos, targetPos, stepIterator);
-			transform.position = newPosition;
+			transform.position = Vector3.Lerp(startPos, targetPos, stepIterator);
 
 			yield return null;
 		}

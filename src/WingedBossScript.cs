@@ -568,8 +568,7 @@ public class WingedBossScript : BossScript
 		if (direction == DirectionEnum.Left)
 		{
 			direction = DirectionEnum.Right;
-			List<tk2dSprite> spriteList = _spriteList;
-			foreach (tk2dSprite sprite in spriteList)
+			foreach (tk2dSprite sprite in _spriteList)
 			{
 				sprite.scale = new Vector3(1f, 1f, 1f);
 			}
@@ -577,8 +576,7 @@ public class WingedBossScript : BossScript
 		else
 		{
 			direction = DirectionEnum.Left;
-			List<tk2dSprite> spriteList = _spriteList;
-			foreach (tk2dSprite sprite in spriteList)
+			foreach (tk2dSprite sprite in _spriteList)
 			{
 				sprite.scale = new Vector3(-1f, 1f, 1f);
 			}
