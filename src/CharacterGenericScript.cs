@@ -401,7 +401,7 @@ public class CharacterGenericScript : MonoBehaviour
 		_degree = _degree % 360.0f;
 		// The constant converts degrees to radians, so the scale runs between MinGlowScale and
 		// MaxGlowScale.
-		curGlowScale = _midGlowScale + ((MaxGlowScale - MinGlowScale) / 2.0f) * Mathf.Sin (0.017453292f * _degree);
+		curGlowScale = _midGlowScale + ((MaxGlowScale - MinGlowScale) / 2.0f) * Mathf.Sin (Mathf.Deg2Rad * _degree);
 		
 		LumGlow.transform.localScale = new Vector3(curGlowScale,curGlowScale,curGlowScale + 0.001f);
 	}

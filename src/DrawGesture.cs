@@ -103,7 +103,7 @@ public class DrawGesture : MonoBehaviour
 					// A single point is a tap, not a gesture; gestures are only recorded in stage
 					// type 0 or boss stages.
 					if (gesturePointsList [touch.fingerId].points.Count > 1) {
-						if ((int)Accessor.StageManagerScript.curStageType == 0 || Accessor.StageManagerScript.curStageType == StageTypeEnum.BossStage) {
+						if (Accessor.StageManagerScript.curStageType == StageTypeEnum.SurvivalStage || Accessor.StageManagerScript.curStageType == StageTypeEnum.BossStage) {
 							Gesture gesture = new Gesture (gesturePointsList [touch.fingerId].points);
 							gesture.lastTouchPoint = gesturePointsList [touch.fingerId].points [gesturePointsList [touch.fingerId].points.Count - 1];
 							Accessor.GestureComparer.onScreenGestureList.Add (gesture);
@@ -133,7 +133,7 @@ public class DrawGesture : MonoBehaviour
 			}
 			if (Input.GetMouseButtonUp (0)) {
 				if (gesturePointsList [0].points.Count > 1) {
-					if ((int)Accessor.StageManagerScript.curStageType == 0 || Accessor.StageManagerScript.curStageType == StageTypeEnum.BossStage) {
+					if (Accessor.StageManagerScript.curStageType == StageTypeEnum.SurvivalStage || Accessor.StageManagerScript.curStageType == StageTypeEnum.BossStage) {
 						Gesture gesture = new Gesture (gesturePointsList [0].points);
 						gesture.lastTouchPoint = gesturePointsList [0].points [gesturePointsList [0].points.Count - 1];
 						Accessor.GestureComparer.onScreenGestureList.Add (gesture);

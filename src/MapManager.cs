@@ -11,7 +11,7 @@ public class MapManager : MonoBehaviour
 
     void Awake()
     {
-        // Hard-coded maximum; SetNewMap wraps with its own literal 3, so change both together.
+        // Hard-coded maximum; SetNewMap wraps at it.
         maxMapIndex = 3;
         LoadMapFromPlayerPrefs();
     }
@@ -42,7 +42,7 @@ public class MapManager : MonoBehaviour
         {
             int curMapIndex = (int)curMap;
 
-            if (curMapIndex < 3)
+            if (curMapIndex < maxMapIndex)
             {
                 curMapIndex++;
             }

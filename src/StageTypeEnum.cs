@@ -1,6 +1,6 @@
 /// <summary>
-/// The kind of stage a run is in. SurvivalStage is zero, as DrawGesture's (int) test expects; the
-/// other names the scripts use for the survival (normal) stage are aliases of it.
+/// The kind of stage a run is in. The other names the scripts use for the survival (normal) stage
+/// are aliases of SurvivalStage.
 /// </summary>
 public enum StageTypeEnum
 {

@@ -168,7 +168,7 @@ public class WingedBossScript : BossScript
 		_canWalk = true;
 		// With direction Left the boss moves +x, and with Right it moves -x. The same mapping is
 		// used in WalkToBounds.
-		Vector3 moveDirection = ((direction != 0) ? new Vector3(-1f, 0f, 0f) : new Vector3(1f, 0f, 0f));
+		Vector3 moveDirection = ((direction != DirectionEnum.Left) ? new Vector3(-1f, 0f, 0f) : new Vector3(1f, 0f, 0f));
 		// This is the no-argument WaitForReachTarget from the base class; the Vector3 overload
 		// below is a separate method. It is expected to clear _canWalk, which ends the loop below.
 		StartCoroutine(WaitForReachTarget());
@@ -281,9 +281,9 @@ public class WingedBossScript : BossScript
 		// WalkToBounds copies y and z from the boss each time.
 		_leftBoundPos.x = Accessor.CalculateCameraFrustumScript.LeftBound.transform.position.x + 6f;
 		_rightBoundPos.x = Accessor.CalculateCameraFrustumScript.RightBound.transform.position.x - 6f;
-		// direction != 0 is read as Right here, so the boss heads for the right bound. This
+		// Any direction but Left is read as Right here, so the boss heads for the right bound. This
 		// matches the -x movement used for Right.
-		_boundTargetPos = ((direction != 0) ? _rightBoundPos : _leftBoundPos);
+		_boundTargetPos = ((direction != DirectionEnum.Left) ? _rightBoundPos : _leftBoundPos);
 		yield return StartCoroutine(WaitFewSecondsForWalk());
 		// Clearing these lets the opening walk stop and lets the first WalkToBounds actually move
 		// instead of only waiting.
@@ -547,7 +547,7 @@ public class WingedBossScript : BossScript
 			while (Mathf.Abs(base.transform.position.x - _boundTargetPos.x) > 0.1f && ((direction == DirectionEnum.Left && base.transform.position.x < _boundTargetPos.x) || (direction == DirectionEnum.Right && base.transform.position.x > _boundTargetPos.x)))
 			{
 				// Read each step: a new turn may flip direction and target while this walk runs.
-				Vector3 moveDirection = ((direction != 0) ? new Vector3(-1f, 0f, 0f) : new Vector3(1f, 0f, 0f));
+				Vector3 moveDirection = ((direction != DirectionEnum.Left) ? new Vector3(-1f, 0f, 0f) : new Vector3(1f, 0f, 0f));
 				Vector3 newPos = base.transform.position;
 				// Bound crossings run 3.7 times the walk speed.
 				newPos += moveDirection * speed * Time.fixedDeltaTime * 3.7f;
