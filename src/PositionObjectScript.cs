@@ -69,29 +69,29 @@ public class PositionObjectScript : MonoBehaviour
     {
         // The y flip makes subtracting move the object above the bottom edge, that is, inward.
         distanceFromCameraBounds.y *= -1;
-        Vector3 topRightCameraCorner = new Vector3(
+        Vector3 bottomLeftCameraCorner = new Vector3(
             Accessor.UICameraPropertiesScript.CameraTopLeftWorldPos.x,
             Accessor.UICameraPropertiesScript.CameraBottomRightWorldPos.y,
             transform.position.z
             );
 
-        Vector3 newTR = topRightCameraCorner - distanceFromCameraBounds;
-        newTR.z = transform.position.z;
-        transform.position = newTR;
+        Vector3 newPos = bottomLeftCameraCorner - distanceFromCameraBounds;
+        newPos.z = transform.position.z;
+        transform.position = newPos;
     }
 
     private void PositionBottomRightObject()
     {
         distanceFromCameraBounds.x *= -1;
         distanceFromCameraBounds.y *= -1;
-        Vector3 topRightCameraCorner = new Vector3(
+        Vector3 bottomRightCameraCorner = new Vector3(
             Accessor.UICameraPropertiesScript.CameraBottomRightWorldPos.x,
             Accessor.UICameraPropertiesScript.CameraBottomRightWorldPos.y,
             transform.position.z
             );
 
-        Vector3 newTR = topRightCameraCorner - distanceFromCameraBounds;
-        newTR.z = transform.position.z;
-        transform.position = newTR;
+        Vector3 newPos = bottomRightCameraCorner - distanceFromCameraBounds;
+        newPos.z = transform.position.z;
+        transform.position = newPos;
     }
 }

@@ -39,7 +39,7 @@ public class ShelfObjectScript : MonoBehaviour {
 		
 		GetRendererList();
 		SetMaterial();
-		SetCollider();
+		RegisterWithContainer();
 		
 		// setting the ShelfObject's position
 		this.transform.localPosition = position;
@@ -124,7 +124,7 @@ public class ShelfObjectScript : MonoBehaviour {
 		
 		GetRendererList();
 		SetMaterial();
-		SetCollider();
+		RegisterWithContainer();
 		
 		// setting the ShelfObject's position
 		this.transform.localPosition = position;
@@ -192,14 +192,14 @@ public class ShelfObjectScript : MonoBehaviour {
 		SetNameTagText(itemInfo.Title);
 		
 		GetRendererList();
-		SetCollider();
+		RegisterWithContainer();
 		SetLumMaterial(itemInfo);
 		
 		// setting the ShelfObject's position
 		this.transform.localPosition = position;
 	}
 	
-	private void SetCollider() {
+	private void RegisterWithContainer() {
 		// Registers this object with the container list; calling an init method twice adds it
 		// twice.
 		Accessor.SpeciesContainerScript.shelfObjectScriptList.Add(this);

@@ -488,19 +488,19 @@ public class StoreItem : MonoBehaviour
         List<tk2dSprite> prefabList = new List<tk2dSprite>();
 
 
-        GameObject tempLum = Instantiate(Accessor.StoreScript.CompanionPrefab, Vector3.zero, Quaternion.identity) as GameObject;
-        tempLum.transform.parent = transform;
-        tempLum.transform.localPosition = lumPos;
+        GameObject tempCompanion = Instantiate(Accessor.StoreScript.CompanionPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+        tempCompanion.transform.parent = transform;
+        tempCompanion.transform.localPosition = lumPos;
 
-        selectedTag = tempLum.transform.FindChild("SelectedTag").gameObject;
+        selectedTag = tempCompanion.transform.FindChild("SelectedTag").gameObject;
 
         string companionType = Accessor.UserScript.companionString;
 
         // The companion prefab holds every companion as a child. Only the child whose name equals
         // the title stays active.
-        for (int i = 0; i < tempLum.transform.childCount; i++)
+        for (int i = 0; i < tempCompanion.transform.childCount; i++)
         {
-            GameObject child = tempLum.transform.GetChild(i).gameObject;
+            GameObject child = tempCompanion.transform.GetChild(i).gameObject;
             if (child.name == itemInfo.Title)
             {
                 child.SetActive(true);
@@ -539,12 +539,12 @@ public class StoreItem : MonoBehaviour
     
     void SetColorPrefab(ItemInfo itemInfo)
     {
-        Vector3 lumPos = Accessor.StoreScript.ColorPrefab.transform.localPosition;
+        Vector3 colorPos = Accessor.StoreScript.ColorPrefab.transform.localPosition;
         tk2dSprite bodySprite;
         tk2dSprite shineSprite;
         GameObject tempColor = Instantiate(Accessor.StoreScript.ColorPrefab, Vector3.zero, Quaternion.identity) as GameObject;
         tempColor.transform.parent = transform;
-        tempColor.transform.localPosition = lumPos;
+        tempColor.transform.localPosition = colorPos;
 
         selectedTag = tempColor.transform.FindChild("SelectedTag").gameObject;
 
