@@ -85,11 +85,12 @@ public class MonKillObjectives : Objective
 		// This enemy is owned but never offered as a kill target.
 		availableMonomons.Remove (EnemyNameEnum.mon_lum);
 
-		var filteredMonKillObjectivesList = allMonKillObjectivesList.Where(enemyNameAndKillCount => availableMonomons.Contains(enemyNameAndKillCount.enemyName)).ToList();
+		// Done objectives (neither available nor current) are left out, so the next target follows.
+		var filteredMonKillObjectivesList = allMonKillObjectivesList.Where(enemyNameAndKillCount => availableMonomons.Contains(enemyNameAndKillCount.enemyName) && (tempAvailableObjectiveInfoCategoryList.Any(val => val.id == enemyNameAndKillCount.id) || Accessor.ObjectiveManagerScript.currentObjectives.Any(val => val.id == enemyNameAndKillCount.id))).ToList();
 		foreach (EnemyNameEnum availableMonomon in availableMonomons) {
 			tempMonKillObjective = GetObjectiveWithLowestTargetCount(availableMonomon, filteredMonKillObjectivesList);
-			// Only the lowest-target objective per enemy is checked; if it is already done or
-			// active, the enemy offers nothing this round, even when higher targets remain.
+			// Only the lowest-target objective not yet done per enemy is checked; if it is active,
+			// the enemy offers nothing this round.
 			if (tempMonKillObjective != null && tempAvailableObjectiveInfoCategoryList.Any (val => val.id == tempMonKillObjective.id)) {
 				availableMonKillObjectivesList.Add (tempMonKillObjective);
 			}

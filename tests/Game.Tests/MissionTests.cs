@@ -60,6 +60,18 @@ public class MissionTests
 	}
 
 	[Fact]
+	public void AKillMissionDoneForASpeciesOffersItsNextTargetButNoneWhileOneForItIsCurrent()
+	{
+		Play.ToMainMenu(() => PlayerPrefs.SetString(Current, "Mon_Kills_5_mon_c2,Make_X_Combos_1_ultra,Use_X_Bonuses_1,"));
+		MonKillObjectives kills = new MonKillObjectives();
+		List<ObjectiveInfo> all = kills.InitObjectives(5, "OBJ_MON_KILLS").Concat(kills.InitObjectives(10, "OBJ_MON_KILLS")).ToList();
+		// Five kills of the first species done; five of the second current.
+		kills.InitNewGame(all.Where(o => o.id != "Mon_Kills_5_mon_c1" && o.id != "Mon_Kills_5_mon_c2").ToList());
+		Assert.Contains(kills.availableMonKillObjectivesList, o => o.id == "Mon_Kills_10_mon_c1");
+		Assert.DoesNotContain(kills.availableMonKillObjectivesList, o => o.enemyName == EnemyNameEnum.mon_c2);
+	}
+
+	[Fact]
 	public void AComboMissionCompletesWhenItsComboEnds()
 	{
 		Play.StartRun(() => PlayerPrefs.SetString(Current, "Make_X_Combos_1_ultra,"));
