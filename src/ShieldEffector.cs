@@ -27,12 +27,12 @@ public class ShieldEffector : MonoBehaviour {
         _midScale = (_maxScaleDif - _minScaleDif) / 2 + _minScaleDif;
 
         renderer.enabled = true;
+        // Set before the fade-in, so a stop during it keeps the pulse from starting.
+        _isActive = true;
 
 		yield return StartCoroutine(Utilities.FadeVertexColor(shieldEffect, 0.3f, 0f, 1f));
 
         // The pulse starts only after the 0.3 second fade-in completes.
-        _isActive = true;
-
         while (_isActive)
         {
             // This advances one full cycle per 0.5 seconds of fixed steps, but it steps once per
