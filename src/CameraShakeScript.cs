@@ -197,7 +197,8 @@ public class CameraShakeScript : MonoBehaviour {
 
         /// <summary>
         /// Changes the shake amounts linearly over time seconds; Increase goes from zero up to the
-        /// current values, Decrease from the current values down to zero, Stable leaves them alone.
+        /// current values, Decrease from the current values down to zero and then back to them,
+        /// Stable leaves them alone.
         /// </summary>
         public IEnumerator ControlAmount(float time, Change change)
         {
@@ -228,6 +229,7 @@ public class CameraShakeScript : MonoBehaviour {
             double positionAmountX = PositionAmountX;
             double positionAmountY = PositionAmountY;
             double positionAmountZ = PositionAmountZ;
+            float shakeFrequency = ShakeFrequency;
 
             RotateAmountX = curRotationX;
             RotateAmountY = curRotationY;
@@ -281,6 +283,14 @@ public class CameraShakeScript : MonoBehaviour {
 
                     yield return null;
                 }
+                // The starting amounts come back, so the next SetShaker shakes as hard as this one.
+                RotateAmountX = rotateAmountX;
+                RotateAmountY = rotateAmountY;
+                RotateAmountZ = rotateAmountZ;
+                PositionAmountX = positionAmountX;
+                PositionAmountY = positionAmountY;
+                PositionAmountZ = positionAmountZ;
+                ShakeFrequency = shakeFrequency;
                 // Stopping the flag lets StartShake leave its loop and run the return-to-rest
                 // coroutine.
                 isShakeActive = false;
