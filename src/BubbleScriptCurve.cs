@@ -266,18 +266,20 @@ public class BubbleScriptCurve : MonoBehaviour
 
     public void ActivateEnemyBubble(GameOverReason reasonToDie)
     {
-        // speakerKilledLum is cleared, and no branch below assigns it, so the calls after this
-        // need some other code to have set it first.
+        // speakerKilledLum is cleared, then set below to the enemy that killed Lum or, on time, the
+        // first enemy in bounds; the egg and boss branches set no speaker.
         speakerKilledLum = null;
 
         //Find Which enemy Killed Lum
         if (reasonToDie == GameOverReason.Enemy)
         {
+            speakerKilledLum = Accessor.CharacterScript.EnemyKilledLum;
         }
         else if (reasonToDie == GameOverReason.Time)
         {
             if (Accessor.EnemyCollector.enemiesInBounds.Count > 0)
             {
+                speakerKilledLum = Accessor.EnemyCollector.enemiesInBounds[0];
             }
         }
         else if (reasonToDie == GameOverReason.EggExplosion)
